@@ -1,0 +1,172 @@
+using UnityEngine;
+
+public class ElvizoInputDefaultFiles
+{
+    /// <summary>
+    /// Default mapping for player 0, keyboard and mouse. Each line is "Action|Input|a|b"; the
+    /// numbers use a comma decimal separator, so the parser must read them that way regardless of
+    /// system culture.
+    /// </summary>
+    public static string[] linesFile0 = new string[]
+    {
+        "Device|-1",
+        "Scroll Up|Mouse ScrollWheel|0,00000|0,00000",
+        "Scroll Down|Mouse ScrollWheel|0,00000|0,00000",
+        "Confirm Button|Keyboard_Return|0,00000|0,00000",
+        "Back Button|Keyboard_Backspace|0,00000|0,00000",
+        "Move Forward|kc_w|0,00000|0,00000",
+        "Move Backwards|kc_s|0,00000|0,00000",
+        "Move Left|kc_a|0,00000|0,00000",
+        "Move Right|kc_d|0,00000|0,00000",
+        "Turn Left|Keyboard_ArrowLeft|0,00000|0,00000",
+        "Turn Right|Keyboard_ArrowRight|0,00000|0,00000",
+        "Jump|Keyboard_Space|0,00000|0,00000",
+        "Reset Start|Keyboard_Del|0,00000|0,00000",
+        "Reset Checkpoint|kc_r|0,00000|0,00000",
+        "Build Move Forward|kc_w|0,00000|0,00000",
+        "Build Move Backwards|kc_s|0,00000|0,00000",
+        "Build Move Left|kc_a|0,00000|0,00000",
+        "Build Move Right|kc_d|0,00000|0,00000",
+        "Build Look Up|kc_5|0,00000|0,00000",
+        "Build Look Down|kc_5|0,00000|0,00000",
+        "Build Look Left|kc_5|0,00000|0,00000",
+        "Build Look Right|kc_5|0,00000|0,00000",
+        "Menu Up||0,00000|0,00000",
+        "Menu Down||0,00000|0,00000",
+        "Menu Left||0,00000|0,00000",
+        "Menu Right||0,00000|0,00000",
+        "Build Move Up|Keyboard_Space|0,00000|0,00000",
+        "Build Move Down|Keyboard_LeftShift|0,00000|0,00000",
+        "Build Turn Obstacle L|Mouse ScrollWheel|0,00000|0,10000",
+        "Build Turn Obstacle R|Mouse ScrollWheel|0,00000|-0,10000",
+        "Build Grid Snap|Keyboard_LeftCtrl|0,00000|0,00000",
+        "Honk|kc_f|0,00000|0,00000",
+        "Skill|kc_c|0,00000|0,00000",
+        "Look Back|Keyboard_LeftShift|0,00000|0,00000",
+        "Emote|kc_e|0,00000|0,00000",
+        "Fly Fast|Keyboard_LeftCtrl|0,00000|0,00000",
+        "Building Ping|kc_g|0,00000|0,00000",
+        "Scoreboard|Keyboard_Tab|0,00000|0,00000"
+    };
+
+    /// <summary>
+    /// Gamepad default for player 1. The three gamepad layouts differ only in the Device value on
+    /// the first line, so edits to one should be repeated in the others.
+    /// </summary>
+    public static string[] linesFile1 = new string[]
+    {
+        "Device|0",
+        "Scroll Up|Mouse ScrollWheel|0,00000|0,00000",
+        "Scroll Down|Mouse ScrollWheel|0,00000|0,00000",
+        "Confirm Button|Keyboard_Return|0,00000|0,00000",
+        "Back Button|Keyboard_Backspace|0,00000|0,00000",
+        "Move Forward|Gamepad_StickL_Y0|0,00000|0,06900",
+        "Move Backwards|Gamepad_StickL_Y0|0,00000|-0,06900",
+        "Move Left|Gamepad_StickL_X0|0,00000|-0,06900",
+        "Move Right|Gamepad_StickL_X0|0,00000|0,06900",
+        "Turn Left|Gamepad_SL0|0,00000|0,00000",
+        "Turn Right|Gamepad_SR0|0,00000|0,00000",
+        "Jump|Gamepad_B0|0,00000|0,00000",
+        "Reset Start|Gamepad_Y0|0,00000|0,00000",
+        "Reset Checkpoint|Gamepad_X0|0,00000|0,00000",
+        "Build Move Forward|Gamepad_StickL_Y0|0,00000|0,06900",
+        "Build Move Backwards|Gamepad_StickL_Y0|0,00000|-0,06900",
+        "Build Move Left|Gamepad_StickL_X0|0,00000|-0,06900",
+        "Build Move Right|Gamepad_StickL_X0|0,00000|0,06900",
+        "Build Look Up|Gamepad_StickR_Y0|0,00000|-0,06900",
+        "Build Look Down|Gamepad_StickR_Y0|0,00000|0,06900",
+        "Build Look Left|Gamepad_StickR_X0|0,00000|-0,06900",
+        "Build Look Right|Gamepad_StickR_X0|0,00000|0,06900",
+        "Menu Up|Gamepad_CrossY0|0,00000|0,06900",
+        "Menu Down|Gamepad_CrossY0|0,00000|-0,06900",
+        "Menu Left|Gamepad_CrossX0|0,00000|-0,06900",
+        "Menu Right|Gamepad_CrossX0|0,00000|0,06900",
+        "Build Move Up|Gamepad_Axe_10_0|0,00000|0,06900",
+        "Build Move Down|Gamepad_Axe_9_0|0,00000|0,06900",
+        "Build Turn Obstacle L|Gamepad_SL0|0,00000|0,10000",
+        "Build Turn Obstacle R|Gamepad_SR0|0,00000|-0,10000",
+        "Build Grid Snap|Gamepad_9_Button0|0,00000|0,00000",
+        "Honk|Gamepad_A0|0,00000|0,00000",
+        "Skill|Gamepad_A0|0,00000|0,00000",
+        "Escape|Gamepad_7_Button0|0,00000|0,00000",
+        "Look Back|Gamepad_SR0|0,00000|0,00000"
+    };
+
+    public static string[] linesFile2 = new string[]
+    {
+        "Device|1",
+        "Scroll Up|Mouse ScrollWheel|0,00000|0,00000",
+        "Scroll Down|Mouse ScrollWheel|0,00000|0,00000",
+        "Confirm Button|Keyboard_Return|0,00000|0,00000",
+        "Back Button|Keyboard_Backspace|0,00000|0,00000",
+        "Move Forward|Gamepad_StickL_Y0|0,00000|0,06900",
+        "Move Backwards|Gamepad_StickL_Y0|0,00000|-0,06900",
+        "Move Left|Gamepad_StickL_X0|0,00000|-0,06900",
+        "Move Right|Gamepad_StickL_X0|0,00000|0,06900",
+        "Turn Left|Gamepad_SL0|0,00000|0,00000",
+        "Turn Right|Gamepad_SR0|0,00000|0,00000",
+        "Jump|Gamepad_B0|0,00000|0,00000",
+        "Reset Start|Gamepad_Y0|0,00000|0,00000",
+        "Reset Checkpoint|Gamepad_X0|0,00000|0,00000",
+        "Build Move Forward|Gamepad_StickL_Y0|0,00000|0,06900",
+        "Build Move Backwards|Gamepad_StickL_Y0|0,00000|-0,06900",
+        "Build Move Left|Gamepad_StickL_X0|0,00000|-0,06900",
+        "Build Move Right|Gamepad_StickL_X0|0,00000|0,06900",
+        "Build Look Up|Gamepad_StickR_Y0|0,00000|-0,06900",
+        "Build Look Down|Gamepad_StickR_Y0|0,00000|0,06900",
+        "Build Look Left|Gamepad_StickR_X0|0,00000|-0,06900",
+        "Build Look Right|Gamepad_StickR_X0|0,00000|0,06900",
+        "Menu Up|Gamepad_CrossY0|0,00000|0,06900",
+        "Menu Down|Gamepad_CrossY0|0,00000|-0,06900",
+        "Menu Left|Gamepad_CrossX0|0,00000|-0,06900",
+        "Menu Right|Gamepad_CrossX0|0,00000|0,06900",
+        "Build Move Up|Gamepad_Axe_10_0|0,00000|0,06900",
+        "Build Move Down|Gamepad_Axe_9_0|0,00000|0,06900",
+        "Build Turn Obstacle L|Gamepad_SL0|0,00000|0,10000",
+        "Build Turn Obstacle R|Gamepad_SR0|0,00000|-0,10000",
+        "Build Grid Snap|Gamepad_9_Button0|0,00000|0,00000",
+        "Honk|Gamepad_A0|0,00000|0,00000",
+        "Skill|Gamepad_A0|0,00000|0,00000",
+        "Escape|Gamepad_7_Button0|0,00000|0,00000",
+        "Look Back|Gamepad_SR0|0,00000|0,00000"
+    };
+
+    public static string[] linesFile3 = new string[]
+    {
+        "Device|2",
+        "Scroll Up|Mouse ScrollWheel|0,00000|0,00000",
+        "Scroll Down|Mouse ScrollWheel|0,00000|0,00000",
+        "Confirm Button|Keyboard_Return|0,00000|0,00000",
+        "Back Button|Keyboard_Backspace|0,00000|0,00000",
+        "Move Forward|Gamepad_StickL_Y0|0,00000|0,06900",
+        "Move Backwards|Gamepad_StickL_Y0|0,00000|-0,06900",
+        "Move Left|Gamepad_StickL_X0|0,00000|-0,06900",
+        "Move Right|Gamepad_StickL_X0|0,00000|0,06900",
+        "Turn Left|Gamepad_SL0|0,00000|0,00000",
+        "Turn Right|Gamepad_SR0|0,00000|0,00000",
+        "Jump|Gamepad_B0|0,00000|0,00000",
+        "Reset Start|Gamepad_Y0|0,00000|0,00000",
+        "Reset Checkpoint|Gamepad_X0|0,00000|0,00000",
+        "Build Move Forward|Gamepad_StickL_Y0|0,00000|0,06900",
+        "Build Move Backwards|Gamepad_StickL_Y0|0,00000|-0,06900",
+        "Build Move Left|Gamepad_StickL_X0|0,00000|-0,06900",
+        "Build Move Right|Gamepad_StickL_X0|0,00000|0,06900",
+        "Build Look Up|Gamepad_StickR_Y0|0,00000|-0,06900",
+        "Build Look Down|Gamepad_StickR_Y0|0,00000|0,06900",
+        "Build Look Left|Gamepad_StickR_X0|0,00000|-0,06900",
+        "Build Look Right|Gamepad_StickR_X0|0,00000|0,06900",
+        "Menu Up|Gamepad_CrossY0|0,00000|0,06900",
+        "Menu Down|Gamepad_CrossY0|0,00000|-0,06900",
+        "Menu Left|Gamepad_CrossX0|0,00000|-0,06900",
+        "Menu Right|Gamepad_CrossX0|0,00000|0,06900",
+        "Build Move Up|Gamepad_Axe_10_0|0,00000|0,06900",
+        "Build Move Down|Gamepad_Axe_9_0|0,00000|0,06900",
+        "Build Turn Obstacle L|Gamepad_SL0|0,00000|0,10000",
+        "Build Turn Obstacle R|Gamepad_SR0|0,00000|-0,10000",
+        "Build Grid Snap|Gamepad_9_Button0|0,00000|0,00000",
+        "Honk|Gamepad_A0|0,00000|0,00000",
+        "Skill|Gamepad_A0|0,00000|0,00000",
+        "Escape|Gamepad_7_Button0|0,00000|0,00000",
+        "Look Back|Gamepad_SR0|0,00000|0,00000"
+    };
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Leaves jumping with no action in water.
+/// </summary>
+public class PlayerMovementWater : PlayerMovementFree
+{
+    protected void handleJump()
+    {
+    }
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+
+/// <summary>
+/// At Awake, strips every collider and script from all descendants, leaving meshes and transforms
+/// in place.
+/// </summary>
+public class RecColliderRemover : MonoBehaviour
+{
+    private void Awake()
+    {
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            removeRec(transform.GetChild(i));
+        }
+    }
+
+    private void Start()
+    {
+        
+    }
+
+    private void Update()
+    {
+        
+    }
+
+    private void removeRec(Transform trans)
+    {
+        // Children are processed before their parent, depth first.
+        for (int i = 0; i < trans.childCount; i++)
+        {
+            removeRec(trans.GetChild(i));
+        }
+
+        if (trans.GetComponent<BoxCollider>() != null)
+        {
+            Destroy(trans.GetComponent<BoxCollider>());
+        }
+        if (trans.GetComponent<SphereCollider>() != null)
+        {
+            Destroy(trans.GetComponent<SphereCollider>());
+        }
+        if (trans.GetComponent<MeshCollider>() != null)
+        {
+            Destroy(trans.GetComponent<MeshCollider>());
+        }
+        // Only one component per type is removed on each call, so a second collider or script on
+        // the same object is kept.
+        if (trans.GetComponent<Collider>() != null)
+        {
+            Destroy(trans.GetComponent<Collider>());
+        }
+
+        if (trans.GetComponent<MonoBehaviour>() != null)
+        {
+            Destroy(trans.GetComponent<MonoBehaviour>());
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Replay
+{
+    /// <summary>
+    /// Holds no state and declares no members.
+    /// </summary>
+    public class ReplayFilesManager
+    {
+
+    }
+}
