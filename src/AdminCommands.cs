@@ -1,5 +1,4 @@
 using UnityEngine;
-using Elvizo.Common;
 using System;
 
 public class AdminCommands : MonoBehaviour, ICommandListener

@@ -9,6 +9,7 @@ public delegate void OnEndCallback();
 public enum HammerMode
 {
 	NORMAL = 0,
+	STANDARD = NORMAL,
 	BOTH_SIDES = 1,
 	ROTATING = 2,
 }
@@ -147,27 +148,8 @@ public enum QuickEditMode
 	MOVE_Y = 2,
 }
 
-public enum CatButtonSelMode
-{
-	CATEGORIES = 0,
-	OBSTACLES = 1,
-	BUILD = 2,
-}
-
-public enum CameraMode
-{
-	PLAYER_FOLLOW = 0,
-	SPLINE_FOLLOW = 1,
-	WATCH_DEAD_PLAYER = 2,
-	SPECTATE = 3,
-	PODEST = 4,
-	HIGHLIGHTS = 5,
-	SELF_GOAL_CAM = 6,
-	FREE_SPECTATE = 7,
-}
-
 /// <summary>
-/// Values 0 to 8 line up with the server GameState. NONE and HIGHTLIGHTS exist only here.
+/// Values 0 to 8 line up with the server GameState. NONE, HIGHTLIGHTS and the values from 10 on exist only here.
 /// </summary>
 public enum GameState
 {
@@ -182,6 +164,19 @@ public enum GameState
 	PODEST = 7,
 	MAP_VOTE = 8,
 	HIGHTLIGHTS = 9,
+	AUTHORING = 10,
+	BEFORE_GAME = 11,
+	DRIVING = 12,
+	LEVEL_EDITOR_TEST = 13,
+	LOADING = 14,
+	LOBBY = 15,
+	READY = 16,
+	ROUNDTIME = 17,
+	SERVER_LINKING = 18,
+	SERVER_MAIN_MENU = 19,
+	STARTING = 20,
+	TRANSITION_TO_PODEST = 21,
+	WAITING = 22,
 }
 
 /// <summary>
@@ -222,6 +217,7 @@ public enum SeasonPassElementType
 	PLAYER_EXP = 3,
 	LOOTBOX = 4,
 	EMOTE = 5,
+	COSMETIC = SKIN,
 }
 
 public enum SpecialEventType
@@ -286,6 +282,7 @@ public enum KeyHintSprite
 public enum TeamVoteState
 {
 	NO_VOTE = 0,
+	NONE = NO_VOTE,
 	VOTING_TEAM_MODE = 1,
 	VOTING_TEAM_DISTR = 2,
 }

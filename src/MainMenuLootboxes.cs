@@ -181,7 +181,7 @@ public class MainMenuLootboxes : MonoBehaviour, ICommandListener
 				dropObjectSkin.SetActive(value: false);
 				dropObjectHorn.SetActive(value: true);
 				// Horn sounds are addressed as 10000 plus the horn index.
-				AudioManager.Play(10000 + droppedItem.hornID, loop: false, 1f, 2.8f, reduceable: false, Vector3.zero, "HORN_SOUND");
+				AudioManager.Play(10000 + droppedItem.hornID, looping: false, 1f, 2.8f, is3D: false, Vector3.zero, "HORN_SOUND");
 				hornList.RefreshPanel(droppedItem.hornID);
 			}
 			flyUpS = 0f;
@@ -254,7 +254,7 @@ public class MainMenuLootboxes : MonoBehaviour, ICommandListener
 	private void playEffectsDelayed()
 	{
 		openParticles.Play();
-		AudioManager.Play("LootBoxPlop", loop: false, 1f, 0.2f);
+		AudioManager.Play("LootBoxPlop", looping: false, 1f, 0.2f);
 	}
 
 	/// <summary>

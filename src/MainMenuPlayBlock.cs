@@ -36,7 +36,7 @@ public class MainMenuPlayBlock : MonoBehaviour
 
 	public void ButtonPlayClick()
 	{
-		AudioManager.Play("PlayButton", loop: false, -1f, 0.05f);
+		AudioManager.Play("PlayButton", looping: false, -1f, 0.05f);
 		// The play sound starts immediately; the block opens only after openDelay.
 		Invoke("initOpenAnim", openDelay);
 	}

@@ -145,7 +145,7 @@ public class MatchmakingLobby : MonoBehaviour
 
         topBarWeeklyChallenge.SetActive(false);
 
-        if (SpecialEvent.CurrentEvent.eventType == SpecialEvent.EventType.None)
+        if (SpecialEvent.CurrentEvent.eventType == SpecialEventType.NONE)
         {
             topBar.SetActive(false);
             if (WeeklyChallengesData.Inst.GetCurrentChallenge() != null) topBarWeeklyChallenge.SetActive(true);
@@ -158,7 +158,7 @@ public class MatchmakingLobby : MonoBehaviour
             topBarTitleText.Text = SpecialEvent.CurrentEvent.eventTitle;
         }
 
-        if (SpecialEvent.CurrentEvent.eventType != SpecialEvent.EventType.None)
+        if (SpecialEvent.CurrentEvent.eventType != SpecialEventType.NONE)
         {
             eventFinishTime = new DateTime(SpecialEvent.CurrentEvent.endYear, SpecialEvent.CurrentEvent.endMonth, SpecialEvent.CurrentEvent.endDay, SpecialEvent.CurrentEvent.endHour, 0, 0);
         }
@@ -332,7 +332,7 @@ public class MatchmakingLobby : MonoBehaviour
         checkQueueButtonState += Time.deltaTime;
         if (checkQueueButtonState >= 1f)
         {
-            if (SpecialEvent.CurrentEvent.eventType != SpecialEvent.EventType.None)
+            if (SpecialEvent.CurrentEvent.eventType != SpecialEventType.NONE)
             {
                 DateTime currentTime = TimeZoneInfo.ConvertTimeToUtc(DateTime.Now);
                 TimeSpan timeRemaining = eventFinishTime - currentTime;

@@ -157,7 +157,7 @@ public class Obstacle : MonoBehaviour, IObstacleArrowManager
 
         // Snap points and the forbidden zone exist only while waiting. Outside that state the
         // scale arrows start disabled.
-        if (network != null && network.State == NetworkState.WAITING)
+        if (network != null && network.State == GameState.WAITING)
         {
             enableDisableSnapColliders(true);
             enableDisableForbiddenZoneColliders(true);

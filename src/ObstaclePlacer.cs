@@ -58,7 +58,7 @@ public class ObstaclePlacer : MonoBehaviour
     }
     private int splitscreenPlayerIndex = 0;
 
-    protected void Start()
+    protected virtual void Start()
     {
         // Ping caster stays off until a mode enables it.
         pingCasting.SetActive(false);

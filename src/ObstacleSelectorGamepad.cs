@@ -241,7 +241,7 @@ public class ObstacleSelectorGamepad : ObstacleSelectorPC
         }
     }
 
-    public Transform ExitButtonTransform
+    public override Transform ExitButtonTransform
     {
         get
         {

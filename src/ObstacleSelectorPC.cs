@@ -22,8 +22,17 @@ public class ObstacleSelectorPC : ObstacleSelector
     [SerializeField] GameObject textNoObstacleInCategory;
     [SerializeField] ObstacleSelector3DPreview obstacles3DPreview;
     [SerializeField] GameObject categoryNameHintPanel;
+    [SerializeField] Transform exitButtonTransform;
 
     protected List<Transform> instObstacleElements = new List<Transform>();
+
+    public virtual Transform ExitButtonTransform
+    {
+        get
+        {
+            return exitButtonTransform;
+        }
+    }
     bool isVisible = false;
 
     protected new void Start()

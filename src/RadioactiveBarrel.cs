@@ -1,5 +1,3 @@
-using Riptide;
-using Riptide.Utils;
 using UnityEngine;
 
 public class RadioactiveBarrel : MonoBehaviour

@@ -145,7 +145,7 @@ public class SeasonPassSteamInv : MonoBehaviour
                 SeasonPassPanel sep = FindObjectOfType<SeasonPassPanel>();
                 if (sep != null)
                 {
-                    sep.RefreshAnimations();
+                    sep.RefreshAnimations(0.1f);
                 }
             }
 
@@ -195,7 +195,7 @@ public class SeasonPassSteamInv : MonoBehaviour
         SeasonPassPanel sep = FindObjectOfType<SeasonPassPanel>();
         if (sep != null)
         {
-            sep.RefreshAnimations();
+            sep.RefreshAnimations(0.1f);
         }
 
         loadingAnimation.IsLoading = false;

@@ -172,7 +172,7 @@ public class SeasonPassUnlockAnim : MonoBehaviour
             {
                 if (objectSkinDrop.GetComponentInChildren<SeasonPassPrevElSkin>() != null)
                 {
-                    objectSkinDrop.GetComponentInChildren<SeasonPassPrevElSkin>().ApplyElement(SeasonPassDropElement[0]);
+                    objectSkinDrop.GetComponentInChildren<SeasonPassPrevElSkin>().ApplyElement(SeasonPassDropElement[0], 0);
                 } else
                 {
                     objectSkinDrop.GetComponentInChildren<MeshRenderer>().sharedMaterial = Skins.Inst.skins[SeasonPassDropElement[0].id].skinMaterial;

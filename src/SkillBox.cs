@@ -37,7 +37,7 @@ public class SkillBox : MonoBehaviour
             if (c.tag == "Player")
             {
                 PlayerMovement pm = c.GetComponent<PlayerMovement>();
-                if (pm && pm.AllowExternalInfluence() && pm.SkillBoxCooldown <= 0.0f)
+                if (pm && pm.AllowExternalInfluence(null) && pm.SkillBoxCooldown <= 0.0f)
                 {
                     pickedUp = true;
                     pm.SkillBoxCooldown = pickupCooldown;

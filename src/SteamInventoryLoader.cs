@@ -166,7 +166,7 @@ public class SteamInventoryLoader : MonoBehaviour
                 {
                     // ConsumeItem writes a new result handle into m_SteamInventoryResult, which
                     // destroyInvResult then releases.
-                    SteamInventory.ConsumeItem(ref m_SteamInventoryResult, m_SteamItemDetails[i].m_itemId, 1);
+                    SteamInventory.ConsumeItem(out m_SteamInventoryResult, m_SteamItemDetails[i].m_itemId, 1);
                 }
             }
         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.EventSystems;
-using Elvizo.Common;
 using UnityEngine.UI;
 using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;

@@ -1,5 +1,3 @@
-using Riptide;
-using Riptide.Utils;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
