@@ -1336,8 +1336,8 @@ public class MatchmakingLobby : MonoBehaviour
     float refreshLobbyPanelCounter;
     float pingLobbyCounter;
 
-    public const string matchmakingServerIP = "203.0.113.10";
-    public const int matchmakingServerPort = 35001;
+    public static string matchmakingServerIP => (string)FileManager.GetValue("matchmaking-server-ip", "203.0.113.10");
+    public static int matchmakingServerPort => (int)FileManager.GetValue("matchmaking-server-port", 35001);
 
     int lobbyIDToJoin;
     string lobbyInputfieldText = "";

@@ -5,7 +5,7 @@ using System.Net.NetworkInformation;
 using CubeRacer2Server.Games;
 
 using UnityEngine;
-using UDPServer.UDPClient;
+using CubeRacer2Server;
 
 public class ServerProgram : MonoBehaviour
 {

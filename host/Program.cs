@@ -1,0 +1,285 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using TMPro;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Does what the engine does for the built game and no more: loads the first scene, builds each
+    /// scene the scripts load from the list below, runs the frames at a fixed step and turns the
+    /// user's input lines, one a frame, into clicks, keys and typing.
+    /// </summary>
+    public static class Program
+    {
+        public const float FrameStep = 1f / 30f;
+
+        /// <summary>
+        /// The scripts each scene holds: the entry points of its jobs and the managers they look up.
+        /// Each goes on a GameObject named after it.
+        /// </summary>
+        public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
+        {
+            { "Loading", new[] { "SteamManager", "LoadingScene" } },
+            { "MainMenuArrangement", new[] {
+                "ElvizoConsole", "ElvizoInputManager", "AudioManager", "MusicManager", "WritebackScheduler", "LanguageSelector",
+                "ReportedBlacklist", "LeaderboardsManager", "PlayerStatsCollector", "SteamAchievementHandler",
+                "MainMenuProfilesSelector", "MainMenuNewProfilePanel", "SplitscreenProfilesManager", "ElvizoInputSettings",
+                "MainMenuOptions", "MainMenuOptionsDisplay", "MainMenuOptionsSound", "MainMenuOptionsGameplay",
+                "MatchmakingLobby", "MatchmakingGamemodeSettings", "MenuServerBrowser", "MatchmakingInvitePanel", "HopInTutorial",
+                "WeeklyChallengeMenuPanel", "ObstacleShopUI", "MainMenuSkinList", "MainMenuHornList", "PaintShop",
+                "MainMenuLootboxes", "MainMenuLootapparat", "SteamInventoryLoader", "SeasonPassSteamInv", "SeasonPassPanel",
+                "MainMenuWorkshop", "MainMenuStatsPanel", "MainMenuExpDisplay", "MainmenuConnecting" } },
+            { "Menu", new[] { "ElvizoConsole", "MainmenuConnecting" } },
+            { "Game", new[] {
+                "ElvizoConsole", "ElvizoInputManager", "AudioManager", "ServerProgram", "Network", "SplitscreenManager",
+                "PlayersManager", "MapsManager", "ChatManager", "ChatCommands", "AdminCommands", "LeaderboardsManager",
+                "BuildingManager", "BuildingManagerRemote", "CreditsManager", "BuildTimeLeft", "ObstaclesNetworkSender",
+                "ObstaclesNetworkReceiver", "ObstacleSelectorPC", "ObstaclePlacerPC", "ObstacleEditUI", "GUIPlayerlist",
+                "GUIIngame", "GUIReadyStateSender", "GUIAllPlayersReadyCountdown", "HostSettings", "GUISkillSelection",
+                "SkillBoxManager", "SkillsInstanceManager", "AmpelManager", "KillEventsManager", "RaceInfo", "RaceLeaderboard",
+                "RaceResult", "CameraMovement", "PointsScreenManager", "AwardsManager", "PodestManager", "GameEndRewards",
+                "ExperiencePointsSettings", "PlayerStatsCollector", "MapVoteManager", "TeamsVote", "GUIIngameVotingMenu",
+                "GUITopleftVoting", "GUIEscapeMenu", "GUIEscapeMenuDullyCheck", "TutorialManager", "WeeklyChallengeManager",
+                "HighlightsReplayRecorder", "HighlightsDecider", "HighlightsManager", "HighlightsReplayShower",
+                "WeatherManager", "CubeGallBomber", "CustomSkinSender" } },
+        };
+
+        static readonly Assembly[] scriptAssemblies = { typeof(LoadingScene).Assembly, typeof(StandInHost).Assembly };
+
+        public static int Main(string[] args)
+        {
+            return Run(Console.In);
+        }
+
+        /// <summary>
+        /// Starts with the "Loading" scene and runs frames until quit, the game's own Quit or the end of
+        /// the input.
+        /// </summary>
+        public static int Run(TextReader input)
+        {
+            StandInHost.BuildScene = BuildScene;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
+            float waitLeft = 0f;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            double due = 0;
+            while (!StandInHost.QuitRequested)
+            {
+                if (waitLeft <= 0f)
+                {
+                    string line = input.ReadLine();
+                    if (line == null)
+                    {
+                        break;
+                    }
+                    waitLeft = Execute(line);
+                }
+                StandInHost.RunFrame(FrameStep);
+                waitLeft -= FrameStep;
+                due += FrameStep;
+                int ahead = (int)((due - clock.Elapsed.TotalSeconds) * 1000);
+                if (ahead > 0)
+                {
+                    Thread.Sleep(ahead);
+                }
+            }
+            StandInHost.Quit();
+            return 0;
+        }
+
+        /// <summary>
+        /// Carries out one input line; returns the seconds to wait before the next.
+        /// </summary>
+        static float Execute(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+            string rest = parts.Length > 1 ? parts[1] : "";
+            try
+            {
+                switch (parts[0])
+                {
+                    case "click":
+                        Click(rest.Split(' '));
+                        break;
+                    case "key":
+                        StandInHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                        break;
+                    case "type":
+                        TMP_InputField field = SelectedInputField();
+                        if (field != null)
+                        {
+                            field.text += rest;
+                        }
+                        break;
+                    case "wait":
+                        return float.Parse(rest, CultureInfo.InvariantCulture);
+                    case "quit":
+                        StandInHost.QuitRequested = true;
+                        break;
+                    case "":
+                        break;
+                    default:
+                        Console.WriteLine("Unknown input: " + line);
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("Input '" + line + "' failed: " + (e.InnerException ?? e).Message);
+            }
+            return 0f;
+        }
+
+        /// <summary>
+        /// What a UI button bound to Class.Method does: calls it on the scene's object of that class.
+        /// </summary>
+        static void Click(string[] words)
+        {
+            int dot = words[0].LastIndexOf('.');
+            Type type = FindType(words[0].Substring(0, dot));
+            string methodName = words[0].Substring(dot + 1);
+            string[] args = words.Skip(1).ToArray();
+            UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(type);
+            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+            object[] values = method.GetParameters()
+                .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
+                .ToArray();
+            method.Invoke(method.IsStatic ? null : target, values);
+        }
+
+        static TMP_InputField SelectedInputField()
+        {
+            GameObject selected = UnityEngine.EventSystems.EventSystem.current != null ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
+            if (selected != null && selected.GetComponent<TMP_InputField>() != null)
+            {
+                return selected.GetComponent<TMP_InputField>();
+            }
+            return UnityEngine.Object.FindObjectsOfType<TMP_InputField>().FirstOrDefault(f => f.isFocused);
+        }
+
+        static Type FindType(string name)
+        {
+            return scriptAssemblies.Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
+        }
+
+        /// <summary>
+        /// Builds a scene as its scene file would: the objects inactive first, their serialized fields
+        /// filled, then all activated, so every Awake sees its references.
+        /// </summary>
+        public static void BuildScene(string sceneName)
+        {
+            string[] scripts;
+            if (!Scenes.TryGetValue(sceneName, out scripts))
+            {
+                Debug.LogError("No scene named " + sceneName);
+                return;
+            }
+            var objects = new List<GameObject>();
+            foreach (string script in scripts)
+            {
+                Type type = FindType(script);
+                if (type == null || UnityEngine.Object.FindObjectOfType(type) != null)
+                {
+                    continue;
+                }
+                var go = new GameObject(script);
+                go.SetActive(false);
+                go.AddComponent(type);
+                objects.Add(go);
+            }
+            if (sceneName == "Game")
+            {
+                var camera = new GameObject("Main Camera");
+                camera.tag = "MainCamera";
+                camera.AddComponent<Camera>();
+            }
+            foreach (GameObject go in objects)
+            {
+                foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
+                {
+                    FillFields(script, go);
+                }
+            }
+            Wire();
+            foreach (GameObject go in objects)
+            {
+                go.SetActive(true);
+            }
+        }
+
+        /// <summary>
+        /// The event bindings the scenes make in their files.
+        /// </summary>
+        static void Wire()
+        {
+            foreach (ElvizoConsole console in UnityEngine.Object.FindObjectsOfType<ElvizoConsole>())
+            {
+                var field = (TMP_InputField)typeof(ElvizoConsole).GetField("inputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(console);
+                field.onValueChanged.AddListener(text => console.TextChanged());
+            }
+        }
+
+        /// <summary>
+        /// Serialized fields left empty: project types get the scene's object of that type, engine
+        /// objects a blank placeholder, strings, lists and serializable classes an empty value.
+        /// </summary>
+        static void FillFields(object script, GameObject owner)
+        {
+            for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    bool serialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), true);
+                    if (serialized && !field.IsInitOnly && field.GetValue(script) == null)
+                    {
+                        field.SetValue(script, Placeholder(field.FieldType, field.Name, owner));
+                    }
+                }
+            }
+        }
+
+        static object Placeholder(Type type, string name, GameObject owner)
+        {
+            if (type == typeof(string))
+            {
+                return "";
+            }
+            if (type.IsArray)
+            {
+                return Array.CreateInstance(type.GetElementType(), 0);
+            }
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                if (type.Assembly == typeof(LoadingScene).Assembly)
+                {
+                    return typeof(ScriptableObject).IsAssignableFrom(type) ? null : UnityEngine.Object.FindObjectOfType(type);
+                }
+                if (type == typeof(GameObject))
+                {
+                    var go = new GameObject(name);
+                    go.transform.SetParent(owner.transform, false);
+                    return go;
+                }
+                if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+                {
+                    var go = new GameObject(name);
+                    go.transform.SetParent(owner.transform, false);
+                    return type == typeof(Transform) ? go.transform : (object)go.AddComponent(type);
+                }
+                return Resources.Load(name, type);
+            }
+            if (type.IsClass && !type.IsAbstract && (type.IsSerializable || typeof(IList).IsAssignableFrom(type)) && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                return Activator.CreateInstance(type);
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,245 @@
+// Plain stand-in for the engine's base object (UnityEngine.Object), written from the scripts' calls:
+// names, instance ids, Instantiate, Destroy, DontDestroyOnLoad, FindObjectOfType and the engine's
+// "destroyed objects compare equal to null" rule.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        private static int lastInstanceID;
+
+        private int instanceID;
+        private string objectName = "";
+        internal bool destroyed;
+
+        public Object()
+        {
+            instanceID = Interlocked.Increment(ref lastInstanceID);
+        }
+
+        /// <summary>The object's name; a component shares the name of its GameObject.</summary>
+        public string name
+        {
+            get
+            {
+                if (this is Component component && !(component.gameObjectField is null))
+                {
+                    return component.gameObjectField.name;
+                }
+                return objectName;
+            }
+            set
+            {
+                if (this is Component component && !(component.gameObjectField is null))
+                {
+                    component.gameObjectField.name = value;
+                    return;
+                }
+                objectName = value;
+            }
+        }
+
+        public int GetInstanceID()
+        {
+            return instanceID;
+        }
+
+        /// <summary>Gives an object made without its constructor an instance id.</summary>
+        internal void InitializeID()
+        {
+            instanceID = Interlocked.Increment(ref lastInstanceID);
+        }
+
+        /// <summary>A member-wise copy with a fresh instance id (used when cloning).</summary>
+        internal Object CopyWithNewID()
+        {
+            Object copy = (Object)MemberwiseClone();
+            copy.instanceID = Interlocked.Increment(ref lastInstanceID);
+            copy.destroyed = false;
+            return copy;
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+
+        public override int GetHashCode()
+        {
+            return instanceID;
+        }
+
+        public override bool Equals(object other)
+        {
+            Object otherObject = other as Object;
+            if (otherObject is null && !(other is null))
+            {
+                return false;
+            }
+            return CompareBaseObjects(this, otherObject);
+        }
+
+        private static bool CompareBaseObjects(Object lhs, Object rhs)
+        {
+            bool lhsNull = lhs is null;
+            bool rhsNull = rhs is null;
+            if (lhsNull && rhsNull)
+            {
+                return true;
+            }
+            if (rhsNull)
+            {
+                return lhs.destroyed;
+            }
+            if (lhsNull)
+            {
+                return rhs.destroyed;
+            }
+            return ReferenceEquals(lhs, rhs);
+        }
+
+        public static bool operator ==(Object x, Object y)
+        {
+            return CompareBaseObjects(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y)
+        {
+            return !CompareBaseObjects(x, y);
+        }
+
+        public static implicit operator bool(Object exists)
+        {
+            return !CompareBaseObjects(exists, null);
+        }
+
+        public static Object Instantiate(Object original)
+        {
+            return Cloner.Instantiate(original, null, false, false, Vector3.zero, Quaternion.identity);
+        }
+
+        public static Object Instantiate(Object original, Transform parent)
+        {
+            return Cloner.Instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity);
+        }
+
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        {
+            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Cloner.Instantiate(original, null, true, true, position, rotation);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        {
+            return Cloner.Instantiate(original, parent, true, true, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Instantiate((Object)original);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Instantiate((Object)original, parent);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            return (T)Instantiate((Object)original, parent, worldPositionStays);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)Instantiate((Object)original, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Instantiate((Object)original, position, rotation, parent);
+        }
+
+        /// <summary>Destroys the object at the end of the current frame.</summary>
+        public static void Destroy(Object obj)
+        {
+            Destroy(obj, 0f);
+        }
+
+        /// <summary>Destroys the object at the end of the frame in which <paramref name="t"/> seconds have passed.</summary>
+        public static void Destroy(Object obj, float t)
+        {
+            EngineLoop.QueueDestroy(obj, t);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            EngineLoop.DestroyNow(obj);
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObjectField;
+            if (go is null)
+            {
+                return;
+            }
+            if (!(go.transform.parentField is null))
+            {
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                return;
+            }
+            go.dontDestroyOnLoad = true;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T), false);
+        }
+
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T), includeInactive);
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            return FindObjectOfType(type, false);
+        }
+
+        public static Object FindObjectOfType(Type type, bool includeInactive)
+        {
+            foreach (Object found in EngineLoop.FindObjects(type, includeInactive))
+            {
+                return found;
+            }
+            return null;
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return FindObjectsOfType<T>(false);
+        }
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            List<T> result = new List<T>();
+            foreach (Object found in EngineLoop.FindObjects(typeof(T), includeInactive))
+            {
+                result.Add((T)found);
+            }
+            return result.ToArray();
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            return new List<Object>(EngineLoop.FindObjects(type, false)).ToArray();
+        }
+    }
+}
