@@ -29,7 +29,7 @@ namespace Host
             { "Loading", new[] { "SteamManager", "LoadingScene" } },
             { "MainMenuArrangement", new[] {
                 "ElvizoConsole", "ElvizoInputManager", "AudioManager", "MusicManager", "WritebackScheduler", "LanguageSelector",
-                "ReportedBlacklist", "LeaderboardsManager", "PlayerStatsCollector", "SteamAchievementHandler",
+                "ReportedBlacklist", "LeaderboardsManager",
                 "MainMenuProfilesSelector", "MainMenuNewProfilePanel", "SplitscreenProfilesManager", "ElvizoInputSettings",
                 "MainMenuOptions", "MainMenuOptionsDisplay", "MainMenuOptionsSound", "MainMenuOptionsGameplay",
                 "MatchmakingLobby", "MatchmakingGamemodeSettings", "MenuServerBrowser", "MatchmakingInvitePanel", "HopInTutorial",
@@ -48,7 +48,7 @@ namespace Host
                 "ExperiencePointsSettings", "PlayerStatsCollector", "MapVoteManager", "TeamsVote", "GUIIngameVotingMenu",
                 "GUITopleftVoting", "GUIEscapeMenu", "GUIEscapeMenuDullyCheck", "TutorialManager", "WeeklyChallengeManager",
                 "HighlightsReplayRecorder", "HighlightsDecider", "HighlightsManager", "HighlightsReplayShower",
-                "WeatherManager", "CubeGallBomber", "CustomSkinSender" } },
+                "WeatherManager", "CubeGallBomber" } },
         };
 
         static readonly Assembly[] scriptAssemblies = { typeof(LoadingScene).Assembly, typeof(StandInHost).Assembly };
@@ -154,6 +154,14 @@ namespace Host
             method.Invoke(method.IsStatic ? null : target, values);
         }
 
+        static readonly Dictionary<Type, Component> sceneScripts = new Dictionary<Type, Component>();
+
+        static UnityEngine.Object SceneObject(Type type)
+        {
+            Component script = sceneScripts.Values.FirstOrDefault(type.IsInstanceOfType);
+            return script != null ? script : UnityEngine.Object.FindObjectOfType(type);
+        }
+
         static TMP_InputField SelectedInputField()
         {
             GameObject selected = UnityEngine.EventSystems.EventSystem.current != null ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
@@ -182,6 +190,7 @@ namespace Host
                 return;
             }
             var objects = new List<GameObject>();
+            sceneScripts.Clear();
             foreach (string script in scripts)
             {
                 Type type = FindType(script);
@@ -191,9 +200,10 @@ namespace Host
                 }
                 var go = new GameObject(script);
                 go.SetActive(false);
-                go.AddComponent(type);
+                sceneScripts[type] = go.AddComponent(type);
                 objects.Add(go);
             }
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             if (sceneName == "Game")
             {
                 var camera = new GameObject("Main Camera");
@@ -227,25 +237,28 @@ namespace Host
         }
 
         /// <summary>
-        /// Serialized fields left empty: project types get the scene's object of that type, engine
-        /// objects a blank placeholder, strings, lists and serializable classes an empty value.
+        /// Serialized fields left empty: the scene's managers are found, other project components and
+        /// engine objects get a blank object of their own, strings, lists and serializable classes an
+        /// empty value, and arrays a few such entries.
         /// </summary>
-        static void FillFields(object script, GameObject owner)
+        static void FillFields(object script, GameObject owner, int depth = 0)
         {
-            for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), true);
                     if (serialized && !field.IsInitOnly && field.GetValue(script) == null)
                     {
-                        field.SetValue(script, Placeholder(field.FieldType, field.Name, owner));
+                        field.SetValue(script, Placeholder(field.FieldType, field.Name, owner, depth));
                     }
                 }
             }
         }
 
-        static object Placeholder(Type type, string name, GameObject owner)
+        const int arrayPlaceholders = 5;
+
+        static object Placeholder(Type type, string name, GameObject owner, int depth)
         {
             if (type == typeof(string))
             {
@@ -253,33 +266,64 @@ namespace Host
             }
             if (type.IsArray)
             {
-                return Array.CreateInstance(type.GetElementType(), 0);
+                Type element = type.GetElementType();
+                Array array = Array.CreateInstance(element, arrayPlaceholders);
+                for (int i = 0; i < arrayPlaceholders && !element.IsValueType; i++)
+                {
+                    array.SetValue(Placeholder(element, name + i, owner, depth), i);
+                }
+                return array;
             }
             if (typeof(UnityEngine.Object).IsAssignableFrom(type))
             {
-                if (type.Assembly == typeof(LoadingScene).Assembly)
+                if (typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(LoadingScene).Assembly)
                 {
-                    return typeof(ScriptableObject).IsAssignableFrom(type) ? null : UnityEngine.Object.FindObjectOfType(type);
+                    UnityEngine.Object manager = Scenes.Values.Any(list => list.Contains(type.Name)) ? SceneObject(type) : null;
+                    return manager != null || type.IsAbstract || depth > 2 ? manager : AddFilled(NewChild(name, owner), type, depth);
                 }
                 if (type == typeof(GameObject))
                 {
-                    var go = new GameObject(name);
-                    go.transform.SetParent(owner.transform, false);
+                    // Objects named as texts carry the text component their scripts look for.
+                    GameObject go = NewChild(name, owner);
+                    if (name.StartsWith("text", StringComparison.OrdinalIgnoreCase))
+                    {
+                        go.AddComponent<TextMeshPro>();
+                    }
                     return go;
                 }
-                if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+                if (type == typeof(Transform))
                 {
-                    var go = new GameObject(name);
-                    go.transform.SetParent(owner.transform, false);
-                    return type == typeof(Transform) ? go.transform : (object)go.AddComponent(type);
+                    return NewChild(name, owner).transform;
                 }
-                return Resources.Load(name, type);
+                if (typeof(Component).IsAssignableFrom(type))
+                {
+                    return type.IsAbstract ? null : AddFilled(NewChild(name, owner), type, depth);
+                }
+                return typeof(ScriptableObject).IsAssignableFrom(type) ? null : Resources.Load(name, type);
             }
-            if (type.IsClass && !type.IsAbstract && (type.IsSerializable || typeof(IList).IsAssignableFrom(type)) && type.GetConstructor(Type.EmptyTypes) != null)
+            bool serializable = type.IsSerializable || typeof(IList).IsAssignableFrom(type) || (type.Namespace ?? "").StartsWith("UnityEngine") || (type.BaseType?.Namespace ?? "") == "UnityEngine.Events";
+            if (type.IsClass && !type.IsAbstract && serializable && type.GetConstructor(Type.EmptyTypes) != null)
             {
                 return Activator.CreateInstance(type);
             }
             return null;
+        }
+
+        /// <summary>
+        /// A blank child object standing for one the scene file holds.
+        /// </summary>
+        static GameObject NewChild(string name, GameObject owner)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(owner.transform, false);
+            return go;
+        }
+
+        static Component AddFilled(GameObject go, Type component, int depth)
+        {
+            Component added = go.AddComponent(component);
+            FillFields(added, go, depth + 1);
+            return added;
         }
     }
 }

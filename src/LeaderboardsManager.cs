@@ -118,11 +118,11 @@ public class LeaderboardsManager : MonoBehaviour
 
     /// <summary>
     /// Sends a weekly challenge time in seconds to the current challenge's board, which keeps the
-    /// player's best. Times below the challenge's timeMinimum are not sent.
+    /// player's best.
     /// </summary>
     public void UploadTime(float seconds)
     {
-        if (currentBoard == null || seconds <= 0f || seconds < currentBoard.challenge.timeMinimum)
+        if (currentBoard == null || seconds <= 0f)
         {
             return;
         }

@@ -938,7 +938,18 @@ public class Network : MonoBehaviour
         }
         if (GameStateChange != null)
         {
-            GameStateChange(newState, oldState);
+            // Every script gets the change, even when another one's handler throws.
+            foreach (GameStateChangeEvent handler in GameStateChange.GetInvocationList())
+            {
+                try
+                {
+                    handler(newState, oldState);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
     }
 

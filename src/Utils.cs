@@ -47,7 +47,8 @@ public static class Utils
     {
         unchecked
         {
-            uint x = (uint)seed;
+            // The offset keeps seed 0 from hashing to 0.
+            uint x = (uint)seed + 0x9e3779b9u;
             x ^= x >> 16;
             x *= 0x7feb352du;
             x ^= x >> 15;

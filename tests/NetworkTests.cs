@@ -30,7 +30,7 @@ namespace Tests
                 Assert.NotEqual(255, Network.OwnID);
                 Assert.True(Network.IsSelfHost);
                 Assert.Equal("Tester", network.GetPlayer(Network.OwnID).playername);
-                Assert.Equal(new[] { GameState.BUILDING }, changes);
+                Assert.Equal(new[] { GameState.BUILDING }, changes.ToArray());
 
                 foreach (PlayerInfo player in network.Players)
                 {
@@ -38,7 +38,7 @@ namespace Tests
                 }
                 runFramesUntil(() => changes.Contains(GameState.ALL_READY));
 
-                Assert.Equal(new[] { GameState.BUILDING, GameState.ALL_READY }, changes);
+                Assert.Equal(new[] { GameState.BUILDING, GameState.ALL_READY }, changes.ToArray());
                 Assert.Equal(GameState.ALL_READY, network.State);
             }
             finally

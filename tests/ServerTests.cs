@@ -15,7 +15,10 @@ namespace Tests
 {
     /// <summary>
     /// The in-process server loop, Rel delivery over loopback, and the matchmaking stand-in.
+    /// ServerProgram keeps its server in static fields, so tests that start one share a collection
+    /// and do not run at the same time.
     /// </summary>
+    [Collection("ServerProgram")]
     public class ServerTests
     {
         /// <summary>
@@ -71,9 +74,10 @@ namespace Tests
             TextWriter console = Console.Out;
             TeeWriter log = new TeeWriter(console);
             Console.SetOut(log);
+            GameObject serverObject = new GameObject("ServerProgram");
             try
             {
-                ServerProgram program = new GameObject("ServerProgram").AddComponent<ServerProgram>();
+                ServerProgram program = serverObject.AddComponent<ServerProgram>();
                 ServerOutImit imit = new ServerOutImit();
                 List<byte[]> received = new List<byte[]>();
                 imit.ReceiveUdpData += data => { lock (received) received.Add(data); };
@@ -97,6 +101,8 @@ namespace Tests
             finally
             {
                 Console.SetOut(console);
+                UnityEngine.Object.Destroy(serverObject);
+                StandInHost.RunFrame(0.02f);
             }
         }
 

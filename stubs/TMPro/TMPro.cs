@@ -56,7 +56,7 @@ namespace TMPro
     {
     }
 
-    public class TMP_InputField : Selectable, IPointerClickHandler
+    public class TMP_InputField : Selectable
     {
         private string textValue = "";
         private int caret;

@@ -21,11 +21,7 @@ namespace UnityEngine
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 
-        public static bool isEditor => false;
-
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         /// <summary>Asks the host to end the run (StandInHost.QuitRequested).</summary>
         public static void Quit()
@@ -150,10 +146,6 @@ namespace UnityEngine
             level = index;
         }
 
-        public static int GetQualityLevel()
-        {
-            return level;
-        }
     }
 
     public enum CursorLockMode

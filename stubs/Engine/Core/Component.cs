@@ -40,11 +40,6 @@ namespace UnityEngine
             return gameObjectField.GetComponent(type);
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            return gameObjectField.TryGetComponent(out component);
-        }
-
         public T[] GetComponents<T>()
         {
             return gameObjectField.GetComponents<T>();
@@ -55,19 +50,9 @@ namespace UnityEngine
             return gameObjectField.GetComponentInChildren<T>(false);
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return gameObjectField.GetComponentInChildren<T>(includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return gameObjectField.GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return gameObjectField.GetComponentsInChildren<T>(includeInactive);
         }
 
         public T GetComponentInParent<T>()
@@ -75,40 +60,6 @@ namespace UnityEngine
             return gameObjectField.GetComponentInParent<T>(false);
         }
 
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            return gameObjectField.GetComponentInParent<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return gameObjectField.GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            return gameObjectField.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            gameObjectField.SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            gameObjectField.SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            gameObjectField.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            gameObjectField.SendMessage(methodName, null, options);
-        }
     }
 
     public class Behaviour : Component

@@ -22,22 +22,7 @@ namespace UnityEngine
             Write("", message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write("", message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write("", string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
-        {
-            Write("Warning: ", message);
-        }
-
-        public static void LogWarning(object message, Object context)
         {
             Write("Warning: ", message);
         }
@@ -47,46 +32,12 @@ namespace UnityEngine
             Write("Error: ", message);
         }
 
-        public static void LogError(object message, Object context)
-        {
-            Write("Error: ", message);
-        }
-
         public static void LogException(Exception exception)
         {
             Write("Exception: ", exception);
         }
 
-        public static void LogException(Exception exception, Object context)
-        {
-            Write("Exception: ", exception);
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                Write("Error: ", "Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                Write("Error: ", "Assertion failed: " + message);
-            }
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
         {
         }
 
@@ -94,12 +45,5 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-        {
-        }
     }
 }

@@ -152,12 +152,6 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return !(component is null);
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> result = new List<T>();
@@ -227,11 +221,6 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return GetComponentInParent<T>(false);
-        }
-
         public T GetComponentInParent<T>(bool includeInactive)
         {
             for (Transform t = transformField; !(t is null); t = t.parentField)
@@ -248,11 +237,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             List<T> result = new List<T>();
@@ -264,23 +248,6 @@ namespace UnityEngine
                 }
             }
             return result.ToArray();
-        }
-
-        /// <summary>Calls the named method (private too) on every script of this object.</summary>
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (Component component in components.ToArray())
-            {
-                if (component is MonoBehaviour script && !script.destroyed)
-                {
-                    received |= EngineLoop.CallMethod(script, methodName, value, true);
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
         }
 
         /// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>
@@ -311,11 +278,6 @@ namespace UnityEngine
             return !fromRoot || t is null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in EngineLoop.LiveObjects())
@@ -328,17 +290,5 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> result = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.LiveObjects())
-            {
-                if (go.activeInHierarchy && go.tagField == tag)
-                {
-                    result.Add(go);
-                }
-            }
-            return result.ToArray();
-        }
     }
 }

@@ -26,10 +26,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
 
-        public static Vector2 mouseScrollDelta => new Vector2(0f, GetAxis("Mouse ScrollWheel"));
-
-        public static bool anyKey => held.Count > 0;
-
         public static bool anyKeyDown => down.Count > 0 || buttonsDown.Count > 0;
 
         /// <summary>The characters of the keys that went down this frame.</summary>
@@ -50,11 +46,6 @@ namespace UnityEngine
         public static float GetAxis(string axisName)
         {
             return axes.TryGetValue(axisName, out float value) ? value : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
         }
 
         public static bool GetButton(string buttonName) => GetAxis(buttonName) != 0f;

@@ -22,12 +22,6 @@ namespace UnityEngine
 
         private int mask;
 
-        public int value
-        {
-            get { return mask; }
-            set { mask = value; }
-        }
-
         public static implicit operator int(LayerMask mask) => mask.mask;
 
         public static implicit operator LayerMask(int intVal) => new LayerMask { mask = intVal };
@@ -82,59 +76,50 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        public List<Keyframe> keysList = new List<Keyframe>();
+        [SerializeField]
+        private List<Keyframe> keys = new List<Keyframe>();
 
-        public AnimationCurve(params Keyframe[] keys)
+        public AnimationCurve()
         {
-            keysList.AddRange(keys);
-            keysList.Sort((a, b) => a.time.CompareTo(b.time));
         }
 
-        public Keyframe[] keys => keysList.ToArray();
-
-        public int length => keysList.Count;
-
+        /// <summary>Adds a key in time order; -1 when there is already a key at that time.</summary>
         public int AddKey(float time, float value)
         {
-            return AddKey(new Keyframe(time, value));
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            int index = keysList.FindIndex(k => k.time >= key.time);
-            if (index >= 0 && keysList[index].time == key.time)
+            int index = keys.FindIndex(k => k.time >= time);
+            if (index >= 0 && keys[index].time == time)
             {
                 return -1;
             }
             if (index < 0)
             {
-                index = keysList.Count;
+                index = keys.Count;
             }
-            keysList.Insert(index, key);
+            keys.Insert(index, new Keyframe(time, value));
             return index;
         }
 
         public float Evaluate(float time)
         {
-            if (keysList.Count == 0)
+            if (keys.Count == 0)
             {
                 return 0f;
             }
-            if (time <= keysList[0].time)
+            if (time <= keys[0].time)
             {
-                return keysList[0].value;
+                return keys[0].value;
             }
-            for (int i = 1; i < keysList.Count; i++)
+            for (int i = 1; i < keys.Count; i++)
             {
-                Keyframe a = keysList[i - 1];
-                Keyframe b = keysList[i];
+                Keyframe a = keys[i - 1];
+                Keyframe b = keys[i];
                 if (time <= b.time)
                 {
                     float t = b.time == a.time ? 1f : (time - a.time) / (b.time - a.time);
                     return a.value + (b.value - a.value) * t;
                 }
             }
-            return keysList[keysList.Count - 1].value;
+            return keys[keys.Count - 1].value;
         }
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
         internal bool started;
         internal bool enabledCalled;
 
-        public bool useGUILayout { get; set; } = true;
-
         public static void print(object message)
         {
             Debug.Log(message);
@@ -63,11 +61,6 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
         public Coroutine StartCoroutine(string methodName, object value)
         {
             IEnumerator routine = EngineLoop.CallForResult(this, methodName, value) as IEnumerator;
@@ -92,11 +85,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine)
         {
             EngineLoop.StopCoroutines(this, c => ReferenceEquals(c, routine));
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            EngineLoop.StopCoroutines(this, c => c.methodName == methodName);
         }
 
         public void StopAllCoroutines()
@@ -231,8 +219,6 @@ namespace UnityEngine
         public bool isDone => done;
 
         public float progress => done ? 1f : 0.9f;
-
-        public int priority { get; set; }
 
         public bool allowSceneActivation
         {

@@ -28,12 +28,6 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex => index;
 
-        public bool isLoaded => !string.IsNullOrEmpty(sceneName);
-
-        public bool IsValid()
-        {
-            return !string.IsNullOrEmpty(sceneName);
-        }
     }
 
     public static class SceneManager

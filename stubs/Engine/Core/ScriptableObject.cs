@@ -47,8 +47,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes => data;
-
         public override string ToString()
         {
             return text;

@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        public static float fixedTime => fixedTimeValue;
-
         public static float timeScale { get; set; } = 1f;
 
         public static float unscaledTime { get; private set; }
@@ -27,8 +25,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
 
         public static float realtimeSinceStartup => unscaledTime;
-
-        public static float timeSinceLevelLoad => scaledTime - levelLoadTime;
 
         public static int frameCount { get; private set; }
 

@@ -42,28 +42,10 @@ namespace UnityEngine
             set { localScaleField = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationField.eulerAngles; }
-            set { localRotationField = Quaternion.Euler(value); }
-        }
-
-        public Vector3 position
-        {
-            get { return parentField is null ? localPositionField : parentField.TransformPoint(localPositionField); }
-            set { localPositionField = parentField is null ? value : parentField.InverseTransformPoint(value); }
-        }
-
         public Quaternion rotation
         {
             get { return parentField is null ? localRotationField : parentField.rotation * localRotationField; }
             set { localRotation = parentField is null ? value : Quaternion.Inverse(parentField.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         /// <summary>World scale as the product of the scales up the hierarchy (rotations ignored).</summary>
@@ -93,25 +75,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (!(t.parentField is null))
-                {
-                    t = t.parentField;
-                }
-                return t;
-            }
-        }
-
         public int childCount => children.Count;
-
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
-        }
 
         /// <summary>Moves the transform under <paramref name="parent"/>; keeps its world pose when asked.</summary>
         public void SetParent(Transform parent, bool worldPositionStays)
@@ -163,77 +127,10 @@ namespace UnityEngine
             return children[index];
         }
 
-        /// <summary>Finds a child by name, or a descendant by a path of names separated by '/'.</summary>
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform child in current.children)
-                {
-                    if (child.gameObjectField.name == part)
-                    {
-                        next = child;
-                        break;
-                    }
-                }
-                if (next is null)
-                {
-                    return null;
-                }
-                current = next;
-            }
-            return current;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentField is null ? 0 : parentField.children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentField is null)
-            {
-                return;
-            }
-            List<Transform> siblings = parentField.children;
-            siblings.Remove(this);
-            siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; !(t is null); t = t.parentField)
-            {
-                if (ReferenceEquals(t, parent))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public Vector3 TransformPoint(Vector3 position)
         {
             Vector3 p = localPositionField + localRotationField * Vector3.Scale(localScaleField, position);
             return parentField is null ? p : parentField.TransformPoint(p);
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 position)
@@ -253,25 +150,9 @@ namespace UnityEngine
             return Quaternion.Inverse(rotation) * direction;
         }
 
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            Vector3 v = localRotationField * Vector3.Scale(localScaleField, vector);
-            return parentField is null ? v : parentField.TransformVector(v);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
         public void Translate(Vector3 translation, Space relativeTo)
         {
             position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
         }
 
         public void Translate(float x, float y, float z, Space relativeTo)
@@ -307,43 +188,9 @@ namespace UnityEngine
             Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
         }
 
-        public void Rotate(Vector3 axis, float angle)
-        {
-            Rotate(axis, angle, Space.Self);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-            {
-                localRotation = localRotationField * Quaternion.AngleAxis(angle, axis);
-            }
-            else
-            {
-                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-            }
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
         public void LookAt(Transform target)
         {
             LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Transform target, Vector3 worldUp)
-        {
-            LookAt(target.position, worldUp);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
         }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)

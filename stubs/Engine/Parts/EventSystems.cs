@@ -1,5 +1,5 @@
 // Plain stand-in for the engine's UI event system (UnityEngine.EventSystems: EventSystem,
-// UIBehaviour, BaseEventData, PointerEventData), written from the scripts' calls. No pointer or
+// UIBehaviour, PointerEventData), written from the scripts' calls. No pointer or
 // keyboard events are raised; the event system only holds the selected object.
 namespace UnityEngine.EventSystems
 {
@@ -32,22 +32,10 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public abstract class BaseEventData
+    public class PointerEventData
     {
-        protected BaseEventData(EventSystem eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
         }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
-    }
-
-    public interface IPointerClickHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
     }
 }

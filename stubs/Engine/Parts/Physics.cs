@@ -8,8 +8,7 @@ namespace UnityEngine
     {
         Force = 0,
         Acceleration = 5,
-        Impulse = 1,
-        VelocityChange = 2
+        Impulse = 1
     }
 
     [System.Flags]
@@ -22,8 +21,6 @@ namespace UnityEngine
         FreezeRotationX = 16,
         FreezeRotationY = 32,
         FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
         FreezeAll = 126
     }
 
@@ -56,9 +53,6 @@ namespace UnityEngine
                 case ForceMode.Impulse:
                     velocity += force / mass;
                     break;
-                case ForceMode.VelocityChange:
-                    velocity += force;
-                    break;
                 case ForceMode.Acceleration:
                     velocity += force * Time.fixedDeltaTime;
                     break;
@@ -74,9 +68,6 @@ namespace UnityEngine
             {
                 case ForceMode.Impulse:
                     angularVelocity += torque / mass;
-                    break;
-                case ForceMode.VelocityChange:
-                    angularVelocity += torque;
                     break;
                 case ForceMode.Acceleration:
                     angularVelocity += torque * Time.fixedDeltaTime;
@@ -114,11 +105,6 @@ namespace UnityEngine
             set { colliderEnabled = value; }
         }
 
-        public Rigidbody attachedRigidbody
-        {
-            get { return GetComponentInParent<Rigidbody>(); }
-        }
-
         /// <summary>A unit box around the transform's position, as the stand-in has no shapes.</summary>
         public virtual Bounds bounds
         {
@@ -132,7 +118,13 @@ namespace UnityEngine
 
         public Vector3 ClosestPointOnBounds(Vector3 position)
         {
-            return bounds.ClosestPoint(position);
+            Bounds box = bounds;
+            Vector3 half = box.size * 0.5f;
+            Vector3 center = box.center;
+            return new Vector3(
+                Mathf.Clamp(position.x, center.x - half.x, center.x + half.x),
+                Mathf.Clamp(position.y, center.y - half.y, center.y + half.y),
+                Mathf.Clamp(position.z, center.z - half.z, center.z + half.z));
         }
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -168,11 +160,6 @@ namespace UnityEngine
         public float distance;
         public Collider collider;
 
-        public Rigidbody rigidbody
-        {
-            get { return collider != null ? collider.attachedRigidbody : null; }
-        }
-
         public Transform transform
         {
             get { return collider != null ? collider.transform : null; }
@@ -191,19 +178,9 @@ namespace UnityEngine
 
         public Collider collider { get; }
 
-        public Rigidbody rigidbody
-        {
-            get { return collider != null ? collider.attachedRigidbody : null; }
-        }
-
         public Transform transform
         {
             get { return collider != null ? collider.transform : null; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return collider != null ? collider.gameObject : null; }
         }
 
         public ContactPoint GetContact(int index)

@@ -13,7 +13,6 @@ namespace UnityEngine.Rendering
 
     public enum ShadowCastingMode
     {
-        Off = 0,
         On = 1
     }
 

@@ -1,15 +1,11 @@
 // Plain stand-in for the engine's rendering objects (UnityEngine.Renderer and its kinds, Material,
-// MaterialPropertyBlock, Shader, Mesh, MeshFilter, Light, Graphics, ComputeBuffer, RenderSettings),
+// MaterialPropertyBlock, Mesh, MeshFilter, Light, Graphics, ComputeBuffer, RenderSettings),
 // written from the scripts' calls. Nothing is drawn: objects hold what is set on them.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Shader : Object
-    {
-    }
-
     public class Material : Object
     {
         private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
@@ -17,23 +13,16 @@ namespace UnityEngine
         private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         private readonly HashSet<string> keywords = new HashSet<string>();
 
-        public Shader shader;
         public Vector2 mainTextureOffset;
 
         public Material()
         {
         }
 
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-        }
-
         /// <summary>A copy of the source's shader and properties, as the engine makes it.</summary>
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
             mainTextureOffset = source.mainTextureOffset;
             colors = new Dictionary<string, Color>(source.colors);
             floats = new Dictionary<string, float>(source.floats);
@@ -99,7 +88,7 @@ namespace UnityEngine
     {
         private bool rendererEnabled = true;
         private Material[] materials = new Material[] { new Material() };
-        private Renderer materialOwner;
+        private int materialOwnerID;
 
         public bool enabled
         {
@@ -112,17 +101,17 @@ namespace UnityEngine
         {
             get
             {
-                if (materialOwner != this)
+                if (materialOwnerID != GetInstanceID())
                 {
                     sharedMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material();
-                    materialOwner = this;
+                    materialOwnerID = GetInstanceID();
                 }
                 return sharedMaterial;
             }
             set
             {
                 sharedMaterial = value;
-                materialOwner = this;
+                materialOwnerID = GetInstanceID();
             }
         }
 
@@ -140,7 +129,7 @@ namespace UnityEngine
                     materials = (Material[])materials.Clone();
                 }
                 materials[0] = value;
-                materialOwner = null;
+                materialOwnerID = 0;
             }
         }
 
@@ -150,7 +139,7 @@ namespace UnityEngine
             set
             {
                 materials = value != null ? (Material[])value.Clone() : new Material[0];
-                materialOwner = null;
+                materialOwnerID = 0;
             }
         }
     }
@@ -269,7 +258,6 @@ namespace UnityEngine
 
     public enum ComputeBufferType
     {
-        Default = 0,
         IndirectArguments = 256
     }
 

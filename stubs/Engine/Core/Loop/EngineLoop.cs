@@ -32,7 +32,7 @@ namespace UnityEngine
         private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<DelayedDestroy> destroyQueue = new List<DelayedDestroy>();
-        private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
         /// <summary>While above zero, new GameObjects are templates (prefabs) outside the scene.</summary>
         internal static int creatingTemplates;
@@ -239,31 +239,37 @@ namespace UnityEngine
 
         private static MethodInfo FindMethod(Type type, string methodName, int parameterCount)
         {
-            string key = type.AssemblyQualifiedName + ":" + methodName + ":" + parameterCount;
             lock (methodCache)
             {
-                if (methodCache.TryGetValue(key, out MethodInfo cached))
+                if (!methodCache.TryGetValue(type, out Dictionary<string, MethodInfo> methods))
                 {
-                    return cached;
+                    methods = new Dictionary<string, MethodInfo>();
+                    methodCache[type] = methods;
                 }
+                string key = parameterCount == 0 ? methodName : methodName + "/" + parameterCount;
+                if (!methods.TryGetValue(key, out MethodInfo found))
+                {
+                    found = LookUpMethod(type, methodName, parameterCount);
+                    methods[key] = found;
+                }
+                return found;
             }
-            MethodInfo found = null;
-            for (Type t = type; !(t is null) && found is null; t = t.BaseType)
+        }
+
+        /// <summary>The most derived method of that name (private ones too), as the engine finds messages.</summary>
+        private static MethodInfo LookUpMethod(Type type, string methodName, int parameterCount)
+        {
+            for (Type t = type; !(t is null); t = t.BaseType)
             {
                 foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (method.Name == methodName && method.GetParameters().Length == parameterCount && !method.ContainsGenericParameters)
                     {
-                        found = method;
-                        break;
+                        return method;
                     }
                 }
             }
-            lock (methodCache)
-            {
-                methodCache[key] = found;
-            }
-            return found;
+            return null;
         }
 
         /// <summary>Calls a message by name, as the engine does; exceptions are logged and swallowed.</summary>
@@ -674,7 +680,7 @@ namespace UnityEngine
             loadingScene = true;
             try
             {
-                while (!(pendingScene is null))
+                while (!(pendingScene is null) && (pendingOperation is null || pendingOperation.allowSceneActivation))
                 {
                     string sceneName = pendingScene;
                     AsyncOperation operation = pendingOperation;
