@@ -51,6 +51,21 @@ namespace Host
                 "WeatherManager", "CubeGallBomber" } },
         };
 
+        /// <summary>
+        /// Prefab fields whose instances the scripts take a component from, with that component.
+        /// </summary>
+        public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
+        {
+            { "MainMenuSkinList.skinUIElementPrefab", "MainMenuSkinUIElement" },
+            { "MainMenuHornList.prefabHornUIElement", "MainMenuHornUIElement" },
+            { "ObstacleShopUI.prefabCategoryButton", "ObstacleShopCategoryButton" },
+            { "ObstacleShopUI.prefabObstacleButton", "ObstacleShopObstacleButton" },
+            { "ElvizoInputSettings.prefabInputElement", "ElvizoInputSettingsElement" },
+            { "MainMenuProfilesSelector.profileElementPrefab", "MainMenuSelectableProfile" },
+            { "MainMenuProfilesSelector.newProfileElementPrefab", "MainMenuSelectableProfile" },
+            { "MatchmakingGamemodeMap.mapsManagerPrefab", "MapsManager" },
+        };
+
         static readonly Assembly[] scriptAssemblies = { typeof(LoadingScene).Assembly, typeof(StandInHost).Assembly };
 
         public static int Main(string[] args)
@@ -250,7 +265,8 @@ namespace Host
                     bool serialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), true);
                     if (serialized && !field.IsInitOnly && field.GetValue(script) == null)
                     {
-                        field.SetValue(script, Placeholder(field.FieldType, field.Name, owner, depth));
+                        string prefab;
+                        field.SetValue(script, Prefabs.TryGetValue(t.Name + "." + field.Name, out prefab) ? Prefab(t.Name + "." + field.Name, FindType(prefab)) : Placeholder(field.FieldType, field.Name, owner, depth));
                     }
                 }
             }
@@ -307,6 +323,19 @@ namespace Host
                 return Activator.CreateInstance(type);
             }
             return null;
+        }
+
+        /// <summary>
+        /// A blank prefab carrying the component its instances are asked for.
+        /// </summary>
+        static GameObject Prefab(string path, Type component)
+        {
+            GameObject template = Resources.Load<GameObject>("Prefabs/" + path);
+            if (template.GetComponent(component) == null)
+            {
+                AddFilled(template, component, 1);
+            }
+            return template;
         }
 
         /// <summary>

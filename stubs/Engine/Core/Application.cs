@@ -138,14 +138,8 @@ namespace UnityEngine
 
         public static void SetQualityLevel(int index)
         {
-            SetQualityLevel(index, true);
-        }
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-        {
             level = index;
         }
-
     }
 
     public enum CursorLockMode

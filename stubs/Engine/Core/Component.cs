@@ -1,16 +1,10 @@
 // Plain stand-in for the engine's UnityEngine.Component and UnityEngine.Behaviour, written from the
-// scripts' calls: the owning GameObject, lookups forwarded to it, tags, SendMessage and enabled.
+// scripts' calls: the owning GameObject, lookups forwarded to it, tags and enabled.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
-    }
-
     public class Component : Object
     {
         internal GameObject gameObjectField;
@@ -59,7 +53,6 @@ namespace UnityEngine
         {
             return gameObjectField.GetComponentInParent<T>(false);
         }
-
     }
 
     public class Behaviour : Component

@@ -44,6 +44,5 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir)
         {
         }
-
     }
 }

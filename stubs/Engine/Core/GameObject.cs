@@ -15,11 +15,6 @@ namespace UnityEngine
         internal bool dontDestroyOnLoad;
         private string tagField = "Untagged";
 
-        public GameObject()
-            : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -27,15 +22,6 @@ namespace UnityEngine
             transformField.gameObjectField = this;
             components.Add(transformField);
             EngineLoop.Register(this);
-        }
-
-        public GameObject(string name, params Type[] components)
-            : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         public Transform transform => transformField;
@@ -277,18 +263,5 @@ namespace UnityEngine
             }
             return !fromRoot || t is null;
         }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in EngineLoop.LiveObjects())
-            {
-                if (go.activeInHierarchy && go.tagField == tag)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
     }
 }

@@ -88,16 +88,6 @@ namespace UnityEngine
             }
             return output;
         }
-
-        private static float Hash(int x, int y)
-        {
-            unchecked
-            {
-                uint h = (uint)(x * 374761393 + y * 668265263);
-                h = (h ^ (h >> 13)) * 1274126177u;
-                return ((h ^ (h >> 16)) & 0xFFFFFF) / (float)0xFFFFFF;
-            }
-        }
     }
 
     /// <summary>Seedable random numbers with the engine's ranges (int max exclusive, float max inclusive).</summary>
@@ -126,7 +116,7 @@ namespace UnityEngine
             return rng.Next(minInclusive, maxExclusive);
         }
 
-        public static Vector3 onUnitSphere
+        private static Vector3 onUnitSphere
         {
             get
             {

@@ -61,22 +61,6 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = EngineLoop.CallForResult(this, methodName, value) as IEnumerator;
-            if (routine is null)
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            Coroutine coroutine = EngineLoop.StartCoroutine(this, routine);
-            if (!(coroutine is null))
-            {
-                coroutine.methodName = methodName;
-            }
-            return coroutine;
-        }
-
         public void StopCoroutine(IEnumerator routine)
         {
             EngineLoop.StopCoroutines(this, c => ReferenceEquals(c.routine, routine));
@@ -102,7 +86,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal readonly System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
         internal object waitingOn;
         internal int waitFrame;

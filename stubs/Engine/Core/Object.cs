@@ -116,24 +116,26 @@ namespace UnityEngine
             return !CompareBaseObjects(exists, null);
         }
 
+        /// <summary>A copy of the object; for a GameObject or component, of its whole tree, placed where the original is.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Instantiate((Object)original);
+            return (T)Cloner.Instantiate(original, null, false, false, Vector3.zero, Quaternion.identity);
         }
 
+        /// <summary>A copy under <paramref name="parent"/>, keeping the original's local position, rotation and scale.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Instantiate((Object)original, parent);
+            return (T)Cloner.Instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Instantiate((Object)original, position, rotation);
+            return (T)Cloner.Instantiate(original, null, true, true, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return (T)Instantiate((Object)original, position, rotation, parent);
+            return (T)Cloner.Instantiate(original, parent, true, true, position, rotation);
         }
 
         /// <summary>Destroys the object at the end of the current frame.</summary>
@@ -168,19 +170,15 @@ namespace UnityEngine
             go.dontDestroyOnLoad = true;
         }
 
+        /// <summary>The first active object of the type in the loaded scene (DontDestroyOnLoad ones included).</summary>
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T), false);
+            return (T)FindObjectOfType(typeof(T));
         }
 
         public static Object FindObjectOfType(Type type)
         {
-            return FindObjectOfType(type, false);
-        }
-
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            foreach (Object found in EngineLoop.FindObjects(type, includeInactive))
+            foreach (Object found in EngineLoop.FindObjects(type))
             {
                 return found;
             }
@@ -189,18 +187,12 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return FindObjectsOfType<T>(false);
-        }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
             List<T> result = new List<T>();
-            foreach (Object found in EngineLoop.FindObjects(typeof(T), includeInactive))
+            foreach (Object found in EngineLoop.FindObjects(typeof(T)))
             {
                 result.Add((T)found);
             }
             return result.ToArray();
         }
-
     }
 }

@@ -3,7 +3,9 @@
 //  - TextAsset: <path>.txt, .xml, .json or .bytes;
 //  - ScriptableObject: <path>.json, a JSON object of its serialized fields;
 //  - GameObject (prefab): <path>.json = {"components":[{"type":"Name","fields":{...}}],
-//    "children":[{"name":"x","components":[...],"children":[...]}]}, an inactive template outside the scene;
+//    "children":[{"name":"x","components":[...],"children":[...]}]}, an inactive template outside the scene
+//    (an object may also give "active", "tag" and "layer"; a "Transform" entry sets localPosition,
+//    localRotation and localScale);
 //  - anything else (mesh, material, sprite, sound, font, plain prefab): a blank placeholder named after the path.
 // In the JSON, a field of an engine object type holds the Resources path of that asset (null stays null).
 using System;

@@ -27,7 +27,6 @@ namespace UnityEngine.SceneManagement
         public string name => sceneName;
 
         public int buildIndex => index;
-
     }
 
     public static class SceneManager

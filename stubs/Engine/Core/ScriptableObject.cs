@@ -22,16 +22,6 @@ namespace UnityEngine
     {
         private readonly byte[] data;
 
-        public TextAsset()
-            : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text);
-        }
-
         internal TextAsset(byte[] bytes)
         {
             data = bytes;

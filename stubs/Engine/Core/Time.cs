@@ -9,8 +9,6 @@ namespace UnityEngine
         private static float fixedTimeValue;
         private static bool inFixedStep;
 
-        internal static float levelLoadTime;
-
         /// <summary>Game time of this frame (of this fixed step inside FixedUpdate).</summary>
         public static float time => inFixedStep ? fixedTimeValue : scaledTime;
 
@@ -22,8 +20,6 @@ namespace UnityEngine
 
         public static float unscaledTime { get; private set; }
 
-        public static float unscaledDeltaTime { get; private set; }
-
         public static float realtimeSinceStartup => unscaledTime;
 
         public static int frameCount { get; private set; }
@@ -31,7 +27,6 @@ namespace UnityEngine
         internal static void BeginFrame(float delta)
         {
             frameCount++;
-            unscaledDeltaTime = delta;
             unscaledTime += delta;
             scaledDelta = delta * timeScale;
             scaledTime += scaledDelta;
@@ -54,9 +49,7 @@ namespace UnityEngine
             scaledDelta = 0f;
             fixedTimeValue = 0f;
             inFixedStep = false;
-            levelLoadTime = 0f;
             unscaledTime = 0f;
-            unscaledDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;

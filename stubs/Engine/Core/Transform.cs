@@ -42,6 +42,12 @@ namespace UnityEngine
             set { localScaleField = value; }
         }
 
+        public Vector3 position
+        {
+            get { return parentField is null ? localPositionField : parentField.TransformPoint(localPositionField); }
+            set { localPositionField = parentField is null ? value : parentField.InverseTransformPoint(value); }
+        }
+
         public Quaternion rotation
         {
             get { return parentField is null ? localRotationField : parentField.rotation * localRotationField; }

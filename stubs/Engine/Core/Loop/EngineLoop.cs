@@ -68,11 +68,12 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
+        /// <summary>The live, active GameObjects or components of the type, in creation order.</summary>
+        internal static IEnumerable<Object> FindObjects(Type type)
         {
             foreach (GameObject go in LiveObjects())
             {
-                if (!includeInactive && !go.activeInHierarchy)
+                if (!go.activeInHierarchy)
                 {
                     continue;
                 }
@@ -237,7 +238,7 @@ namespace UnityEngine
 
         // ---- messages ----
 
-        private static MethodInfo FindMethod(Type type, string methodName, int parameterCount)
+        private static MethodInfo FindMethod(Type type, string methodName)
         {
             lock (methodCache)
             {
@@ -246,24 +247,23 @@ namespace UnityEngine
                     methods = new Dictionary<string, MethodInfo>();
                     methodCache[type] = methods;
                 }
-                string key = parameterCount == 0 ? methodName : methodName + "/" + parameterCount;
-                if (!methods.TryGetValue(key, out MethodInfo found))
+                if (!methods.TryGetValue(methodName, out MethodInfo found))
                 {
-                    found = LookUpMethod(type, methodName, parameterCount);
-                    methods[key] = found;
+                    found = LookUpMethod(type, methodName);
+                    methods[methodName] = found;
                 }
                 return found;
             }
         }
 
-        /// <summary>The most derived method of that name (private ones too), as the engine finds messages.</summary>
-        private static MethodInfo LookUpMethod(Type type, string methodName, int parameterCount)
+        /// <summary>The most derived method of that name without parameters (private ones too), as the engine finds messages.</summary>
+        private static MethodInfo LookUpMethod(Type type, string methodName)
         {
             for (Type t = type; !(t is null); t = t.BaseType)
             {
                 foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (method.Name == methodName && method.GetParameters().Length == parameterCount && !method.ContainsGenericParameters)
+                    if (method.Name == methodName && method.GetParameters().Length == 0 && !method.ContainsGenericParameters)
                     {
                         return method;
                     }
@@ -272,52 +272,27 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Calls a message by name, as the engine does; exceptions are logged and swallowed.</summary>
+        /// <summary>Calls a message by name, as the engine does; exceptions are logged and swallowed.
+        /// A message written as a coroutine (IEnumerator Start) is started as one.</summary>
         internal static void CallMessage(MonoBehaviour script, string methodName)
         {
-            CallMethod(script, methodName, null, false);
-        }
-
-        /// <summary>Calls the named method (with one argument when the method takes one); false when there is none.</summary>
-        internal static bool CallMethod(MonoBehaviour script, string methodName, object value, bool allowArgument)
-        {
-            MethodInfo method = allowArgument ? FindMethod(script.GetType(), methodName, 1) : null;
-            object[] args = null;
+            MethodInfo method = FindMethod(script.GetType(), methodName);
             if (method is null)
             {
-                method = FindMethod(script.GetType(), methodName, 0);
+                return;
             }
-            else
-            {
-                args = new[] { value };
-            }
-            if (method is null)
-            {
-                return false;
-            }
-            object result = Invoke(script, method, args);
+            object result = Invoke(script, method);
             if (result is IEnumerator routine && !script.destroyed && script.gameObjectField.activeInHierarchy)
             {
                 StartCoroutine(script, routine);
             }
-            return true;
         }
 
-        internal static object CallForResult(MonoBehaviour script, string methodName, object value)
-        {
-            MethodInfo method = FindMethod(script.GetType(), methodName, value is null ? 0 : 1) ?? FindMethod(script.GetType(), methodName, 0);
-            if (method is null)
-            {
-                return null;
-            }
-            return Invoke(script, method, method.GetParameters().Length == 1 ? new[] { value } : null);
-        }
-
-        private static object Invoke(MonoBehaviour script, MethodInfo method, object[] args)
+        private static object Invoke(MonoBehaviour script, MethodInfo method)
         {
             try
             {
-                return method.Invoke(method.IsStatic ? null : script, args);
+                return method.Invoke(method.IsStatic ? null : script, null);
             }
             catch (TargetInvocationException e)
             {
@@ -391,7 +366,7 @@ namespace UnityEngine
                 {
                     invokes.Remove(entry);
                 }
-                if (FindMethod(entry.target.GetType(), entry.methodName, 0) is null)
+                if (FindMethod(entry.target.GetType(), entry.methodName) is null)
                 {
                     Debug.LogError("Trying to Invoke method: " + entry.target.GetType().Name + "." + entry.methodName + " couldn't be called.");
                     continue;
@@ -707,7 +682,6 @@ namespace UnityEngine
             }
             Sweep();
             activeScene = new Scene(sceneName, SceneManager.BuildIndexOf(sceneName));
-            Time.levelLoadTime = Time.time;
             buildingScene++;
             try
             {
