@@ -28,7 +28,7 @@ namespace Host
         {
             { "Loading", new[] { "SteamManager", "LoadingScene" } },
             { "MainMenuArrangement", new[] {
-                "ElvizoConsole", "ElvizoInputManager", "AudioManager", "MusicManager", "WritebackScheduler", "LanguageSelector",
+                "ElvizoConsole", "ElvizoInputManager", "ElvizoMenuRaycaster", "AudioManager", "MusicManager", "WritebackScheduler", "LanguageSelector",
                 "ReportedBlacklist", "LeaderboardsManager",
                 "MainMenuProfilesSelector", "MainMenuNewProfilePanel", "SplitscreenProfilesManager", "ElvizoInputSettings",
                 "MainMenuOptions", "MainMenuOptionsDisplay", "MainMenuOptionsSound", "MainMenuOptionsGameplay",
@@ -38,7 +38,7 @@ namespace Host
                 "MainMenuWorkshop", "MainMenuStatsPanel", "MainMenuExpDisplay", "MainmenuConnecting" } },
             { "Menu", new[] { "ElvizoConsole", "MainmenuConnecting" } },
             { "Game", new[] {
-                "ElvizoConsole", "ElvizoInputManager", "AudioManager", "ServerProgram", "Network", "SplitscreenManager",
+                "ElvizoConsole", "ElvizoInputManager", "ElvizoMenuRaycaster", "AudioManager", "ServerProgram", "Network", "SplitscreenManager",
                 "PlayersManager", "MapsManager", "ChatManager", "ChatCommands", "AdminCommands", "LeaderboardsManager",
                 "BuildingManager", "BuildingManagerRemote", "CreditsManager", "BuildTimeLeft", "ObstaclesNetworkSender",
                 "ObstaclesNetworkReceiver", "ObstacleSelectorPC", "ObstaclePlacerPC", "ObstacleEditUI", "GUIPlayerlist",
@@ -64,6 +64,16 @@ namespace Host
             { "MainMenuProfilesSelector.profileElementPrefab", "MainMenuSelectableProfile" },
             { "MainMenuProfilesSelector.newProfileElementPrefab", "MainMenuSelectableProfile" },
             { "MatchmakingGamemodeMap.mapsManagerPrefab", "MapsManager" },
+            { "MapsManager.maps", "Map" },
+            { "MapsManager.specialMaps", "Map" },
+        };
+
+        /// <summary>
+        /// Engine components that a scene's object of that script carries beside it.
+        /// </summary>
+        static readonly Dictionary<string, Type> companions = new Dictionary<string, Type>
+        {
+            { "ElvizoMenuRaycaster", typeof(Camera) },
         };
 
         static readonly Assembly[] scriptAssemblies = { typeof(LoadingScene).Assembly, typeof(StandInHost).Assembly };
@@ -215,6 +225,7 @@ namespace Host
                 }
                 var go = new GameObject(script);
                 go.SetActive(false);
+                Decorate(go, type);
                 sceneScripts[type] = go.AddComponent(type);
                 objects.Add(go);
             }
@@ -244,7 +255,7 @@ namespace Host
         /// </summary>
         static void Wire()
         {
-            foreach (ElvizoConsole console in UnityEngine.Object.FindObjectsOfType<ElvizoConsole>())
+            foreach (ElvizoConsole console in sceneScripts.Values.OfType<ElvizoConsole>())
             {
                 var field = (TMP_InputField)typeof(ElvizoConsole).GetField("inputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(console);
                 field.onValueChanged.AddListener(text => console.TextChanged());
@@ -265,14 +276,28 @@ namespace Host
                     bool serialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), true);
                     if (serialized && !field.IsInitOnly && field.GetValue(script) == null)
                     {
+                        string key = t.Name + "." + field.Name;
                         string prefab;
-                        field.SetValue(script, Prefabs.TryGetValue(t.Name + "." + field.Name, out prefab) ? Prefab(t.Name + "." + field.Name, FindType(prefab)) : Placeholder(field.FieldType, field.Name, owner, depth));
+                        if (!Prefabs.TryGetValue(key, out prefab))
+                        {
+                            field.SetValue(script, Placeholder(field.FieldType, field.Name, owner, depth));
+                        }
+                        else if (field.FieldType.IsArray)
+                        {
+                            field.SetValue(script, Enumerable.Range(0, arrayPlaceholders).Select(i => Prefab(key + i, FindType(prefab))).ToArray());
+                        }
+                        else
+                        {
+                            field.SetValue(script, Prefab(key, FindType(prefab)));
+                        }
                     }
                 }
             }
         }
 
         const int arrayPlaceholders = 5;
+
+        static bool fillingPrefab;
 
         static object Placeholder(Type type, string name, GameObject owner, int depth)
         {
@@ -295,21 +320,13 @@ namespace Host
                 if (typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(LoadingScene).Assembly)
                 {
                     UnityEngine.Object manager = Scenes.Values.Any(list => list.Contains(type.Name)) ? SceneObject(type) : null;
-                    return manager != null || type.IsAbstract || depth > 2 ? manager : AddFilled(NewChild(name, owner), type, depth);
+                    return manager != null || type.IsAbstract || depth > 2 || fillingPrefab ? manager : AddFilled(NewChild(name, owner), type, depth);
                 }
-                if (type == typeof(GameObject))
+                if (type == typeof(GameObject) || type == typeof(Transform))
                 {
-                    // Objects named as texts carry the text component their scripts look for.
-                    GameObject go = NewChild(name, owner);
-                    if (name.StartsWith("text", StringComparison.OrdinalIgnoreCase))
-                    {
-                        go.AddComponent<TextMeshPro>();
-                    }
-                    return go;
-                }
-                if (type == typeof(Transform))
-                {
-                    return NewChild(name, owner).transform;
+                    GameObject placeholder = NewChild(name, owner);
+                    Decorate(placeholder, type);
+                    return type == typeof(Transform) ? placeholder.transform : (object)placeholder;
                 }
                 if (typeof(Component).IsAssignableFrom(type))
                 {
@@ -333,7 +350,10 @@ namespace Host
             GameObject template = Resources.Load<GameObject>("Prefabs/" + path);
             if (template.GetComponent(component) == null)
             {
+                // A prefab's own scripts stay out of the scene: its inner project references stay empty.
+                fillingPrefab = true;
                 AddFilled(template, component, 1);
+                fillingPrefab = false;
             }
             return template;
         }
@@ -350,9 +370,31 @@ namespace Host
 
         static Component AddFilled(GameObject go, Type component, int depth)
         {
+            Decorate(go, component);
             Component added = go.AddComponent(component);
             FillFields(added, go, depth + 1);
             return added;
+        }
+
+        /// <summary>
+        /// What an object carries in the scene beside the asked component: a text for objects named as
+        /// texts, particles for particle objects, and the companions above.
+        /// </summary>
+        static void Decorate(GameObject go, Type component)
+        {
+            Type companion;
+            if (companions.TryGetValue(component.Name, out companion))
+            {
+                go.AddComponent(companion);
+            }
+            if (go.name.IndexOf("text", StringComparison.OrdinalIgnoreCase) >= 0 && !typeof(TMP_Text).IsAssignableFrom(component))
+            {
+                go.AddComponent<TextMeshPro>();
+            }
+            if (go.name.IndexOf("particle", StringComparison.OrdinalIgnoreCase) >= 0 && component != typeof(ParticleSystem))
+            {
+                go.AddComponent<ParticleSystem>();
+            }
         }
     }
 }
