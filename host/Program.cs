@@ -89,8 +89,7 @@ namespace Host
         /// </summary>
         public static int Run(TextReader input)
         {
-            StandInHost.BuildScene = BuildScene;
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
+            Start();
             float waitLeft = 0f;
             var clock = System.Diagnostics.Stopwatch.StartNew();
             double due = 0;
@@ -119,9 +118,18 @@ namespace Host
         }
 
         /// <summary>
+        /// Loads the first scene as the built game starts.
+        /// </summary>
+        public static void Start()
+        {
+            StandInHost.BuildScene = BuildScene;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
+        }
+
+        /// <summary>
         /// Carries out one input line; returns the seconds to wait before the next.
         /// </summary>
-        static float Execute(string line)
+        public static float Execute(string line)
         {
             string[] parts = line.Trim().Split(new[] { ' ' }, 2);
             string rest = parts.Length > 1 ? parts[1] : "";
@@ -170,13 +178,12 @@ namespace Host
             Type type = FindType(words[0].Substring(0, dot));
             string methodName = words[0].Substring(dot + 1);
             string[] args = words.Skip(1).ToArray();
-            UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(type);
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
                 .First(m => m.Name == methodName && m.GetParameters().Length == args.Length);
             object[] values = method.GetParameters()
                 .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
                 .ToArray();
-            method.Invoke(method.IsStatic ? null : target, values);
+            method.Invoke(method.IsStatic ? null : UnityEngine.Object.FindObjectOfType(type), values);
         }
 
         static readonly Dictionary<Type, Component> sceneScripts = new Dictionary<Type, Component>();

@@ -17,10 +17,6 @@ namespace Tests
         [Fact]
         public void WritebackSchedulerWritesSaveThroughThreadedJob()
         {
-            string persistent = Path.Combine(Path.GetTempPath(), "helpers-save-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(persistent);
-            StandInHost.PersistentDataPath = persistent;
-
             string marker = "helpers-test-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             FileManager.SetValue("helpers-test-marker", marker);
 

@@ -1,0 +1,45 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        /// <summary>
+        /// Job 1 and 19: the start reaches the main menu and writes the save; the console lists its
+        /// commands.
+        /// </summary>
+        [Fact]
+        public void StartReachesMainMenuWritesSaveAndConsoleListsCommands()
+        {
+            File.Delete(FileManager.filePath);
+            TestGame.StartToMainMenu();
+            Assert.Equal("MainMenuArrangement", SceneManager.GetActiveScene().name);
+            Assert.True(TestGame.RunUntil(() => File.Exists(FileManager.filePath), 10));
+
+            TestGame.Input("key F2");
+            TestGame.Input("type info");
+            TestGame.Input("key Return");
+            TestGame.Frames(0.5f);
+
+            Assert.Contains("Displaying all registered commands", TestGame.Log);
+            Assert.Contains("  connect         Connect directly to a specific ip and port", TestGame.Log);
+        }
+
+        /// <summary>
+        /// Job 10: the tutorial button loads "Game" with the in-process server and the player joins it.
+        /// </summary>
+        [Fact]
+        public void TutorialLoadsGameWithInProcessServer()
+        {
+            TestGame.StartToMainMenu();
+            TestGame.Input("click MatchmakingLobby.ButtonPlayTutorialClick");
+
+            Assert.True(TestGame.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Object.FindObjectOfType<Network>() != null && Network.OwnID != 255, 15));
+            Assert.True(Network.IsTutorial);
+            Assert.Contains("[SERVER]: Player connected. ID: [0]", TestGame.Log);
+        }
+    }
+}
