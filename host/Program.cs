@@ -35,7 +35,7 @@ namespace Host
                 "MatchmakingLobby", "MatchmakingGamemodeSettings", "MenuServerBrowser", "MatchmakingInvitePanel", "HopInTutorial",
                 "WeeklyChallengeMenuPanel", "ObstacleShopUI", "MainMenuSkinList", "MainMenuHornList", "PaintShop",
                 "MainMenuLootboxes", "MainMenuLootapparat", "SteamInventoryLoader", "SeasonPassSteamInv", "SeasonPassPanel",
-                "MainMenuWorkshop", "MainMenuStatsPanel", "MainMenuExpDisplay", "MainmenuConnecting" } },
+                "MainMenuWorkshop", "MainMenuStatsPanel", "MainMenuExpDisplay", "MainmenuConnecting", "GamepadDetectorMainMenu" } },
             { "Menu", new[] { "ElvizoConsole", "MainmenuConnecting" } },
             { "Game", new[] {
                 "ElvizoConsole", "ElvizoInputManager", "ElvizoMenuRaycaster", "AudioManager", "ServerProgram", "Network", "SplitscreenManager",
@@ -46,7 +46,7 @@ namespace Host
                 "SkillBoxManager", "SkillsInstanceManager", "AmpelManager", "KillEventsManager", "RaceInfo", "RaceLeaderboard",
                 "RaceResult", "CameraMovement", "PointsScreenManager", "AwardsManager", "PodestManager", "GameEndRewards",
                 "ExperiencePointsSettings", "PlayerStatsCollector", "MapVoteManager", "TeamsVote", "GUIIngameVotingMenu",
-                "GUITopleftVoting", "GUIEscapeMenu", "GUIEscapeMenuDullyCheck", "TutorialManager", "WeeklyChallengeManager",
+                "GUITopleftVoting", "WeeklyChallengeManager", "GUIEscapeMenu", "GUIEscapeMenuDullyCheck", "TutorialManager",
                 "HighlightsReplayRecorder", "HighlightsDecider", "HighlightsManager", "HighlightsReplayShower",
                 "WeatherManager", "CubeGallBomber" } },
         };
@@ -66,6 +66,19 @@ namespace Host
             { "MatchmakingGamemodeMap.mapsManagerPrefab", "MapsManager" },
             { "MapsManager.maps", "Map" },
             { "MapsManager.specialMaps", "Map" },
+            { "ObstacleSelectorPC.prefabCategoryScrollElement", "ObstacleSelCategoryElement" },
+            { "ObstacleSelectorPC.prefabObstacleScrollElement", "ObstacleSelObstacleElement" },
+            { "BuildingManager.prefabYetPlacedObstacle", "YetPlacedObstacle" },
+            { "ObstaclesNetworkReceiver.prefabFlyDownAnimator", "ObstacleFlyDownAnimator" },
+            { "GUISkillSelection.prefabSkillSelectionElement", "GUISkillSelectionElement" },
+            { "GUISkillSelection.prefabSkillInfo", "GUISkillInfoPanel" },
+            { "SkillBoxManager.boxPrefab", "SkillBox" },
+            { "RaceLeaderboard.prefabLeaderboardPlayerElement", "LeaderboardPlayerElement" },
+            { "RaceResult.selfGoalPositionPrefab", "RaceResultOwnPosition" },
+            { "RaceResult.raceResultPlayerElementPrefab", "RaceResultPlayerElement" },
+            { "PointsScreenManager.prefabPointsPlayerElement", "PointsScreenPlayerElement" },
+            { "KillEventsManager.prefabKillEvent", "KillEventElement" },
+            { "ChatManager.chatLinePrefab", "TMPro.TextMeshProUGUI" },
         };
 
         /// <summary>
@@ -74,6 +87,9 @@ namespace Host
         static readonly Dictionary<string, Type> companions = new Dictionary<string, Type>
         {
             { "ElvizoMenuRaycaster", typeof(Camera) },
+            { "ObstacleEditUI", typeof(ElvizoAnim) },
+            { "PointsScreenManager", typeof(ElvizoAnim) },
+            { "GameObject", typeof(TextMeshPro) },
         };
 
         static readonly Assembly[] scriptAssemblies = { typeof(LoadingScene).Assembly, typeof(StandInHost).Assembly };
@@ -187,12 +203,6 @@ namespace Host
         }
 
         static readonly Dictionary<Type, Component> sceneScripts = new Dictionary<Type, Component>();
-
-        static UnityEngine.Object SceneObject(Type type)
-        {
-            Component script = sceneScripts.Values.FirstOrDefault(type.IsInstanceOfType);
-            return script != null ? script : UnityEngine.Object.FindObjectOfType(type);
-        }
 
         static TMP_InputField SelectedInputField()
         {
@@ -326,7 +336,11 @@ namespace Host
             {
                 if (typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(LoadingScene).Assembly)
                 {
-                    UnityEngine.Object manager = Scenes.Values.Any(list => list.Contains(type.Name)) ? SceneObject(type) : null;
+                    UnityEngine.Object manager = sceneScripts.Values.FirstOrDefault(type.IsInstanceOfType);
+                    if (manager == null && Scenes.Values.Any(list => list.Contains(type.Name)))
+                    {
+                        manager = UnityEngine.Object.FindObjectOfType(type);
+                    }
                     return manager != null || type.IsAbstract || depth > 2 || fillingPrefab ? manager : AddFilled(NewChild(name, owner), type, depth);
                 }
                 if (type == typeof(GameObject) || type == typeof(Transform))

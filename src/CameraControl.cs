@@ -149,7 +149,7 @@ public enum QuickEditMode
 }
 
 /// <summary>
-/// Values 0 to 8 line up with the server GameState. NONE, HIGHTLIGHTS and the values from 10 on exist only here.
+/// Values 0 to 8 line up with the server GameState. NONE, HIGHTLIGHTS and the values from 11 on exist only here.
 /// </summary>
 public enum GameState
 {
@@ -164,7 +164,6 @@ public enum GameState
 	PODEST = 7,
 	MAP_VOTE = 8,
 	HIGHTLIGHTS = 9,
-	AUTHORING = 10,
 	DRIVING = 11,
 	LEVEL_EDITOR_TEST = 12,
 	LOADING = 13,
@@ -172,6 +171,7 @@ public enum GameState
 	SERVER_MAIN_MENU = 15,
 	TRANSITION_TO_PODEST = 16,
 	// The building phase, under the names its readers use.
+	AUTHORING = BUILDING,
 	BEFORE_GAME = BUILDING,
 	LOBBY = BUILDING,
 	READY = BUILDING,

@@ -39,6 +39,8 @@ namespace Tests
             {
                 log.GetStringBuilder().Clear();
             }
+            // As the built game starts: the loading scene goes to the main menu, not to an earlier test's scene.
+            LoadingScene.SceneToLoad = "MainMenuArrangement";
             Host.Program.Start();
             RunUntil(() => SceneManager.GetActiveScene().name == "MainMenuArrangement" && Time.frameCount > 3, 10);
         }

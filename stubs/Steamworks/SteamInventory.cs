@@ -127,11 +127,14 @@ namespace Steamworks
         }
 
         /// <summary>
-        /// Nothing is paid: SteamInventoryStartPurchaseResult_t with k_EResultFail goes to the
-        /// callbacks and to a CallResult set to the returned call. No item is added.
+        /// Nothing is paid: the store overlay opens and closes (GameOverlayActivated_t 1, then 0),
+        /// SteamInventoryStartPurchaseResult_t with k_EResultFail goes to the callbacks and to a
+        /// CallResult set to the returned call. No item is added.
         /// </summary>
         public static SteamAPICall_t StartPurchase(SteamItemDef_t[] pArrayItemDefs, uint[] punArrayQuantity, uint unArrayLength)
         {
+            Callback<GameOverlayActivated_t>.Post(new GameOverlayActivated_t { m_bActive = 1 });
+            Callback<GameOverlayActivated_t>.Post(new GameOverlayActivated_t { m_bActive = 0 });
             SteamAPICall_t call = CallbackDispatcher.NewCall();
             SteamInventoryStartPurchaseResult_t result = new SteamInventoryStartPurchaseResult_t();
             result.m_result = EResult.k_EResultFail;

@@ -1,0 +1,231 @@
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using MatchmakingServer;
+using CubeRacer2Server;
+using CubeRacer2Server.Games;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Jobs of joining and playing a game: direct connect, matchmaking, split-screen, weekly
+    /// challenge, the in-game lobby, chat, admin commands and the escape menu.
+    /// </summary>
+    public class GameTests
+    {
+        /// <summary>
+        /// A game-server stand-in on a free port of this machine, as stubs/GameServer runs it.
+        /// </summary>
+        private static int startGameServer()
+        {
+            Server server = new Server(0);
+            Game game = new Game(server, server.Port);
+            server.ReceiveUdpData += game.ReceiveBytes;
+            return server.Port;
+        }
+
+        private static bool inGame()
+        {
+            return SceneManager.GetActiveScene().name == "Game" && Network.Inst != null && Network.OwnID != 255;
+        }
+
+        /// <summary>
+        /// The main menu's local game: the in-process server with the local player in it.
+        /// </summary>
+        private static void startLocalGame()
+        {
+            TestGame.StartToMainMenu();
+            TestGame.Input("click MatchmakingLobby.ButtonPlayLocalSplitscreen");
+            Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.State == GameState.BUILDING && Network.Inst.Players.Length > 0, 15));
+        }
+
+        private static int resetsInLog()
+        {
+            return TestGame.Log.Split('\n').Count(l => l == "[SERVER]: Resettings teams...");
+        }
+
+        private static void console(string line)
+        {
+            // Return also opens the chat, which takes the typing: the console is reopened to take it back.
+            if (ElvizoConsole.PanelVisible)
+            {
+                TestGame.Input("key F2");
+                TestGame.Input("wait 0.1");
+            }
+            TestGame.Input("key F2");
+            TestGame.Input("type " + line);
+            TestGame.Input("key Return");
+        }
+
+        /// <summary>
+        /// Job 8: the console's connect command joins a game server on that port.
+        /// </summary>
+        [Fact]
+        public void ConsoleConnectJoinsGameServer()
+        {
+            int port = startGameServer();
+            TestGame.StartToMainMenu();
+            console("connect 127.0.0.1 " + port);
+
+            Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.Players.Length == 1, 15));
+            Assert.False(Network.IsSelfHost);
+            Assert.Equal(SteamSelfInfo.SelfName, Network.Inst.GetPlayer(Network.OwnID).playername);
+        }
+
+        /// <summary>
+        /// Job 6: quick match through the matchmaking stand-in finds the game server and joins it.
+        /// </summary>
+        [Fact]
+        public void QuickMatchFindsGameServerAndJoinsIt()
+        {
+            int gamePort = startGameServer();
+            Server matchmakingServer = new Server(0);
+            new Matchmaker(matchmakingServer, IPAddress.Loopback, gamePort);
+            TestGame.StartToMainMenu();
+            FileManager.SetValue("matchmaking-server-ip", "127.0.0.1");
+            FileManager.SetValue("matchmaking-server-port", matchmakingServer.Port);
+
+            TestGame.Input("click MatchmakingLobby.ButtonGameQuickMatchClick");
+            TestGame.Input("click MatchmakingLobby.StartQueueingClick");
+
+            Assert.True(TestGame.RunUntil(() => TestGame.Log.Contains("Received found game server"), 10));
+            Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.State == GameState.BUILDING, 15));
+            Assert.Contains("[MATCHMAKING]: queue_solo from", TestGame.Log);
+            Assert.Equal(new[] { SteamSelfInfo.SelfName }, Network.Inst.Players.Select(p => p.playername).ToArray());
+        }
+
+        /// <summary>
+        /// Job 9: the local game runs on the in-process server with the local player (the only
+        /// input device) in its list.
+        /// </summary>
+        [Fact]
+        public void LocalSplitscreenRunsOnInProcessServer()
+        {
+            TestGame.StartToMainMenu();
+            TestGame.Input("click MatchmakingLobby.ButtonPlayLocalSplitscreen");
+            Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.Players.Length == 1, 15));
+            Assert.True(Network.IsSelfHost);
+            Assert.False(Network.IsTutorial);
+            Assert.Equal(SteamSelfInfo.SelfName, Network.Inst.GetPlayer(Network.OwnID).playername);
+            Assert.Contains("[SERVER]: Player connected. ID: [0]", TestGame.Log);
+        }
+
+        /// <summary>
+        /// Job 11: the weekly challenge loads "Game" on the in-process server, not self-hosted,
+        /// and its manager stays to run the current challenge on its map.
+        /// </summary>
+        [Fact]
+        public void WeeklyChallengeLoadsGameOnChallengeMap()
+        {
+            TestGame.StartToMainMenu();
+            TestGame.Input("click MatchmakingLobby.ButtonStartChallengeClick");
+
+            Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.Players.Length == 1, 15));
+            TestGame.Frames(0.2f);
+            Assert.NotNull(Object.FindObjectOfType<WeeklyChallengeManager>());
+            Assert.False(ServerInfo.PreInfosIsChallenge);
+            Assert.False(Network.IsSelfHost);
+            Assert.Equal(WeeklyChallengesData.Inst.GetCurrentChallenge().UniqueID, Inventory.LastAttemptedWeeklyChallenge);
+            GameObject surrender = (GameObject)typeof(GUIEscapeMenu).GetField("buttonSurrender", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<GUIEscapeMenu>());
+            Assert.Equal(GenLanguage.Translate("Retry"), surrender.GetComponentInChildren<TextMeshPro>(true).text);
+        }
+
+        /// <summary>
+        /// Job 19: admin commands are ignored until "cheat adminmyself"; then setteams, setmap
+        /// and resetserver reach the server.
+        /// </summary>
+        [Fact]
+        public void AdminCommandsNeedCheatThenReachServer()
+        {
+            startLocalGame();
+            console("setteams 2");
+            console("cheat nothing");
+            TestGame.Frames(0.3f);
+            Assert.Contains("Nope", TestGame.Log);
+            Assert.DoesNotContain("Received admin settings", TestGame.Log);
+
+            console("cheat adminmyself");
+            console("setteams 2");
+            console("setmap 3");
+            Assert.Contains("Admin functions active", TestGame.Log);
+            Assert.Contains("[SERVER]: Teams set to: 2 teams", TestGame.Log);
+            Assert.True(TestGame.RunUntil(() => ServerInfo.CurrentMap == 3, 5));
+
+            int resets = resetsInLog();
+            console("resetserver");
+            Assert.True(TestGame.RunUntil(() => resetsInLog() == resets + 1, 5));
+        }
+
+        /// <summary>
+        /// Job 12: the ready button readies the local player and the server goes to ALL_READY.
+        /// </summary>
+        [Fact]
+        public void ReadyTakesServerToAllReady()
+        {
+            startLocalGame();
+            TestGame.Input("click GUIIngame.GoReady " + Network.OwnID);
+
+            Assert.True(Object.FindObjectOfType<GUIIngame>().IsSelfReady);
+            Assert.True(TestGame.RunUntil(() => Network.Inst.State == GameState.ALL_READY, 5));
+        }
+
+        /// <summary>
+        /// Job 18: chat commands answer in the chat; a rude word in another player's name is
+        /// censored when the chat lists the players, other lines pass unchanged.
+        /// </summary>
+        [Fact]
+        public void ChatCommandsAnswerAndRudeWordsAreCensored()
+        {
+            int port = startGameServer();
+            UDPServer.UDPClient.Server otherPlayer = new UDPServer.UDPClient.Server("127.0.0.1", port);
+            byte[] name = System.Text.Encoding.UTF8.GetBytes("Bad shit Driver");
+            otherPlayer.SendUDPRel(new byte[] { 0, 0, 0, 0, 0, (byte)(22 + name.Length) }.Concat(new byte[22]).Concat(name).ToArray());
+            TestGame.StartToMainMenu();
+            // The scene file's widths of the chat's characters: 40 of any fill a line.
+            StandInHost.BuildScene = scene =>
+            {
+                Host.Program.BuildScene(scene);
+                foreach (ChatManager chat in Object.FindObjectsOfType<ChatManager>())
+                {
+                    typeof(ChatManager).GetField("characterWidths", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chat, Enumerable.Repeat(40f, 128).ToArray());
+                }
+            };
+            console("connect 127.0.0.1 " + port);
+            Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.Players.Length == 2, 15));
+
+            TestGame.Input("key Return");
+            foreach (string command in new[] { "/help", "/kick" })
+            {
+                TestGame.Input("type " + command);
+                TestGame.Input("key Return");
+            }
+            otherPlayer.Stop();
+
+            Assert.Contains("Chat:   /kick        Kick a player", TestGame.Log);
+            Assert.Contains("Chat: Enter /kick [id] to kick a specific player", TestGame.Log);
+            byte otherID = Network.Inst.Players.First(p => p.id != Network.OwnID).id;
+            Assert.Contains("Chat:   [" + otherID + "] Bad **** Driver", TestGame.Log);
+            Assert.Contains("Chat:   [" + Network.OwnID + "] " + SteamSelfInfo.SelfName, TestGame.Log);
+            Assert.DoesNotContain("shit", TestGame.Log);
+        }
+
+        /// <summary>
+        /// Job 20: Escape opens the escape menu; leaving asks first and then goes back to the
+        /// main menu.
+        /// </summary>
+        [Fact]
+        public void EscapeMenuLeavesToMainMenu()
+        {
+            startLocalGame();
+            TestGame.Input("key Escape");
+            TestGame.Input("click GUIEscapeMenu.ButtonBackToMenuClick");
+            TestGame.Input("click GUIEscapeMenuDullyCheck.BackToMenu");
+
+            Assert.True(TestGame.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenuArrangement", 10));
+        }
+    }
+}

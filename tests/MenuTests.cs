@@ -1,0 +1,156 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Steamworks;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The main menu's jobs: profiles, input remapping, options, language, cosmetics, purchases,
+    /// stats, experience and the weekly challenge.
+    /// </summary>
+    public class MenuTests
+    {
+        static T Field<T>(object script, string name)
+        {
+            return (T)script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script);
+        }
+
+        /// <summary>
+        /// Job 2: a new profile typed in the panel is written to ./profiles, selected and listed.
+        /// </summary>
+        [Fact]
+        public void NewProfileIsWrittenAndListed()
+        {
+            TestGame.StartToMainMenu();
+            TestGame.Input("click MainMenuProfilesSelector.ButtonSelectProfileClick 0 1");
+            TestGame.Input("click MainMenuProfilesSelector.ButtonAddNewProfileClick");
+            foreach (string key in new[] { "a", "b", "c" })
+            {
+                TestGame.Input("click MainMenuNewProfilePanel.ButtonGamepadKeyClick " + key);
+            }
+            TestGame.Input("click MainMenuNewProfilePanel.ButtonConfirmClick");
+
+            SplitscreenProfile added = SplitscreenProfilesManager.Profiles.Last();
+            Assert.Equal("abc", added.profileName);
+            Assert.Contains("2=abc", File.ReadAllLines("./profiles/" + added.uniqueID + ".prf"));
+            Assert.Equal(added.uniqueID, SplitscreenProfilesManager.GetCurrentSelectedProfile(1));
+            TestGame.Input("click MainMenuProfilesSelector.ButtonSelectProfileClick 0 1");
+            Assert.Contains(Object.FindObjectsOfType<MainMenuSelectableProfile>(), p => p.ProfileName == "abc");
+        }
+
+        /// <summary>
+        /// Job 3: assigning a key to an input and saving writes it to the player's mapping file.
+        /// </summary>
+        [Fact]
+        public void RemappedKeyIsWrittenToMappingFile()
+        {
+            File.Delete("./data/input_0.inp");
+            TestGame.StartToMainMenu();
+            ElvizoInputSettingsElement element = Object.FindObjectOfType<ElvizoInputSettingsElement>();
+            string description = element.ElvizoInputMapping.mappings[element.InputMappingIndex].description;
+            TestGame.Input("click ElvizoInputSettingsElement.ButtonAssignClick");
+            TestGame.Input("key Q");
+            TestGame.Input("click ElvizoInputSettings.ButtonSaveAndBackClick");
+
+            Assert.Contains(File.ReadAllLines("./data/input_0.inp"), line => line.StartsWith(description + "|kc_q|"));
+        }
+
+        /// <summary>
+        /// Job 4: a quality level chosen in the display options is saved.
+        /// </summary>
+        [Fact]
+        public void DisplayQualityIsSaved()
+        {
+            TestGame.StartToMainMenu();
+            TestGame.Input("click MainMenuOptions.ButtonDisplayClick");
+            for (int i = 0; i < 5; i++)
+            {
+                TestGame.Input("click MainMenuOptionsDisplay.ButtonQualityDownClick");
+            }
+            TestGame.Input("click MainMenuOptionsDisplay.ButtonQualityUpClick");
+            TestGame.Input("click MainMenuOptionsDisplay.ButtonApplyClick");
+
+            Assert.Equal(1, (int)FileManager.GetValue("quality-index", -1));
+        }
+
+        /// <summary>
+        /// Job 5: changing the language in the gameplay options saves it, reloads the menu and the
+        /// translations follow.
+        /// </summary>
+        [Fact]
+        public void LanguageChangeReloadsMenuTranslated()
+        {
+            TestGame.StartToMainMenu();
+            // The scene file's list of languages the panel steps through.
+            var gameplay = Object.FindObjectOfType<MainMenuOptionsGameplay>();
+            gameplay.GetType().GetField("possibleLanguages", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(gameplay, new[] { "English", "German" });
+            string before = Inventory.SelectedLanguage;
+            TestGame.Input("click MainMenuOptions.ButtonGameplayClick");
+            TestGame.Input("click MainMenuOptionsGameplay.ButtonChangeLanguageClick True");
+            TestGame.Input("click MainMenuOptionsGameplay.ButtonApplyClick");
+            Assert.True(TestGame.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenuArrangement" && Time.frameCount > 3, 10));
+
+            string after = before == "German" ? "English" : "German";
+            Assert.Equal(after, Inventory.SelectedLanguage);
+            Assert.Equal(after, (string)FileManager.GetValue("selected-language", ""));
+            Assert.Equal(after, GenLanguage.CurrentLanguage.LanguageName);
+            Assert.Equal(after == "German" ? "Spiele gespielt" : "Games Played", GenLanguage.Translate("Games Played"));
+        }
+
+        /// <summary>
+        /// Jobs 22 and 28: selecting an owned skin saves it and its achievement reads back from Steam;
+        /// the stats panel shows the Steam stats.
+        /// </summary>
+        [Fact]
+        public void SkinSelectionSavesAndSetsAchievement()
+        {
+            TestGame.StartToMainMenu();
+            int owned = Enumerable.Range(0, Skins.Inst.skins.Length).First(Inventory.OwnsSkin);
+            TestGame.Input("click MainMenuSkinList.SkinClicked " + owned);
+
+            Assert.Equal(owned, (int)FileManager.GetValue("selected-skin", -1));
+            bool achieved;
+            Assert.True(SteamUserStats.GetAchievement("Skin_equip", out achieved) && achieved);
+            int played;
+            SteamUserStats.GetStat("stat_played_games", out played);
+            Assert.Equal(played.ToString(), Field<TextMeshPro>(Object.FindObjectOfType<MainMenuStatsPanel>(), "textStatsPlayedGames").text);
+        }
+
+        /// <summary>
+        /// Job 24: buying a box pack opens the store, which closes unpaid: the code reports the purchase
+        /// aborted and no box is added.
+        /// </summary>
+        [Fact]
+        public void UnpaidLootboxPurchaseIsAborted()
+        {
+            TestGame.StartToMainMenu();
+            int boxes = Inventory.Lootboxes;
+            TestGame.Input("click SteamInventoryLoader.ButtonMakePurchaseClick 1");
+
+            var loader = Object.FindObjectOfType<SteamInventoryLoader>();
+            Assert.True(TestGame.RunUntil(() => Field<ElvizoAnim>(loader, "textResult").Text == "Purchase aborted", 15));
+            Assert.Equal(boxes, Inventory.Lootboxes);
+        }
+
+        /// <summary>
+        /// Issue 12: the experience bar and level come from the experience data; the weekly challenge
+        /// panel shows the current challenge.
+        /// </summary>
+        [Fact]
+        public void ExperienceBarAndWeeklyChallengeShow()
+        {
+            TestGame.StartToMainMenu();
+            TestGame.Frames(0.3f);
+
+            var exp = Object.FindObjectOfType<MainMenuExpDisplay>();
+            Assert.Equal(GenLanguage.Translate("Level") + " " + PlayerExperience.GetExpLevel(Inventory.Experience), Field<TextMeshPro>(exp, "textMeshLevel").text);
+            Assert.Equal(PlayerExperience.GetProgress(Inventory.Experience), Field<Transform>(exp, "expBarScale").localScale.x);
+            var weekly = Object.FindObjectOfType<WeeklyChallengeMenuPanel>();
+            Assert.Equal(WeeklyChallengesData.Inst.GetCurrentChallenge().challengeName, Field<TextMeshPro>(weekly, "textMeshChallengeTitle").text);
+        }
+    }
+}
