@@ -314,8 +314,6 @@ namespace Host
 
         const int arrayPlaceholders = 5;
 
-        static bool fillingPrefab;
-
         static object Placeholder(Type type, string name, GameObject owner, int depth)
         {
             if (type == typeof(string))
@@ -341,7 +339,7 @@ namespace Host
                     {
                         manager = UnityEngine.Object.FindObjectOfType(type);
                     }
-                    return manager != null || type.IsAbstract || depth > 2 || fillingPrefab ? manager : AddFilled(NewChild(name, owner), type, depth);
+                    return manager != null || type.IsAbstract || depth > 3 ? manager : AddFilled(NewChild(name, owner), type, depth);
                 }
                 if (type == typeof(GameObject) || type == typeof(Transform))
                 {
@@ -371,10 +369,8 @@ namespace Host
             GameObject template = Resources.Load<GameObject>("Prefabs/" + path);
             if (template.GetComponent(component) == null)
             {
-                // A prefab's own scripts stay out of the scene: its inner project references stay empty.
-                fillingPrefab = true;
-                AddFilled(template, component, 1);
-                fillingPrefab = false;
+                // The objects the prefab holds are built as part of it, outside the scene.
+                StandInHost.BuildPrefab(() => AddFilled(template, component, 1));
             }
             return template;
         }

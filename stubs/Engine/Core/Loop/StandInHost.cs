@@ -52,6 +52,20 @@ namespace UnityEngine
             Input.SetMousePosition(pos);
         }
 
+        /// <summary>Runs <paramref name="build"/> with every GameObject it creates kept as a prefab: outside the scene, instantiated as the scene's own.</summary>
+        public static void BuildPrefab(Action build)
+        {
+            EngineLoop.creatingTemplates++;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                EngineLoop.creatingTemplates--;
+            }
+        }
+
         /// <summary>Ends the run as the engine does: OnApplicationQuit, then every object is destroyed.</summary>
         public static void Quit()
         {
