@@ -33,18 +33,20 @@ namespace Host
                 "MainMenuProfilesSelector", "MainMenuNewProfilePanel", "SplitscreenProfilesManager", "ElvizoInputSettings",
                 "MainMenuOptions", "MainMenuOptionsDisplay", "MainMenuOptionsSound", "MainMenuOptionsGameplay",
                 "MatchmakingLobby", "MatchmakingGamemodeSettings", "MenuServerBrowser", "MatchmakingInvitePanel", "HopInTutorial",
-                "WeeklyChallengeMenuPanel", "ObstacleShopUI", "MainMenuSkinList", "MainMenuHornList", "PaintShop",
+                "WeeklyChallengeMenuPanel", "ObstacleShopUI", "ObstacleShopDisplayedObstacle", "ObstacleShopBuySure", "MainMenuSkinList", "MainMenuHornList", "PaintShop",
                 "MainMenuLootboxes", "MainMenuLootapparat", "SteamInventoryLoader", "SeasonPassSteamInv", "SeasonPassPanel",
                 "MainMenuWorkshop", "MainMenuStatsPanel", "MainMenuExpDisplay", "MainmenuConnecting", "GamepadDetectorMainMenu" } },
             { "Menu", new[] { "ElvizoConsole", "MainmenuConnecting" } },
             { "Game", new[] {
-                "ElvizoConsole", "ElvizoInputManager", "ElvizoMenuRaycaster", "AudioManager", "ServerProgram", "Network", "SplitscreenManager",
+                "ElvizoConsole", "ElvizoInputManager", "AudioManager", "ServerProgram", "Network", "SplitscreenManager",
+                "Player:PlayerMovement", "Player:PlayerCheckpointManager", "PlayerCamera:GUIIngame",
+                "PlayerCamera/Rig/Main Camera:CameraMovement", "PlayerCamera/Rig/Main Camera:ElvizoMenuRaycaster",
                 "PlayersManager", "MapsManager", "ChatManager", "ChatCommands", "AdminCommands", "LeaderboardsManager",
                 "BuildingManager", "BuildingManagerRemote", "CreditsManager", "BuildTimeLeft", "ObstaclesNetworkSender",
                 "ObstaclesNetworkReceiver", "ObstacleSelectorPC", "ObstaclePlacerPC", "ObstacleEditUI", "GUIPlayerlist",
-                "GUIIngame", "GUIReadyStateSender", "GUIAllPlayersReadyCountdown", "HostSettings", "GUISkillSelection",
+                "GUIReadyStateSender", "GUIAllPlayersReadyCountdown", "HostSettings", "GUISkillSelection",
                 "SkillBoxManager", "SkillsInstanceManager", "AmpelManager", "KillEventsManager", "RaceInfo", "RaceLeaderboard",
-                "RaceResult", "CameraMovement", "PointsScreenManager", "AwardsManager", "PodestManager", "GameEndRewards",
+                "RaceResult", "PointsScreenManager", "AwardsManager", "PodestManager", "GameEndRewards",
                 "ExperiencePointsSettings", "PlayerStatsCollector", "MapVoteManager", "TeamsVote", "GUIIngameVotingMenu",
                 "GUITopleftVoting", "WeeklyChallengeManager", "GUIEscapeMenu", "GUIEscapeMenuDullyCheck", "TutorialManager",
                 "HighlightsReplayRecorder", "HighlightsDecider", "HighlightsManager", "HighlightsReplayShower",
@@ -60,6 +62,9 @@ namespace Host
             { "MainMenuHornList.prefabHornUIElement", "MainMenuHornUIElement" },
             { "ObstacleShopUI.prefabCategoryButton", "ObstacleShopCategoryButton" },
             { "ObstacleShopUI.prefabObstacleButton", "ObstacleShopObstacleButton" },
+            { "ObstacleShopDisplayedObstacle.prefabHexaButton", "ObstacleShopHexaButton" },
+            { "MainMenuLootapparat.prefabBallSkin", "LootapparatBallSkin" },
+            { "MainMenuLootapparat.prefabBallHorn", "LootapparatBallHorn" },
             { "ElvizoInputSettings.prefabInputElement", "ElvizoInputSettingsElement" },
             { "MainMenuProfilesSelector.profileElementPrefab", "MainMenuSelectableProfile" },
             { "MainMenuProfilesSelector.newProfileElementPrefab", "MainMenuSelectableProfile" },
@@ -87,6 +92,8 @@ namespace Host
         static readonly Dictionary<string, Type> companions = new Dictionary<string, Type>
         {
             { "ElvizoMenuRaycaster", typeof(Camera) },
+            { "CameraMovement", typeof(Camera) },
+            { "PlayerMovement", typeof(Rigidbody) },
             { "ObstacleEditUI", typeof(ElvizoAnim) },
             { "PointsScreenManager", typeof(ElvizoAnim) },
             { "GameObject", typeof(TextMeshPro) },
@@ -233,26 +240,21 @@ namespace Host
             }
             var objects = new List<GameObject>();
             sceneScripts.Clear();
-            foreach (string script in scripts)
+            sceneObjects.Clear();
+            foreach (string entry in scripts)
             {
+                // "Parent/Child:Script" puts the script on that object, a plain name on one of its own.
+                string script = entry.Substring(entry.IndexOf(':') + 1);
                 Type type = FindType(script);
                 if (type == null || UnityEngine.Object.FindObjectOfType(type) != null)
                 {
                     continue;
                 }
-                var go = new GameObject(script);
-                go.SetActive(false);
+                GameObject go = ObjectAt(entry.Split(':')[0], objects);
                 Decorate(go, type);
                 sceneScripts[type] = go.AddComponent(type);
-                objects.Add(go);
             }
             new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-            if (sceneName == "Game")
-            {
-                var camera = new GameObject("Main Camera");
-                camera.tag = "MainCamera";
-                camera.AddComponent<Camera>();
-            }
             foreach (GameObject go in objects)
             {
                 foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
@@ -268,10 +270,46 @@ namespace Host
         }
 
         /// <summary>
-        /// The event bindings the scenes make in their files.
+        /// The scene's object at the path, made (the root inactive) where it is missing.
+        /// </summary>
+        static GameObject ObjectAt(string path, List<GameObject> roots)
+        {
+            GameObject go;
+            if (!sceneObjects.TryGetValue(path, out go))
+            {
+                int slash = path.LastIndexOf('/');
+                if (slash < 0)
+                {
+                    go = new GameObject(path);
+                    go.SetActive(false);
+                    roots.Add(go);
+                }
+                else
+                {
+                    go = NewChild(path.Substring(slash + 1), ObjectAt(path.Substring(0, slash), roots));
+                }
+                if (go.name == "Main Camera")
+                {
+                    go.tag = "MainCamera";
+                }
+                sceneObjects[path] = go;
+            }
+            return go;
+        }
+
+        static readonly Dictionary<string, GameObject> sceneObjects = new Dictionary<string, GameObject>();
+
+        /// <summary>
+        /// The references and event bindings the scenes make in their files beyond the fields above.
         /// </summary>
         static void Wire()
         {
+            foreach (SplitscreenManager splitscreen in sceneScripts.Values.OfType<SplitscreenManager>())
+            {
+                // Player 0's camera is the scene's player camera.
+                typeof(SplitscreenManager).GetField("firstPlayerCamera", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(splitscreen, sceneScripts.Values.OfType<CameraMovement>().First().GetComponent<Camera>());
+            }
             foreach (ElvizoConsole console in sceneScripts.Values.OfType<ElvizoConsole>())
             {
                 var field = (TMP_InputField)typeof(ElvizoConsole).GetField("inputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(console);
@@ -335,7 +373,7 @@ namespace Host
                 if (typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(LoadingScene).Assembly)
                 {
                     UnityEngine.Object manager = sceneScripts.Values.FirstOrDefault(type.IsInstanceOfType);
-                    if (manager == null && Scenes.Values.Any(list => list.Contains(type.Name)))
+                    if (manager == null && Scenes.Values.Any(list => list.Any(entry => entry.Substring(entry.IndexOf(':') + 1) == type.Name)))
                     {
                         manager = UnityEngine.Object.FindObjectOfType(type);
                     }
@@ -400,7 +438,7 @@ namespace Host
         static void Decorate(GameObject go, Type component)
         {
             Type companion;
-            if (companions.TryGetValue(component.Name, out companion))
+            if (companions.TryGetValue(component.Name, out companion) && go.GetComponent(companion) == null)
             {
                 go.AddComponent(companion);
             }

@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Steamworks;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The main menu's shops: the obstacle shop, the horn list, the loot machine and the workshop
+    /// upload.
+    /// </summary>
+    public class ShopTests
+    {
+        static T Field<T>(object script, string name)
+        {
+            return (T)script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script);
+        }
+
+        static string[] ShownObstacleNames()
+        {
+            return UnityEngine.Object.FindObjectsOfType<ObstacleShopObstacleButton>().Select(b => Field<TextMeshPro>(b, "textObstacleName").text).OrderBy(n => n).ToArray();
+        }
+
+        static string[] CatalogueNames(int category)
+        {
+            return ObstacleCategories.Inst.categories[category].obstacles.Select(o => GenLanguage.Translate(o.obstacleName)).OrderBy(n => n).ToArray();
+        }
+
+        /// <summary>
+        /// Job 21: the shop lists the catalogue's categories and each category's obstacles; an
+        /// upgrade is bought with the base obstacle's points, saved as owned and selected.
+        /// </summary>
+        [Fact]
+        public void ObstacleShopListsCatalogueAndBuysUpgradeWithPoints()
+        {
+            TestGame.StartToMainMenu();
+            // Points from building Blocks in earlier games; the Long Block upgrade (15) costs 100.
+            FileManager.SetValue("obstacle-ep-0", 150);
+            FileManager.SetValue("obstacle-owned-15", false);
+            var categories = UnityEngine.Object.FindObjectsOfType<ObstacleShopCategoryButton>();
+            Assert.Equal(ObstacleCategories.Inst.categories.Length, categories.Length);
+            Assert.Equal(CatalogueNames(0), ShownObstacleNames());
+            categories.Single(c => c.CategoryIndex == 1).ButtonSelfClick();
+            TestGame.Frames(0.1f);
+            Assert.Equal(CatalogueNames(1), ShownObstacleNames());
+
+            categories.Single(c => c.CategoryIndex == 0).ButtonSelfClick();
+            TestGame.Frames(0.1f);
+            UnityEngine.Object.FindObjectsOfType<ObstacleShopObstacleButton>().Single(b => b.EvolvableObstacle.basicObstacle == 0).SelfClick();
+            TestGame.Frames(0.5f);
+            UnityEngine.Object.FindObjectsOfType<ObstacleShopHexaButton>().Single(h => h.ObstacleID == 15).SelfClick();
+            TestGame.Input("click ObstacleShopDisplayedObstacle.ButtonBuyClick");
+            TestGame.Input("click ObstacleShopBuySure.ButtonYesClick");
+
+            Assert.True(Inventory.OwnsObstacle(15));
+            Assert.Equal(50, Inventory.GetObstacleEP(0));
+            Assert.Equal(15, Inventory.SelectedAssosiatedObstacle(0));
+            Assert.Equal("50", Field<TextMeshPro>(UnityEngine.Object.FindObjectOfType<ObstacleShopDisplayedObstacle>(), "textMeshCurrentMoney").text);
+        }
+
+        /// <summary>
+        /// Job 22: the horn list shows the horns; ticking an owned horn's checkbox saves it as
+        /// selected and sets the achievement.
+        /// </summary>
+        [Fact]
+        public void HornListShowsHornsAndSavesSelectedHorn()
+        {
+            TestGame.StartToMainMenu();
+            var elements = UnityEngine.Object.FindObjectsOfType<MainMenuHornUIElement>();
+            Assert.Equal(Horns.Inst.horns.Select(h => h.hornName).OrderBy(n => n), elements.Select(e => Field<TextMeshPro>(e, "textMeshHornName").text).OrderBy(n => n));
+            MainMenuHornUIElement classic = elements.Single(e => e.HornID == 0);
+            Assert.True(classic.IsOwned);
+            // The prefab's binding of the checkbox to its row.
+            classic.CheckBox.checkedChanged.AddListener(classic.CheckedChanged);
+            bool before = classic.CheckBox.IsChecked;
+            classic.CheckBox.ClickUp(Vector3.zero);
+
+            Assert.Equal(!before, (bool)FileManager.GetValue("selected-horn-0", before));
+            bool achieved;
+            Assert.True(SteamUserStats.GetAchievement("Horn_equip", out achieved) && achieved);
+        }
+
+        /// <summary>
+        /// Job 23: a box pack in the Steam inventory is credited; turning the loot machine's handle
+        /// spends the box and drops a skin or horn the player did not own.
+        /// </summary>
+        [Fact]
+        public void LootMachineOpensOwnedBoxAndDropsNewItem()
+        {
+            // Horns 1 and 2 are not owned yet, so the machine has something left to drop.
+            FileManager.SetValue("horn-owned-1", false);
+            FileManager.SetValue("horn-owned-2", false);
+            TestGame.StartToMainMenu();
+            Func<bool[]> owned = () => Enumerable.Range(0, Skins.Inst.skins.Length).Select(Inventory.OwnsSkin).Concat(Enumerable.Range(0, Horns.Inst.horns.Length).Select(Inventory.OwnsHorn)).ToArray();
+            bool[] before = owned();
+            int boxes = Inventory.Lootboxes;
+            SteamInventory.StandInGrantItemForTest(SteamInventoryLoader.k_Lootboxes_1);
+            Assert.True(TestGame.RunUntil(() => Inventory.Lootboxes == boxes + 1, 5));
+
+            TestGame.Input("click MainMenuLootapparat.ZoomIn True");
+            TestGame.Input("click MainMenuLootapparat.ButtonNumberClick");
+            TestGame.Input("click MainMenuLootapparat.ButtonHandleClick");
+            Assert.True(TestGame.RunUntil(() => Inventory.Lootboxes == boxes, 5));
+
+            bool[] after = owned();
+            Assert.Single(Enumerable.Range(0, after.Length).Where(i => after[i] != before[i]));
+            Assert.DoesNotContain(Enumerable.Range(0, after.Length), i => before[i] && !after[i]);
+        }
+
+        /// <summary>
+        /// Job 25: a chosen .crm is created on the workshop, and uploading it with a preview image
+        /// succeeds and writes the new published id into the map file.
+        /// </summary>
+        [Fact]
+        public void WorkshopUploadPublishesMapWithNewId()
+        {
+            string folder = Path.Combine(TestGame.DataPath, "workshop");
+            Directory.CreateDirectory(folder);
+            string map = Path.Combine(folder, "track.crm");
+            string image = Path.Combine(folder, "preview.png");
+            CustomMapParser.WriteToFile(new CustomMap(map) { ImageFilepath = "" }, map);
+            File.WriteAllBytes(image, new Texture2D(8, 8).EncodeToPNG());
+            TextReader input = Console.In;
+            Console.SetIn(new StringReader(map + "\n" + image + "\n"));
+            TestGame.StartToMainMenu();
+            var workshop = UnityEngine.Object.FindObjectOfType<MainMenuWorkshop>();
+            TestGame.Input("click MainMenuWorkshop.ShowPanel");
+            TestGame.Input("click MainMenuWorkshop.ButtonSelectMapFileClick");
+            Assert.True(TestGame.RunUntil(() => Field<ElvizoAnim>(workshop, "textError").Text == GenLanguage.Translate("Success"), 5));
+            TestGame.Input("click MainMenuWorkshop.ButtonSelectImageClick");
+            TestGame.Input("click MainMenuWorkshop.UploadToWorkshopClick");
+            Assert.True(TestGame.RunUntil(() => Field<ElvizoAnim>(workshop, "textSuccess").Text == GenLanguage.Translate("Success"), 5));
+            Console.SetIn(input);
+
+            CustomMap published = CustomMapParser.Parse(map);
+            Assert.True(published.IsAlreadyPublished);
+            Assert.NotEqual(0UL, published.PublishFieldID);
+            Assert.Equal(published.PublishFieldID, CustomMapParser.Parse("./workshop_upload/cm.crm").PublishFieldID);
+        }
+    }
+}
