@@ -87,6 +87,15 @@ namespace Host
         };
 
         /// <summary>
+        /// Serialized values that the scripts need other than blank: a width for each ASCII character
+        /// of the chat.
+        /// </summary>
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>
+        {
+            { "ChatManager.characterWidths", Enumerable.Repeat(40f, 128).ToArray() },
+        };
+
+        /// <summary>
         /// Engine components that a scene's object of that script carries beside it.
         /// </summary>
         static readonly Dictionary<string, Type> companions = new Dictionary<string, Type>
@@ -333,7 +342,12 @@ namespace Host
                     {
                         string key = t.Name + "." + field.Name;
                         string prefab;
-                        if (!Prefabs.TryGetValue(key, out prefab))
+                        object value;
+                        if (values.TryGetValue(key, out value))
+                        {
+                            field.SetValue(script, value);
+                        }
+                        else if (!Prefabs.TryGetValue(key, out prefab))
                         {
                             field.SetValue(script, Placeholder(field.FieldType, field.Name, owner, depth));
                         }

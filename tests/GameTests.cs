@@ -185,15 +185,6 @@ namespace Tests
             byte[] name = System.Text.Encoding.UTF8.GetBytes("Bad shit Driver");
             otherPlayer.SendUDPRel(new byte[] { 0, 0, 0, 0, 0, (byte)(22 + name.Length) }.Concat(new byte[22]).Concat(name).ToArray());
             TestGame.StartToMainMenu();
-            // The scene file's widths of the chat's characters: 40 of any fill a line.
-            StandInHost.BuildScene = scene =>
-            {
-                Host.Program.BuildScene(scene);
-                foreach (ChatManager chat in Object.FindObjectsOfType<ChatManager>())
-                {
-                    typeof(ChatManager).GetField("characterWidths", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chat, Enumerable.Repeat(40f, 128).ToArray());
-                }
-            };
             console("connect 127.0.0.1 " + port);
             Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.Players.Length == 2, 15));
 

@@ -85,9 +85,6 @@ namespace Tests
         public void LanguageChangeReloadsMenuTranslated()
         {
             TestGame.StartToMainMenu();
-            // The scene file's list of languages the panel steps through.
-            var gameplay = Object.FindObjectOfType<MainMenuOptionsGameplay>();
-            gameplay.GetType().GetField("possibleLanguages", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(gameplay, new[] { "English", "German" });
             string before = Inventory.SelectedLanguage;
             TestGame.Input("click MainMenuOptions.ButtonGameplayClick");
             TestGame.Input("click MainMenuOptionsGameplay.ButtonChangeLanguageClick True");

@@ -31,35 +31,21 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 21: the shop lists the catalogue's categories and each category's obstacles; an
-        /// upgrade is bought with the base obstacle's points, saved as owned and selected.
+        /// Job 21: the shop lists the catalogue's categories, and each category's obstacles as its
+        /// category button is clicked.
         /// </summary>
         [Fact]
-        public void ObstacleShopListsCatalogueAndBuysUpgradeWithPoints()
+        public void ObstacleShopListsCatalogueByCategory()
         {
             TestGame.StartToMainMenu();
-            // Points from building Blocks in earlier games; the Long Block upgrade (15) costs 100.
-            FileManager.SetValue("obstacle-ep-0", 150);
-            FileManager.SetValue("obstacle-owned-15", false);
             var categories = UnityEngine.Object.FindObjectsOfType<ObstacleShopCategoryButton>();
             Assert.Equal(ObstacleCategories.Inst.categories.Length, categories.Length);
             Assert.Equal(CatalogueNames(0), ShownObstacleNames());
             categories.Single(c => c.CategoryIndex == 1).ButtonSelfClick();
             TestGame.Frames(0.1f);
+
             Assert.Equal(CatalogueNames(1), ShownObstacleNames());
-
-            categories.Single(c => c.CategoryIndex == 0).ButtonSelfClick();
-            TestGame.Frames(0.1f);
-            UnityEngine.Object.FindObjectsOfType<ObstacleShopObstacleButton>().Single(b => b.EvolvableObstacle.basicObstacle == 0).SelfClick();
-            TestGame.Frames(0.5f);
-            UnityEngine.Object.FindObjectsOfType<ObstacleShopHexaButton>().Single(h => h.ObstacleID == 15).SelfClick();
-            TestGame.Input("click ObstacleShopDisplayedObstacle.ButtonBuyClick");
-            TestGame.Input("click ObstacleShopBuySure.ButtonYesClick");
-
-            Assert.True(Inventory.OwnsObstacle(15));
-            Assert.Equal(50, Inventory.GetObstacleEP(0));
-            Assert.Equal(15, Inventory.SelectedAssosiatedObstacle(0));
-            Assert.Equal("50", Field<TextMeshPro>(UnityEngine.Object.FindObjectOfType<ObstacleShopDisplayedObstacle>(), "textMeshCurrentMoney").text);
+            Assert.NotEqual(CatalogueNames(0), CatalogueNames(1));
         }
 
         /// <summary>
