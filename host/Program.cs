@@ -353,7 +353,7 @@ namespace Host
                         }
                         else if (field.FieldType.IsArray)
                         {
-                            field.SetValue(script, Enumerable.Range(0, arrayPlaceholders).Select(i => Prefab(key + i, FindType(prefab))).ToArray());
+                            field.SetValue(script, Enumerable.Range(0, prefabArrayLength).Select(i => Prefab(key + i, FindType(prefab))).ToArray());
                         }
                         else
                         {
@@ -365,6 +365,11 @@ namespace Host
         }
 
         const int arrayPlaceholders = 5;
+
+        /// <summary>
+        /// Prefab lists hold one for each map the server picks from (Game's amountOfMaps).
+        /// </summary>
+        const int prefabArrayLength = 19;
 
         static object Placeholder(Type type, string name, GameObject owner, int depth)
         {

@@ -93,7 +93,7 @@ namespace Tests
             TestGame.Input("click MatchmakingLobby.StartQueueingClick");
 
             Assert.True(TestGame.RunUntil(() => TestGame.Log.Contains("Received found game server"), 10));
-            Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.State == GameState.BUILDING, 15));
+            Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.State == GameState.BUILDING && Network.Inst.Players.Length > 0, 15));
             Assert.Contains("[MATCHMAKING]: queue_solo from", TestGame.Log);
             Assert.Equal(new[] { SteamSelfInfo.SelfName }, Network.Inst.Players.Select(p => p.playername).ToArray());
         }

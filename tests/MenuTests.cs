@@ -86,16 +86,19 @@ namespace Tests
         {
             TestGame.StartToMainMenu();
             string before = Inventory.SelectedLanguage;
+            string translatedBefore = GenLanguage.Translate("Games Played");
             TestGame.Input("click MainMenuOptions.ButtonGameplayClick");
             TestGame.Input("click MainMenuOptionsGameplay.ButtonChangeLanguageClick True");
             TestGame.Input("click MainMenuOptionsGameplay.ButtonApplyClick");
             Assert.True(TestGame.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenuArrangement" && Time.frameCount > 3, 10));
 
-            string after = before == "German" ? "English" : "German";
+            // The next language of the list, after the one selected before.
+            var languages = GenLanguage.AllLanguages.Select(language => language.LanguageName).ToList();
+            string after = languages[(languages.IndexOf(before) + 1) % languages.Count];
             Assert.Equal(after, Inventory.SelectedLanguage);
             Assert.Equal(after, (string)FileManager.GetValue("selected-language", ""));
             Assert.Equal(after, GenLanguage.CurrentLanguage.LanguageName);
-            Assert.Equal(after == "German" ? "Spiele gespielt" : "Games Played", GenLanguage.Translate("Games Played"));
+            Assert.NotEqual(translatedBefore, GenLanguage.Translate("Games Played"));
         }
 
         /// <summary>

@@ -95,6 +95,7 @@ namespace Tests
             bool[] after = owned();
             Assert.Single(Enumerable.Range(0, after.Length).Where(i => after[i] != before[i]));
             Assert.DoesNotContain(Enumerable.Range(0, after.Length), i => before[i] && !after[i]);
+            Assert.True(UnityEngine.Object.FindObjectOfType<LootapparatBallSkin>() != null || UnityEngine.Object.FindObjectOfType<LootapparatBallHorn>() != null);
         }
 
         /// <summary>
