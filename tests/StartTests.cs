@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -26,6 +27,23 @@ namespace Tests
 
             Assert.Contains("Displaying all registered commands", TestGame.Log);
             Assert.Contains("  connect         Connect directly to a specific ip and port", TestGame.Log);
+        }
+
+        /// <summary>
+        /// Job 30: no special event is running now, so the main menu's top bar shows the current
+        /// weekly challenge instead of an event.
+        /// </summary>
+        [Fact]
+        public void WithoutSpecialEventTopBarShowsWeeklyChallenge()
+        {
+            TestGame.StartToMainMenu();
+            MatchmakingLobby lobby = Object.FindObjectOfType<MatchmakingLobby>();
+            GameObject eventBar = (GameObject)typeof(MatchmakingLobby).GetField("topBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lobby);
+            GameObject challengeBar = (GameObject)typeof(MatchmakingLobby).GetField("topBarWeeklyChallenge", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lobby);
+
+            Assert.Equal(SpecialEventType.NONE, SpecialEvent.CurrentEvent.eventType);
+            Assert.False(eventBar.activeSelf);
+            Assert.True(challengeBar.activeSelf);
         }
 
         /// <summary>
