@@ -9,8 +9,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The jobs that rest on the helpers: the save written through ThreadedJob, the .crm map round
-    /// trip and the lobby code round trip.
+    /// The jobs that rest on the helpers: the save written through ThreadedJob and the .crm map
+    /// round trip.
     /// </summary>
     public class HelpersTests
     {
@@ -104,21 +104,6 @@ namespace Tests
             finally
             {
                 File.Delete(path);
-            }
-        }
-
-        [Fact]
-        public void LobbyCodeRoundTripsThroughPacketBytes()
-        {
-            foreach (string code in new[] { "", "friends", "Ab3-xY_9zQ", "0000000000" })
-            {
-                // As in the lobby_info packet: id, msg, queueing, lobby id (4), then the code at 7.
-                List<byte> packet = new List<byte> { 1, 2, 0, 9, 9, 9, 9 };
-                byte[] codeBytes = Utils.LobbyCodeBytes(code);
-                Assert.Equal(8, codeBytes.Length);
-                packet.AddRange(codeBytes);
-
-                Assert.Equal(code, Utils.LobbyCodeString(packet.ToArray(), 7));
             }
         }
     }

@@ -14,11 +14,6 @@ namespace Tests
     /// </summary>
     public class MenuTests
     {
-        static T Field<T>(object script, string name)
-        {
-            return (T)script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script);
-        }
-
         /// <summary>
         /// Job 2: a new profile typed in the panel is written to ./profiles, selected and listed.
         /// </summary>
@@ -117,7 +112,7 @@ namespace Tests
             Assert.True(SteamUserStats.GetAchievement("Skin_equip", out achieved) && achieved);
             int played;
             SteamUserStats.GetStat("stat_played_games", out played);
-            Assert.Equal(played.ToString(), Field<TextMeshPro>(Object.FindObjectOfType<MainMenuStatsPanel>(), "textStatsPlayedGames").text);
+            Assert.Equal(played.ToString(), TestGame.Field<TextMeshPro>(Object.FindObjectOfType<MainMenuStatsPanel>(), "textStatsPlayedGames").text);
         }
 
         /// <summary>
@@ -132,7 +127,7 @@ namespace Tests
             TestGame.Input("click SteamInventoryLoader.ButtonMakePurchaseClick 1");
 
             var loader = Object.FindObjectOfType<SteamInventoryLoader>();
-            Assert.True(TestGame.RunUntil(() => Field<ElvizoAnim>(loader, "textResult").Text == "Purchase aborted", 15));
+            Assert.True(TestGame.RunUntil(() => TestGame.Field<ElvizoAnim>(loader, "textResult").Text == "Purchase aborted", 15));
             Assert.Equal(boxes, Inventory.Lootboxes);
         }
 
@@ -147,10 +142,10 @@ namespace Tests
             TestGame.Frames(0.3f);
 
             var exp = Object.FindObjectOfType<MainMenuExpDisplay>();
-            Assert.Equal(GenLanguage.Translate("Level") + " " + PlayerExperience.GetExpLevel(Inventory.Experience), Field<TextMeshPro>(exp, "textMeshLevel").text);
-            Assert.Equal(PlayerExperience.GetProgress(Inventory.Experience), Field<Transform>(exp, "expBarScale").localScale.x);
+            Assert.Equal(GenLanguage.Translate("Level") + " " + PlayerExperience.GetExpLevel(Inventory.Experience), TestGame.Field<TextMeshPro>(exp, "textMeshLevel").text);
+            Assert.Equal(PlayerExperience.GetProgress(Inventory.Experience), TestGame.Field<Transform>(exp, "expBarScale").localScale.x);
             var weekly = Object.FindObjectOfType<WeeklyChallengeMenuPanel>();
-            Assert.Equal(WeeklyChallengesData.Inst.GetCurrentChallenge().challengeName, Field<TextMeshPro>(weekly, "textMeshChallengeTitle").text);
+            Assert.Equal(WeeklyChallengesData.Inst.GetCurrentChallenge().challengeName, TestGame.Field<TextMeshPro>(weekly, "textMeshChallengeTitle").text);
         }
     }
 }

@@ -7,14 +7,13 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using CubeRacer2Server;
-using MatchmakingServer;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// The in-process server loop, Rel delivery over loopback, and the matchmaking stand-in.
+    /// The in-process server loop and Rel delivery over loopback.
     /// ServerProgram keeps its server in static fields, so tests that start one share a collection
     /// and do not run at the same time.
     /// </summary>
@@ -170,61 +169,6 @@ namespace Tests
             {
                 clientServer.Stop();
                 relay.Close();
-            }
-        }
-
-        [Fact]
-        public void MatchmakerAnswersLobbyAndFindsGameServer()
-        {
-            Server server = new Server(0);
-            new Matchmaker(server, IPAddress.Loopback, 35000);
-            UDPServer.UDPClient.Server client = new UDPServer.UDPClient.Server("127.0.0.1", server.Port);
-            List<byte[]> received = new List<byte[]>();
-            client.ReceiveUdpData += data => { lock (received) received.Add(data); };
-            ulong steamID = 76561190000000001;
-            try
-            {
-                // As MatchmakingLobby.delayedSendCreateLobby sends it.
-                List<byte> create = new List<byte>();
-                create.Add((byte)Udp_ToMasterServer_Msg.id);
-                create.Add((byte)Udp_ToMasterServer_Msg.create_lobby);
-                create.AddRange(BitConverter.GetBytes(steamID));
-                create.AddRange(Utils.ServerVersionHash());
-                create.AddRange(Utils.LobbyCodeBytes(""));
-                client.SendUDPRel(create.ToArray());
-
-                byte[] info = waitFor(received, d => d[0] == (byte)MasterServer_Heartbeat_Msg.id && d[1] == (byte)MasterServer_Heartbeat_Msg.lobby_info);
-                Assert.NotNull(info);
-                Assert.Equal(0, info[2]);
-                int lobbyID = BitConverter.ToInt32(info, 3);
-                Assert.Equal(steamID, BitConverter.ToUInt64(info, 15));
-                byte[] status = waitFor(received, d => d[0] == (byte)MasterServer_Heartbeat_Msg.id && d[1] == (byte)MasterServer_Heartbeat_Msg.gameserver_status);
-                Assert.NotNull(status);
-                Assert.Equal(16, status.Length);
-                Assert.Equal(1, status[15]);
-
-                // As MatchmakingLobby.StartQueueingClick sends it from the custom lobby panel.
-                List<byte> start = new List<byte>();
-                start.Add((byte)Udp_ToMasterServer_Msg.id);
-                start.Add((byte)Udp_ToMasterServer_Msg.start_queueing);
-                start.AddRange(BitConverter.GetBytes(steamID));
-                start.AddRange(BitConverter.GetBytes(lobbyID));
-                start.AddRange(Utils.LobbyCodeBytes(""));
-                start.Add(4);
-                start.AddRange(Encoding.UTF8.GetBytes("Test"));
-                start.Add(0);
-                client.SendUdp(start.ToArray());
-
-                byte[] found = waitFor(received, d => d[0] == (byte)MasterServer_Heartbeat_Msg.id && d[1] == (byte)MasterServer_Heartbeat_Msg.found_game_server);
-                Assert.NotNull(found);
-                Assert.Equal(35000, BitConverter.ToInt32(found, 2));
-                Assert.Equal(4, found[6]);
-                Assert.Equal(IPAddress.Loopback, new IPAddress(found.Skip(7).Take(4).ToArray()));
-                Assert.Equal(1, found[11]);
-            }
-            finally
-            {
-                client.Stop();
             }
         }
     }

@@ -15,14 +15,9 @@ namespace Tests
     /// </summary>
     public class ShopTests
     {
-        static T Field<T>(object script, string name)
-        {
-            return (T)script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script);
-        }
-
         static string[] ShownObstacleNames()
         {
-            return UnityEngine.Object.FindObjectsOfType<ObstacleShopObstacleButton>().Select(b => Field<TextMeshPro>(b, "textObstacleName").text).OrderBy(n => n).ToArray();
+            return UnityEngine.Object.FindObjectsOfType<ObstacleShopObstacleButton>().Select(b => TestGame.Field<TextMeshPro>(b, "textObstacleName").text).OrderBy(n => n).ToArray();
         }
 
         static string[] CatalogueNames(int category)
@@ -57,7 +52,7 @@ namespace Tests
         {
             TestGame.StartToMainMenu();
             var elements = UnityEngine.Object.FindObjectsOfType<MainMenuHornUIElement>();
-            Assert.Equal(Horns.Inst.horns.Select(h => h.hornName).OrderBy(n => n), elements.Select(e => Field<TextMeshPro>(e, "textMeshHornName").text).OrderBy(n => n));
+            Assert.Equal(Horns.Inst.horns.Select(h => h.hornName).OrderBy(n => n), elements.Select(e => TestGame.Field<TextMeshPro>(e, "textMeshHornName").text).OrderBy(n => n));
             MainMenuHornUIElement classic = elements.Single(e => e.HornID == 0);
             Assert.True(classic.IsOwned);
             // The prefab's binding of the checkbox to its row.
@@ -117,10 +112,10 @@ namespace Tests
             var workshop = UnityEngine.Object.FindObjectOfType<MainMenuWorkshop>();
             TestGame.Input("click MainMenuWorkshop.ShowPanel");
             TestGame.Input("click MainMenuWorkshop.ButtonSelectMapFileClick");
-            Assert.True(TestGame.RunUntil(() => Field<ElvizoAnim>(workshop, "textError").Text == GenLanguage.Translate("Success"), 5));
+            Assert.True(TestGame.RunUntil(() => TestGame.Field<ElvizoAnim>(workshop, "textError").Text == GenLanguage.Translate("Success"), 5));
             TestGame.Input("click MainMenuWorkshop.ButtonSelectImageClick");
             TestGame.Input("click MainMenuWorkshop.UploadToWorkshopClick");
-            Assert.True(TestGame.RunUntil(() => Field<ElvizoAnim>(workshop, "textSuccess").Text == GenLanguage.Translate("Success"), 5));
+            Assert.True(TestGame.RunUntil(() => TestGame.Field<ElvizoAnim>(workshop, "textSuccess").Text == GenLanguage.Translate("Success"), 5));
             Console.SetIn(input);
 
             CustomMap published = CustomMapParser.Parse(map);

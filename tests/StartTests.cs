@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -38,8 +37,8 @@ namespace Tests
         {
             TestGame.StartToMainMenu();
             MatchmakingLobby lobby = Object.FindObjectOfType<MatchmakingLobby>();
-            GameObject eventBar = (GameObject)typeof(MatchmakingLobby).GetField("topBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lobby);
-            GameObject challengeBar = (GameObject)typeof(MatchmakingLobby).GetField("topBarWeeklyChallenge", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lobby);
+            GameObject eventBar = TestGame.Field<GameObject>(lobby, "topBar");
+            GameObject challengeBar = TestGame.Field<GameObject>(lobby, "topBarWeeklyChallenge");
 
             Assert.Equal(SpecialEventType.NONE, SpecialEvent.CurrentEvent.eventType);
             Assert.False(eventBar.activeSelf);

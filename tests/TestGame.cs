@@ -54,6 +54,14 @@ namespace Tests
             Frames(Math.Max(wait, Host.Program.FrameStep));
         }
 
+        /// <summary>
+        /// A scene script's private serialized field, to see what the scene shows.
+        /// </summary>
+        public static T Field<T>(object script, string name)
+        {
+            return (T)script.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(script);
+        }
+
         public static void Frames(float seconds)
         {
             for (float t = 0; t < seconds; t += Host.Program.FrameStep)
