@@ -96,16 +96,21 @@ namespace Host
         };
 
         /// <summary>
-        /// Engine components that a scene's object of that script carries beside it.
+        /// What an object carries beside its script, as the scene file or prefab holds it: keyed by the
+        /// script ("Class", its scene object) or by a field ("Class.field", the object placed in it).
+        /// Space-separated entries: "Component" on the object itself, "Child/Path:Component" on a child.
         /// </summary>
-        static readonly Dictionary<string, Type> companions = new Dictionary<string, Type>
+        public static readonly Dictionary<string, string> Contents = new Dictionary<string, string>
         {
-            { "ElvizoMenuRaycaster", typeof(Camera) },
-            { "CameraMovement", typeof(Camera) },
-            { "PlayerMovement", typeof(Rigidbody) },
-            { "ObstacleEditUI", typeof(ElvizoAnim) },
-            { "PointsScreenManager", typeof(ElvizoAnim) },
-            { "GameObject", typeof(TextMeshPro) },
+            { "ElvizoMenuRaycaster", "Camera" },
+            { "CameraMovement", "Camera" },
+            { "PlayerMovement", "Rigidbody" },
+            { "ObstacleEditUI", "ElvizoAnim" },
+            { "PointsScreenManager", "ElvizoAnim" },
+            { "GameObject", "TMPro.TextMeshPro" },
+            // Main menu
+            // Game scene: player, camera rig, map, race HUD
+            // Game scene: entry points
         };
 
         static readonly Assembly[] scriptAssemblies = { typeof(LoadingScene).Assembly, typeof(StandInHost).Assembly };
@@ -248,6 +253,7 @@ namespace Host
                 return;
             }
             var objects = new List<GameObject>();
+            var placed = new List<KeyValuePair<GameObject, Type>>();
             sceneScripts.Clear();
             sceneObjects.Clear();
             foreach (string entry in scripts)
@@ -260,16 +266,18 @@ namespace Host
                     continue;
                 }
                 GameObject go = ObjectAt(entry.Split(':')[0], objects);
-                Decorate(go, type);
                 sceneScripts[type] = go.AddComponent(type);
+                placed.Add(new KeyValuePair<GameObject, Type>(go, type));
             }
             new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-            foreach (GameObject go in objects)
+            // What the objects carry beside their scripts is made once every script of the scene is there.
+            foreach (KeyValuePair<GameObject, Type> pair in placed)
             {
-                foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
-                {
-                    FillFields(script, go);
-                }
+                Decorate(pair.Key, pair.Value, 0);
+            }
+            foreach (Component script in sceneScripts.Values.ToList())
+            {
+                FillFields(script, script.gameObject);
             }
             Wire();
             foreach (GameObject go in objects)
@@ -349,15 +357,15 @@ namespace Host
                         }
                         else if (!Prefabs.TryGetValue(key, out prefab))
                         {
-                            field.SetValue(script, Placeholder(field.FieldType, field.Name, owner, depth));
+                            field.SetValue(script, Placeholder(field.FieldType, key, field.Name, owner, depth));
                         }
                         else if (field.FieldType.IsArray)
                         {
-                            field.SetValue(script, Enumerable.Range(0, prefabArrayLength).Select(i => Prefab(key + i, FindType(prefab))).ToArray());
+                            field.SetValue(script, Enumerable.Range(0, prefabArrayLength).Select(i => Prefab(key + i, prefab)).ToArray());
                         }
                         else
                         {
-                            field.SetValue(script, Prefab(key, FindType(prefab)));
+                            field.SetValue(script, Prefab(key, prefab));
                         }
                     }
                 }
@@ -371,7 +379,11 @@ namespace Host
         /// </summary>
         const int prefabArrayLength = 19;
 
-        static object Placeholder(Type type, string name, GameObject owner, int depth)
+        /// <summary>
+        /// A blank value for the field <paramref name="key"/> ("Class.field"), an object named
+        /// <paramref name="name"/> under the owner carrying what Contents lists for the field.
+        /// </summary>
+        static object Placeholder(Type type, string key, string name, GameObject owner, int depth)
         {
             if (type == typeof(string))
             {
@@ -383,7 +395,7 @@ namespace Host
                 Array array = Array.CreateInstance(element, arrayPlaceholders);
                 for (int i = 0; i < arrayPlaceholders && !element.IsValueType; i++)
                 {
-                    array.SetValue(Placeholder(element, name + i, owner, depth), i);
+                    array.SetValue(Placeholder(element, key, name + i, owner, depth), i);
                 }
                 return array;
             }
@@ -396,17 +408,18 @@ namespace Host
                     {
                         manager = UnityEngine.Object.FindObjectOfType(type);
                     }
-                    return manager != null || type.IsAbstract || depth > 3 ? manager : AddFilled(NewChild(name, owner), type, depth);
+                    return manager != null || type.IsAbstract || depth > 3 ? manager : AddFilled(NewChild(name, owner), type, depth, key);
                 }
                 if (type == typeof(GameObject) || type == typeof(Transform))
                 {
                     GameObject placeholder = NewChild(name, owner);
-                    Decorate(placeholder, type);
+                    Decorate(placeholder, type, depth);
+                    AddContents(placeholder, key, depth);
                     return type == typeof(Transform) ? placeholder.transform : (object)placeholder;
                 }
                 if (typeof(Component).IsAssignableFrom(type))
                 {
-                    return type.IsAbstract ? null : AddFilled(NewChild(name, owner), type, depth);
+                    return type.IsAbstract ? null : AddFilled(NewChild(name, owner), type, depth, key);
                 }
                 return typeof(ScriptableObject).IsAssignableFrom(type) ? null : Resources.Load(name, type);
             }
@@ -419,15 +432,15 @@ namespace Host
         }
 
         /// <summary>
-        /// A blank prefab carrying the component its instances are asked for.
+        /// A blank prefab carrying the components its instances are asked for (a Contents entry).
         /// </summary>
-        static GameObject Prefab(string path, Type component)
+        static GameObject Prefab(string path, string contents)
         {
             GameObject template = Resources.Load<GameObject>("Prefabs/" + path);
-            if (template.GetComponent(component) == null)
+            if (template.GetComponents<Component>().Length == 1)
             {
                 // The objects the prefab holds are built as part of it, outside the scene.
-                StandInHost.BuildPrefab(() => AddFilled(template, component, 1));
+                StandInHost.BuildPrefab(() => Add(template, contents, 1));
             }
             return template;
         }
@@ -442,25 +455,60 @@ namespace Host
             return go;
         }
 
-        static Component AddFilled(GameObject go, Type component, int depth)
+        static Component AddFilled(GameObject go, Type component, int depth, string key = null)
         {
-            Decorate(go, component);
+            Decorate(go, component, depth);
             Component added = go.AddComponent(component);
-            FillFields(added, go, depth + 1);
+            if (added is MonoBehaviour)
+            {
+                FillFields(added, go, depth + 1);
+            }
+            AddContents(go, key, depth);
             return added;
+        }
+
+        static void AddContents(GameObject go, string key, int depth)
+        {
+            string contents;
+            if (key != null && Contents.TryGetValue(key, out contents))
+            {
+                Add(go, contents, depth);
+            }
+        }
+
+        /// <summary>
+        /// Adds a Contents entry's components to the object and its children, each filled.
+        /// </summary>
+        static void Add(GameObject go, string contents, int depth)
+        {
+            foreach (string entry in contents.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int colon = entry.LastIndexOf(':');
+                GameObject target = go;
+                if (colon >= 0)
+                {
+                    foreach (string name in entry.Substring(0, colon).Split('/'))
+                    {
+                        Transform child = target.transform.Cast<Transform>().FirstOrDefault(t => t.name == name);
+                        target = child != null ? child.gameObject : NewChild(name, target);
+                    }
+                }
+                string typeName = entry.Substring(colon + 1);
+                Type type = FindType(typeName) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + typeName);
+                if (type != null && target.GetComponent(type) == null)
+                {
+                    AddFilled(target, type, depth);
+                }
+            }
         }
 
         /// <summary>
         /// What an object carries in the scene beside the asked component: a text for objects named as
-        /// texts, particles for particle objects, and the companions above.
+        /// texts, particles for particle objects, and the Contents of the component.
         /// </summary>
-        static void Decorate(GameObject go, Type component)
+        static void Decorate(GameObject go, Type component, int depth)
         {
-            Type companion;
-            if (companions.TryGetValue(component.Name, out companion) && go.GetComponent(companion) == null)
-            {
-                go.AddComponent(companion);
-            }
+            AddContents(go, component.Name, depth);
             if (go.name.IndexOf("text", StringComparison.OrdinalIgnoreCase) >= 0 && !typeof(TMP_Text).IsAssignableFrom(component))
             {
                 go.AddComponent<TextMeshPro>();
