@@ -318,12 +318,19 @@ namespace UnityEngine
 
         private static void RunStarts()
         {
-            foreach (MonoBehaviour script in scripts.ToArray())
+            // Scripts made by a Start (an Instantiate there) start in the same frame, before any Update.
+            bool startedAny = true;
+            while (startedAny)
             {
-                if (!script.destroyed && !script.started && script.enabledCalled)
+                startedAny = false;
+                foreach (MonoBehaviour script in scripts.ToArray())
                 {
-                    script.started = true;
-                    CallMessage(script, "Start");
+                    if (!script.destroyed && !script.started && script.enabledCalled)
+                    {
+                        script.started = true;
+                        startedAny = true;
+                        CallMessage(script, "Start");
+                    }
                 }
             }
         }
