@@ -35,7 +35,9 @@ namespace Host
                 "MatchmakingLobby", "MatchmakingGamemodeSettings", "MenuServerBrowser", "MatchmakingInvitePanel", "HopInTutorial",
                 "WeeklyChallengeMenuPanel", "ObstacleShopUI", "ObstacleShopDisplayedObstacle", "ObstacleShopBuySure", "MainMenuSkinList", "MainMenuHornList", "PaintShop",
                 "MainMenuLootboxes", "MainMenuLootapparat", "SteamInventoryLoader", "SeasonPassSteamInv", "SeasonPassPanel",
-                "MainMenuWorkshop", "MainMenuStatsPanel", "MainMenuExpDisplay", "MainmenuConnecting", "GamepadDetectorMainMenu" } },
+                "MainMenuWorkshop", "MainMenuStatsPanel", "MainMenuExpDisplay", "MainmenuConnecting", "GamepadDetectorMainMenu",
+                "FileWasCorruptedDialog", "MenuCameraMovement", "MainMenuPlayBlock", "StroppoWeekRewards",
+                "Global Volume:UnityEngine.Rendering.Volume" } },
             { "Menu", new[] { "ElvizoConsole", "MainmenuConnecting" } },
             { "Game", new[] {
                 "ElvizoConsole", "ElvizoInputManager", "AudioManager", "ServerProgram", "Network", "SplitscreenManager",
@@ -66,6 +68,20 @@ namespace Host
             { "MainMenuLootapparat.prefabBallSkin", "LootapparatBallSkin" },
             { "MainMenuLootapparat.prefabBallHorn", "LootapparatBallHorn" },
             { "ElvizoInputSettings.prefabInputElement", "ElvizoInputSettingsElement" },
+            { "MainMenuOptions.prefabInputSettings", "ElvizoInputSettings ElvizoAnim" },
+            { "SeasonPassPanel.prefabFivePanel", "SeasonPassFivePanel" },
+            { "SeasonPassFivePanel.prefabSkinElement", "SeasonPassPrevElSkin" },
+            { "SeasonPassFivePanel.prefabHornElement", "SeasonPassPrevElHorn" },
+            { "SeasonPassFivePanel.prefabPlayerExpElement", "SeasonPassPrevElPlayerExp" },
+            { "SeasonPassFivePanel.prefabObstacleExpElement", "SeasonPassPrevElObstacleExp" },
+            { "SeasonPassFivePanel.prefabLootboxElement", "SeasonPassPrevElLootbox" },
+            { "SeasonPassFivePanel.prefabEmoteElement", "SeasonPassPrevElEmote" },
+            { "MainMenuSkinList.prefabPaintShop", "PaintShopCanvas" },
+            { "MatchmakingLobby.prefabLobbyPlayerElement", "LobbyPlayerElement" },
+            { "MenuServerBrowser.prefabServerElement", "MenuServerBrowserElement" },
+            { "MainMenuLootapparat.prefabUnlockAnim", "SeasonPassUnlockAnim Canvas:Canvas" },
+            { "StroppoWeekRewards.prefabUnlockAnim", "SeasonPassUnlockAnim Canvas:Canvas" },
+            { "SeasonPassPanel.prefabUnlockAnim", "SeasonPassUnlockAnim Canvas:Canvas" },
             { "MainMenuProfilesSelector.profileElementPrefab", "MainMenuSelectableProfile" },
             { "MainMenuProfilesSelector.newProfileElementPrefab", "MainMenuSelectableProfile" },
             { "MatchmakingGamemodeMap.mapsManagerPrefab", "MapsManager" },
@@ -88,11 +104,25 @@ namespace Host
 
         /// <summary>
         /// Serialized values that the scripts need other than blank: a width for each ASCII character
-        /// of the chat.
+        /// of the chat; lists the scene leaves empty; references it leaves unset (null); settings a
+        /// prefab's script holds ("Class.field" of the script's own class first, then of the declaring one).
         /// </summary>
         static readonly Dictionary<string, object> values = new Dictionary<string, object>
         {
             { "ChatManager.characterWidths", Enumerable.Repeat(40f, 128).ToArray() },
+            // Main menu
+            { "ElvizoMenuScrollview.fixElements", new Transform[0] },
+            { "MatchmakingGamemodeSwitch.exclusiveSwitch", null },
+            { "SeasonPassPrevElSkin.elementType", SeasonPassElementType.SKIN },
+            { "SeasonPassPrevElHorn.elementType", SeasonPassElementType.HORN },
+            { "SeasonPassPrevElPlayerExp.elementType", SeasonPassElementType.PLAYER_EXP },
+            { "SeasonPassPrevElObstacleExp.elementType", SeasonPassElementType.OBSTACLE_EXP },
+            { "SeasonPassPrevElLootbox.elementType", SeasonPassElementType.LOOTBOX },
+            { "SeasonPassPrevElEmote.elementType", SeasonPassElementType.EMOTE },
+            { "PreviewPlayerMover.isTheActualVisiblePlayer", true },
+            { "StroppoWeekRewards.stroppoDropElements", new[] { new SeasonPassDropElement(SeasonPassElementType.SKIN, 9, 1), new SeasonPassDropElement(SeasonPassElementType.HORN, 2, 1), new SeasonPassDropElement(SeasonPassElementType.LOOTBOX, 0, 1) } },
+            { "Volume.sharedProfile", new UnityEngine.Rendering.VolumeProfile { components = { new UnityEngine.Rendering.Universal.DepthOfField { name = "DepthOfField" } } } },
+            { "SpriteRenderer.sprite", Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero) },
         };
 
         /// <summary>
@@ -109,6 +139,14 @@ namespace Host
             { "PointsScreenManager", "ElvizoAnim" },
             { "GameObject", "TMPro.TextMeshPro" },
             // Main menu
+            { "MatchmakingLobby.playersAmountButtons", "Button:ElvizoMenuButton" },
+            { "ObstacleShopDisplayedObstacle.hexaParent", "ElvizoAnim ElvizoAnimMover" },
+            { "FileWasCorruptedDialog", "ElvizoAnim" },
+            { "PaintShopCanvas.paintCanvas", "MeshCollider" },
+            { "PaintShopBrushSelector.brushButtons", "Sprite:SpriteRenderer" },
+            { "MenuCameraMovement.previewPlayerMover", "ElvizoAnim" },
+            { "MainMenuLootapparat", "ElvizoAnim" },
+            { "SeasonPassUnlockAnim.objectSkinDrop", "MeshRenderer" },
             // Game scene: player, camera rig, map, race HUD
             // Game scene: entry points
         };
@@ -346,16 +384,16 @@ namespace Host
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), true);
-                    if (serialized && !field.IsInitOnly && field.GetValue(script) == null)
+                    string key = t.Name + "." + field.Name;
+                    object value;
+                    if (serialized && !field.IsInitOnly && (values.TryGetValue(script.GetType().Name + "." + field.Name, out value) || values.TryGetValue(key, out value)))
                     {
-                        string key = t.Name + "." + field.Name;
+                        field.SetValue(script, value);
+                    }
+                    else if (serialized && !field.IsInitOnly && field.GetValue(script) == null)
+                    {
                         string prefab;
-                        object value;
-                        if (values.TryGetValue(key, out value))
-                        {
-                            field.SetValue(script, value);
-                        }
-                        else if (!Prefabs.TryGetValue(key, out prefab))
+                        if (!Prefabs.TryGetValue(key, out prefab))
                         {
                             field.SetValue(script, Placeholder(field.FieldType, key, field.Name, owner, depth));
                         }
@@ -462,6 +500,18 @@ namespace Host
             if (added is MonoBehaviour)
             {
                 FillFields(added, go, depth + 1);
+            }
+            else
+            {
+                // Engine components keep their defaults but for the values the scene sets on them.
+                foreach (FieldInfo field in component.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                {
+                    object value;
+                    if (values.TryGetValue(component.Name + "." + field.Name, out value))
+                    {
+                        field.SetValue(added, value);
+                    }
+                }
             }
             AddContents(go, key, depth);
             return added;
