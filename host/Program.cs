@@ -220,8 +220,25 @@ namespace Host
             object[] values = method.GetParameters()
                 .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
                 .ToArray();
-            method.Invoke(method.IsStatic ? null : UnityEngine.Object.FindObjectOfType(type), values);
+            object target = method.IsStatic ? null : UnityEngine.Object.FindObjectOfType(type);
+            string checkbox;
+            if (checkboxes.TryGetValue(words[0], out checkbox))
+            {
+                // The handler is bound to the checkbox's checkedChanged: a click flips the box first.
+                var box = (ElvizoMenuCheckbox)type.GetField(checkbox, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+                box.IsChecked = !box.IsChecked;
+            }
+            method.Invoke(target, values);
         }
+
+        /// <summary>
+        /// Handlers that a prefab binds to a checkbox's checkedChanged, with the field holding that
+        /// checkbox.
+        /// </summary>
+        static readonly Dictionary<string, string> checkboxes = new Dictionary<string, string>
+        {
+            { "GUISkillSelectionElement.CheckedChanged", "ownCheckbox" },
+        };
 
         static readonly Dictionary<Type, Component> sceneScripts = new Dictionary<Type, Component>();
 
@@ -403,8 +420,10 @@ namespace Host
             {
                 if (typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(LoadingScene).Assembly)
                 {
-                    UnityEngine.Object manager = sceneScripts.Values.FirstOrDefault(type.IsInstanceOfType);
-                    if (manager == null && Scenes.Values.Any(list => list.Any(entry => entry.Substring(entry.IndexOf(':') + 1) == type.Name)))
+                    // A scene script's type: in a prefab its own component of that type, else the scene's.
+                    bool script = Scenes.Values.Any(list => list.Any(entry => entry.Substring(entry.IndexOf(':') + 1) == type.Name));
+                    UnityEngine.Object manager = (script ? carried.LastOrDefault(type.IsInstanceOfType) : null) ?? sceneScripts.Values.FirstOrDefault(type.IsInstanceOfType);
+                    if (manager == null && script)
                     {
                         manager = UnityEngine.Object.FindObjectOfType(type);
                     }
@@ -477,10 +496,17 @@ namespace Host
         }
 
         /// <summary>
-        /// Adds a Contents entry's components to the object and its children, each filled.
+        /// The components of the Contents entries being added: fields of their types get them, as the
+        /// references inside one prefab.
+        /// </summary>
+        static readonly List<Component> carried = new List<Component>();
+
+        /// <summary>
+        /// Adds a Contents entry's components to the object and its children, then fills them.
         /// </summary>
         static void Add(GameObject go, string contents, int depth)
         {
+            int first = carried.Count;
             foreach (string entry in contents.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 int colon = entry.LastIndexOf(':');
@@ -497,9 +523,15 @@ namespace Host
                 Type type = FindType(typeName) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + typeName);
                 if (type != null && target.GetComponent(type) == null)
                 {
-                    AddFilled(target, type, depth);
+                    Decorate(target, type, depth);
+                    carried.Add(target.AddComponent(type));
                 }
             }
+            foreach (MonoBehaviour added in carried.Skip(first).OfType<MonoBehaviour>().ToList())
+            {
+                FillFields(added, added.gameObject, depth + 1);
+            }
+            carried.RemoveRange(first, carried.Count - first);
         }
 
         /// <summary>
