@@ -84,6 +84,17 @@ namespace Host
             { "PointsScreenManager.prefabPointsPlayerElement", "PointsScreenPlayerElement" },
             { "KillEventsManager.prefabKillEvent", "KillEventElement" },
             { "ChatManager.chatLinePrefab", "TMPro.TextMeshProUGUI" },
+            // Game scene: entry points
+            { "GUIIngame.prefabObstacleShop", "ElvizoAnim UI:ObstacleShopUI Obstacle:ObstacleShopDisplayedObstacle BuySure:ObstacleShopBuySure Back:ObstacleShopBackButton" },
+            { "ObstacleShopDisplayedObstacle.textNotEnoughMoney", "ObstacleShopTextNotEnoughMoney Text:TMPro.TextMeshPro" },
+            { "HostSettings.prefabObstacleHostSetting", "HostSettingObstacle" },
+            { "HostSettings.prefabMapRow", "HostSettingMapRow" },
+            { "WeeklyChallengeIngamePanel.seasonPassDropElementSkin", "SeasonPassPrevElSkin" },
+            { "WeeklyChallengeIngamePanel.seasonPassDropElementHorn", "SeasonPassPrevElHorn" },
+            { "WeeklyChallengeIngamePanel.seasonPassDropElementEmote", "SeasonPassPrevElEmote" },
+            { "WeeklyChallengeIngamePanel.seasonPassDropElementLootbox", "SeasonPassPrevElLootbox" },
+            { "WeeklyChallengeIngamePanel.seasonPassDropElementObstacleEXPs", "SeasonPassPrevElObstacleExp" },
+            { "WeeklyChallengeIngamePanel.seasonPassDropElementPlayerEXPs", "SeasonPassPrevElPlayerExp" },
         };
 
         /// <summary>
@@ -111,6 +122,12 @@ namespace Host
             // Main menu
             // Game scene: player, camera rig, map, race HUD
             // Game scene: entry points
+            { "ObstacleShopDisplayedObstacle.hexaParent", "ElvizoAnim ElvizoAnimMover" },
+            { "GUISkillSelection.selfAnim", "ElvizoAnimMover" },
+            { "WeeklyChallengeManager.menuPanel", "WeeklyChallengeIngamePanel" },
+            { "WeeklyChallengeIngamePanel.textTitleJustNow", "ElvizoAnim" },
+            { "WeeklyChallengeIngamePanel.textTimeJustNow", "ElvizoAnim" },
+            { "WeeklyChallengeIngamePanel.textTimePersonalBest", "ElvizoAnim" },
         };
 
         static readonly Assembly[] scriptAssemblies = { typeof(LoadingScene).Assembly, typeof(StandInHost).Assembly };
