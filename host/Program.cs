@@ -160,7 +160,6 @@ namespace Host
             { "SeasonPassUnlockAnim.objectSkinDrop", "MeshRenderer" },
             // Game scene: player, camera rig, map, race HUD
             // Game scene: entry points
-            { "ObstacleShopDisplayedObstacle.hexaParent", "ElvizoAnim ElvizoAnimMover" },
             { "GUISkillSelection.selfAnim", "ElvizoAnimMover" },
             { "WeeklyChallengeManager.menuPanel", "WeeklyChallengeIngamePanel" },
             { "WeeklyChallengeIngamePanel.textTitleJustNow", "ElvizoAnim" },
@@ -539,18 +538,25 @@ namespace Host
             }
             else
             {
-                // Engine components keep their defaults but for the values the scene sets on them.
-                foreach (FieldInfo field in component.GetFields(BindingFlags.Instance | BindingFlags.Public))
-                {
-                    object value;
-                    if (values.TryGetValue(component.Name + "." + field.Name, out value))
-                    {
-                        field.SetValue(added, value);
-                    }
-                }
+                SetEngineValues(added);
             }
             AddContents(go, key, depth);
             return added;
+        }
+
+        /// <summary>
+        /// Engine components keep their defaults but for the values the scene sets on them.
+        /// </summary>
+        static void SetEngineValues(Component added)
+        {
+            foreach (FieldInfo field in added.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                object value;
+                if (values.TryGetValue(added.GetType().Name + "." + field.Name, out value))
+                {
+                    field.SetValue(added, value);
+                }
+            }
         }
 
         static void AddContents(GameObject go, string key, int depth)
@@ -591,7 +597,12 @@ namespace Host
                 if (type != null && target.GetComponent(type) == null)
                 {
                     Decorate(target, type, depth);
-                    carried.Add(target.AddComponent(type));
+                    Component added = target.AddComponent(type);
+                    if (!(added is MonoBehaviour))
+                    {
+                        SetEngineValues(added);
+                    }
+                    carried.Add(added);
                 }
             }
             foreach (MonoBehaviour added in carried.Skip(first).OfType<MonoBehaviour>().ToList())
