@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
@@ -96,6 +97,28 @@ namespace Tests
             Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.State == GameState.BUILDING && Network.Inst.Players.Length > 0, 15));
             Assert.Contains("[MATCHMAKING]: queue_solo from", TestGame.Log);
             Assert.Equal(new[] { SteamSelfInfo.SelfName }, Network.Inst.Players.Select(p => p.playername).ToArray());
+        }
+
+        /// <summary>
+        /// Job 7: started with the argument "lobby|42" (a friend's invite), the main menu joins that
+        /// lobby through the matchmaking server; the invite panel opens and closes.
+        /// </summary>
+        [Fact]
+        public void InviteArgumentJoinsLobby()
+        {
+            TestGame.CaptureLog();
+            Server matchmakingServer = new Server(0);
+            new Matchmaker(matchmakingServer, IPAddress.Loopback, startGameServer());
+            string folder = Path.Combine(TestGame.DataPath, "invite");
+            Directory.CreateDirectory(Path.Combine(folder, "data"));
+            string settings = "matchmaking-server-ip_S_127.0.0.1|matchmaking-server-port_I_" + matchmakingServer.Port;
+            File.WriteAllText(Path.Combine(folder, "data", "inv.dat"), StringCipher.Encrypt(settings, FileManager.pp0 + StringCipher.pp1));
+
+            string output = TestGame.RunProgram(folder, "\"lobby|42\"", "wait 3\nclick MatchmakingLobby.ButtonInviteFriendsClick\nwait 1\nclick MatchmakingLobby.ButtonFinishedInvitingFriendsClick\nquit\n");
+
+            Assert.True(TestGame.Log.Contains("[MATCHMAKING]: join_lobby for lobby 42"), output);
+            Assert.DoesNotContain("Exception:", output);
+            Assert.DoesNotContain("' failed: ", output);
         }
 
         /// <summary>

@@ -35,16 +35,19 @@ namespace Tests
             Assert.Equal(added.uniqueID, SplitscreenProfilesManager.GetCurrentSelectedProfile(1));
             TestGame.Input("click MainMenuProfilesSelector.ButtonSelectProfileClick 0 1");
             Assert.Contains(Object.FindObjectsOfType<MainMenuSelectableProfile>(), p => p.ProfileName == "abc");
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
-        /// Job 3: assigning a key to an input and saving writes it to the player's mapping file.
+        /// Job 3: the options open the input remapping; assigning a key to an input and saving writes
+        /// it to the player's mapping file.
         /// </summary>
         [Fact]
         public void RemappedKeyIsWrittenToMappingFile()
         {
             File.Delete("./data/input_0.inp");
             TestGame.StartToMainMenu();
+            TestGame.Input("click MainMenuOptions.ButtonChangeInputsClick 0");
             ElvizoInputSettingsElement element = Object.FindObjectOfType<ElvizoInputSettingsElement>();
             string description = element.ElvizoInputMapping.mappings[element.InputMappingIndex].description;
             TestGame.Input("click ElvizoInputSettingsElement.ButtonAssignClick");
@@ -52,6 +55,7 @@ namespace Tests
             TestGame.Input("click ElvizoInputSettings.ButtonSaveAndBackClick");
 
             Assert.Contains(File.ReadAllLines("./data/input_0.inp"), line => line.StartsWith(description + "|kc_q|"));
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -70,6 +74,7 @@ namespace Tests
             TestGame.Input("click MainMenuOptionsDisplay.ButtonApplyClick");
 
             Assert.Equal(1, (int)FileManager.GetValue("quality-index", -1));
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -94,6 +99,7 @@ namespace Tests
             Assert.Equal(after, (string)FileManager.GetValue("selected-language", ""));
             Assert.Equal(after, GenLanguage.CurrentLanguage.LanguageName);
             Assert.NotEqual(translatedBefore, GenLanguage.Translate("Games Played"));
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -113,11 +119,33 @@ namespace Tests
             int played;
             SteamUserStats.GetStat("stat_played_games", out played);
             Assert.Equal(played.ToString(), TestGame.Field<TextMeshPro>(Object.FindObjectOfType<MainMenuStatsPanel>(), "textStatsPlayedGames").text);
+            TestGame.AssertNoExceptions();
+        }
+
+        /// <summary>
+        /// Job 22: a custom skin opens the paint shop; fill and save write the skin's image, and back
+        /// closes the shop with the custom skin selected.
+        /// </summary>
+        [Fact]
+        public void PaintShopSavesCustomSkinAndGoesBack()
+        {
+            File.Delete("./data/customSkin0.png");
+            TestGame.StartToMainMenu();
+            TestGame.Input("click MainMenuSkinList.SkinClicked -1");
+            TestGame.Input("click MainMenuSkinList.ButtonCustomizeSkinClick");
+            TestGame.Input("click PaintShopCanvas.ButtonFillClick");
+            TestGame.Input("click PaintShopCanvas.ButtonSaveClick");
+            Assert.True(File.Exists("./data/customSkin0.png"));
+
+            TestGame.Input("click PaintShopCanvas.ButtonBackClick");
+            Assert.True(TestGame.RunUntil(() => Object.FindObjectOfType<PaintShopCanvas>() == null, 5));
+            Assert.Equal(-1, (int)FileManager.GetValue("selected-skin", 0));
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
         /// Job 24: buying a box pack opens the store, which closes unpaid: the code reports the purchase
-        /// aborted and no box is added.
+        /// aborted and no box is added; the season pass panel goes back.
         /// </summary>
         [Fact]
         public void UnpaidLootboxPurchaseIsAborted()
@@ -129,6 +157,11 @@ namespace Tests
             var loader = Object.FindObjectOfType<SteamInventoryLoader>();
             Assert.True(TestGame.RunUntil(() => TestGame.Field<ElvizoAnim>(loader, "textResult").Text == "Purchase aborted", 15));
             Assert.Equal(boxes, Inventory.Lootboxes);
+
+            // The season pass panel's back button turns the menu camera back to the main view.
+            TestGame.Input("click SeasonPassPanel.ButtonBackClick");
+            Assert.Equal(1, TestGame.Field<int>(Object.FindObjectOfType<MenuCameraMovement>(), "destIndex"));
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -146,6 +179,7 @@ namespace Tests
             Assert.Equal(PlayerExperience.GetProgress(Inventory.Experience), TestGame.Field<Transform>(exp, "expBarScale").localScale.x);
             var weekly = Object.FindObjectOfType<WeeklyChallengeMenuPanel>();
             Assert.Equal(WeeklyChallengesData.Inst.GetCurrentChallenge().challengeName, TestGame.Field<TextMeshPro>(weekly, "textMeshChallengeTitle").text);
+            TestGame.AssertNoExceptions();
         }
     }
 }

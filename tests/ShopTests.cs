@@ -41,6 +41,7 @@ namespace Tests
 
             Assert.Equal(CatalogueNames(1), ShownObstacleNames());
             Assert.NotEqual(CatalogueNames(0), CatalogueNames(1));
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -63,6 +64,7 @@ namespace Tests
             Assert.Equal(!before, (bool)FileManager.GetValue("selected-horn-0", before));
             bool achieved;
             Assert.True(SteamUserStats.GetAchievement("Horn_equip", out achieved) && achieved);
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -91,6 +93,29 @@ namespace Tests
             Assert.Single(Enumerable.Range(0, after.Length).Where(i => after[i] != before[i]));
             Assert.DoesNotContain(Enumerable.Range(0, after.Length), i => before[i] && !after[i]);
             Assert.True(UnityEngine.Object.FindObjectOfType<LootapparatBallSkin>() != null || UnityEngine.Object.FindObjectOfType<LootapparatBallHorn>() != null);
+            TestGame.AssertNoExceptions();
+        }
+
+        /// <summary>
+        /// Job 23: the reward bundle grants the skin, horn and box it holds and shows their unlock;
+        /// once all its skins and horns are owned it grants nothing more.
+        /// </summary>
+        [Fact]
+        public void RewardBundleGrantsItsItemsOnce()
+        {
+            FileManager.SetValue("skin-owned-9", false);
+            FileManager.SetValue("horn-owned-2", false);
+            TestGame.StartToMainMenu();
+            int boxes = Inventory.Lootboxes;
+
+            TestGame.Input("click StroppoWeekRewards.ButtonOpenRewardsClick");
+            Assert.True(Inventory.OwnsSkin(9) && Inventory.OwnsHorn(2));
+            Assert.Equal(boxes + 1, Inventory.Lootboxes);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<SeasonPassUnlockAnim>());
+
+            TestGame.Input("click StroppoWeekRewards.ButtonOpenRewardsClick");
+            Assert.Equal(boxes + 1, Inventory.Lootboxes);
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -122,6 +147,7 @@ namespace Tests
             Assert.True(published.IsAlreadyPublished);
             Assert.NotEqual(0UL, published.PublishFieldID);
             Assert.Equal(published.PublishFieldID, CustomMapParser.Parse("./workshop_upload/cm.crm").PublishFieldID);
+            TestGame.AssertNoExceptions();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -34,15 +35,48 @@ namespace Tests
         public static void StartToMainMenu()
         {
             StandInHost.Reset();
+            CaptureLog();
+            // As the built game starts: the loading scene goes to the main menu, not to an earlier test's scene.
+            LoadingScene.SceneToLoad = "MainMenuArrangement";
+            Host.Program.Start();
+            RunUntil(() => SceneManager.GetActiveScene().name == "MainMenuArrangement" && Time.frameCount > 3, 10);
+        }
+
+        /// <summary>
+        /// Keeps what is written to the console from now on in Log.
+        /// </summary>
+        public static void CaptureLog()
+        {
             Console.SetOut(new LogWriter(Console.Out));
             lock (log)
             {
                 log.GetStringBuilder().Clear();
             }
-            // As the built game starts: the loading scene goes to the main menu, not to an earlier test's scene.
-            LoadingScene.SceneToLoad = "MainMenuArrangement";
-            Host.Program.Start();
-            RunUntil(() => SceneManager.GetActiveScene().name == "MainMenuArrangement" && Time.frameCount > 3, 10);
+        }
+
+        /// <summary>
+        /// The program started as its own process in the folder, with the arguments and input lines;
+        /// returns what it wrote.
+        /// </summary>
+        public static string RunProgram(string folder, string arguments, string input)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Host.exe") + "\" " + arguments)
+            {
+                WorkingDirectory = folder,
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.EnvironmentVariables["HOME"] = folder;
+            using (Process program = Process.Start(start))
+            {
+                program.StandardInput.Write(input);
+                program.StandardInput.Close();
+                string output = program.StandardOutput.ReadToEnd() + program.StandardError.ReadToEnd();
+                program.WaitForExit();
+                return output;
+            }
         }
 
         /// <summary>
@@ -52,6 +86,19 @@ namespace Tests
         {
             float wait = Host.Program.Execute(line);
             Frames(Math.Max(wait, Host.Program.FrameStep));
+        }
+
+        /// <summary>
+        /// Fails when the run logged an exception (the frame loop's "Exception:" lines, each with its
+        /// innermost frame) or an input line failed, as a job's run lists its exception sites.
+        /// </summary>
+        public static void AssertNoExceptions()
+        {
+            string[] lines = Log.Split('\n');
+            var sites = lines.Select((line, i) => line.StartsWith("Exception: ") ? line + (i + 1 < lines.Length ? lines[i + 1] : "") : line)
+                .Where(line => line.StartsWith("Exception: ") || (line.StartsWith("Input '") && line.Contains("' failed: ")))
+                .Distinct().ToArray();
+            Xunit.Assert.True(sites.Length == 0, string.Join("\n", sites));
         }
 
         /// <summary>

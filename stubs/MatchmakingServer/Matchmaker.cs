@@ -101,6 +101,7 @@ namespace MatchmakingServer
                 case Udp_ToMasterServer_Msg.join_lobby:
                     {
                         int lobbyID = BitConverter.ToInt32(data, 10);
+                        Console.WriteLine("[MATCHMAKING]: join_lobby for lobby " + lobbyID);
                         leave(steamID);
                         lobby = lobbies.Find(l => l.ID == lobbyID);
                         if (lobby == null)
