@@ -41,14 +41,21 @@ namespace Host
                 "ElvizoConsole", "ElvizoInputManager", "AudioManager", "ServerProgram", "Network", "SplitscreenManager",
                 "Player:PlayerMovement", "Player:PlayerCheckpointManager", "PlayerCamera:GUIIngame",
                 "PlayerCamera/Rig/Main Camera:CameraMovement", "PlayerCamera/Rig/Main Camera:ElvizoMenuRaycaster",
+                // The per-player HUD: SplitscreenManager looks these up inside the player's camera rig.
+                "PlayerCamera/GamepadCursor:GamepadCursor", "PlayerCamera/BuildingCamera:BuildingCameraPC",
+                "PlayerCamera/GUIEscapeMenu:GUIEscapeMenu", "PlayerCamera/GUIPlayerlist:GUIPlayerlist",
+                "PlayerCamera/TeamsVote:TeamsVote", "PlayerCamera/RaceResult:RaceResult", "PlayerCamera/RaceLeaderboard:RaceLeaderboard",
+                "PlayerCamera/CreditsManager:CreditsManager", "PlayerCamera/ObstaclePlacerPC:ObstaclePlacerPC",
+                "PlayerCamera/MapVoteManager:MapVoteManager", "PlayerCamera/GUIPlayerSpeedText:GUIPlayerSpeedText",
+                "PlayerCamera/KillEventsManager:KillEventsManager",
                 "PlayersManager", "MapsManager", "ChatManager", "ChatCommands", "AdminCommands", "LeaderboardsManager",
-                "BuildingManager", "BuildingManagerRemote", "CreditsManager", "BuildTimeLeft", "ObstaclesNetworkSender",
-                "ObstaclesNetworkReceiver", "ObstacleSelectorPC", "ObstaclePlacerPC", "ObstacleEditUI", "GUIPlayerlist",
-                "GUIReadyStateSender", "GUIAllPlayersReadyCountdown", "HostSettings", "GUISkillSelection",
-                "SkillBoxManager", "SkillsInstanceManager", "AmpelManager", "KillEventsManager", "RaceInfo", "RaceLeaderboard",
-                "RaceResult", "PointsScreenManager", "AwardsManager", "PodestManager", "GameEndRewards",
-                "ExperiencePointsSettings", "PlayerStatsCollector", "MapVoteManager", "TeamsVote", "GUIIngameVotingMenu",
-                "GUITopleftVoting", "WeeklyChallengeManager", "GUIEscapeMenu", "GUIEscapeMenuDullyCheck", "TutorialManager",
+                "BuildingManager", "BuildingManagerRemote", "BuildTimeLeft", "ObstaclesNetworkSender",
+                "ObstaclesNetworkReceiver", "ObstacleSelectorPC", "ObstacleEditUI",
+                "GUIReadyStateSender", "GUIAllPlayersReadyCountdown", "HostSettings", "GUISkillSelection", "GUIPlayerCubePreviews",
+                "SkillBoxManager", "SkillsInstanceManager", "RaceInfo",
+                "PointsScreenManager", "AwardsManager", "PodestManager", "GameEndRewards",
+                "ExperiencePointsSettings", "PlayerStatsCollector", "GUIIngameVotingMenu",
+                "GUITopleftVoting", "WeeklyChallengeManager", "GUIEscapeMenuDullyCheck", "TutorialManager",
                 "HighlightsReplayRecorder", "HighlightsDecider", "HighlightsManager", "HighlightsReplayShower",
                 "WeatherManager", "CubeGallBomber" } },
         };
@@ -79,20 +86,40 @@ namespace Host
             { "GUISkillSelection.prefabSkillInfo", "GUISkillInfoPanel" },
             { "SkillBoxManager.boxPrefab", "SkillBox" },
             { "RaceLeaderboard.prefabLeaderboardPlayerElement", "LeaderboardPlayerElement" },
-            { "RaceResult.selfGoalPositionPrefab", "RaceResultOwnPosition" },
+            { "RaceResult.selfGoalPositionPrefab", "RaceResultOwnPosition ElvizoAnim" },
             { "RaceResult.raceResultPlayerElementPrefab", "RaceResultPlayerElement" },
             { "PointsScreenManager.prefabPointsPlayerElement", "PointsScreenPlayerElement" },
             { "KillEventsManager.prefabKillEvent", "KillEventElement" },
             { "ChatManager.chatLinePrefab", "TMPro.TextMeshProUGUI" },
+            { "GUIPlayerlist.playerElement", "GUIPlayerlistElement" },
+            { "HostSettings.prefabObstacleHostSetting", "HostSettingObstacle" },
+            { "HostSettings.prefabMapRow", "HostSettingMapRow" },
+            { "SkillMeter.pointPrefab", "MeshRenderer" },
+            { "PointsScreenPlayerElement.prefabPointCube", "ElvizoAnim MeshRenderer" },
+            { "WeatherObjectsContainer.prefabs", "Transform" },
         };
 
         /// <summary>
         /// Serialized values that the scripts need other than blank: a width for each ASCII character
-        /// of the chat.
+        /// of the chat; null for a reference the prefab leaves empty (a prefab holds no scene object);
+        /// engine components' fields by the engine type ("SpriteRenderer.sprite": the sprite it shows).
         /// </summary>
         static readonly Dictionary<string, object> values = new Dictionary<string, object>
         {
             { "ChatManager.characterWidths", Enumerable.Repeat(40f, 128).ToArray() },
+            { "Map.playerMovementCamTurning", null },
+            { "Map.raceLeaderboard", null },
+            { "SpriteRenderer.sprite", new Sprite { name = "Sprite" } },
+        };
+
+        /// <summary>
+        /// Serialized references to a particular scene object (its path in Scenes): the object itself for
+        /// a GameObject field, else its component of the field's type.
+        /// </summary>
+        static readonly Dictionary<string, string> references = new Dictionary<string, string>
+        {
+            { "SplitscreenManager.firstPlayerCamera", "PlayerCamera/Rig/Main Camera" },
+            { "CameraMovement.player", "Player" },
         };
 
         /// <summary>
@@ -104,12 +131,16 @@ namespace Host
         {
             { "ElvizoMenuRaycaster", "Camera" },
             { "CameraMovement", "Camera" },
-            { "PlayerMovement", "Rigidbody" },
+            { "PlayerMovement", "Rigidbody BoxCollider PlayerBase EmoteHandler PlayerTouchDetector PlayerGroundedEffectParticles WallStickSoundDetector GroundDetector:PlayerGroundDetector" },
             { "ObstacleEditUI", "ElvizoAnim" },
             { "PointsScreenManager", "ElvizoAnim" },
             { "GameObject", "TMPro.TextMeshPro" },
             // Main menu
             // Game scene: player, camera rig, map, race HUD
+            { "Map.start", "Checkpoint" },
+            { "Map.forbiddenZones", "CanonBoostTrigger" },
+            { "LeaderboardPlayerElement.sliderObject", "MeshRenderer" },
+            { "GUIIngame", "SkillMeter:SkillMeter" },
             // Game scene: entry points
         };
 
@@ -321,12 +352,6 @@ namespace Host
         /// </summary>
         static void Wire()
         {
-            foreach (SplitscreenManager splitscreen in sceneScripts.Values.OfType<SplitscreenManager>())
-            {
-                // Player 0's camera is the scene's player camera.
-                typeof(SplitscreenManager).GetField("firstPlayerCamera", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(splitscreen, sceneScripts.Values.OfType<CameraMovement>().First().GetComponent<Camera>());
-            }
             foreach (ElvizoConsole console in sceneScripts.Values.OfType<ElvizoConsole>())
             {
                 var field = (TMP_InputField)typeof(ElvizoConsole).GetField("inputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(console);
@@ -351,9 +376,15 @@ namespace Host
                         string key = t.Name + "." + field.Name;
                         string prefab;
                         object value;
+                        string path;
                         if (values.TryGetValue(key, out value))
                         {
                             field.SetValue(script, value);
+                        }
+                        else if (references.TryGetValue(key, out path) && sceneObjects.ContainsKey(path))
+                        {
+                            GameObject target = sceneObjects[path];
+                            field.SetValue(script, field.FieldType == typeof(GameObject) ? target : (object)target.GetComponent(field.FieldType));
                         }
                         else if (!Prefabs.TryGetValue(key, out prefab))
                         {
@@ -426,7 +457,13 @@ namespace Host
             bool serializable = type.IsSerializable || typeof(IList).IsAssignableFrom(type) || (type.Namespace ?? "").StartsWith("UnityEngine") || (type.BaseType?.Namespace ?? "") == "UnityEngine.Events";
             if (type.IsClass && !type.IsAbstract && serializable && type.GetConstructor(Type.EmptyTypes) != null)
             {
-                return Activator.CreateInstance(type);
+                object instance = Activator.CreateInstance(type);
+                if (type.Assembly == typeof(LoadingScene).Assembly && depth <= 3)
+                {
+                    // A serializable class of the project holds its own serialized fields.
+                    FillFields(instance, owner, depth + 1);
+                }
+                return instance;
             }
             return null;
         }
@@ -463,8 +500,27 @@ namespace Host
             {
                 FillFields(added, go, depth + 1);
             }
+            else
+            {
+                FillValues(added);
+            }
             AddContents(go, key, depth);
             return added;
+        }
+
+        /// <summary>
+        /// An engine component's fields that the values list for its type.
+        /// </summary>
+        static void FillValues(Component component)
+        {
+            foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                object value;
+                if (field.GetValue(component) == null && values.TryGetValue(component.GetType().Name + "." + field.Name, out value))
+                {
+                    field.SetValue(component, value);
+                }
+            }
         }
 
         static void AddContents(GameObject go, string key, int depth)

@@ -98,7 +98,7 @@ public class WeatherManager : MonoBehaviour
                 for (int i = 0; i < weatherparticles.Length; i++)
                 {
                     // On quality index 0 all particles stay off.
-                    if ((int)FileManager.GetValue("quality-index") > 0)
+                    if ((int)FileManager.GetValue("quality-index", 2) > 0)
                     {
                         weatherparticles[i].SetActive(i == currentWeatherIndex);
                     }
