@@ -38,13 +38,16 @@ namespace Host
                 "MainMenuWorkshop", "MainMenuStatsPanel", "MainMenuExpDisplay", "MainmenuConnecting", "GamepadDetectorMainMenu" } },
             { "Menu", new[] { "ElvizoConsole", "MainmenuConnecting" } },
             { "Game", new[] {
-                "ElvizoConsole", "ElvizoInputManager", "AudioManager", "ServerProgram", "Network", "SplitscreenManager",
+                "ElvizoConsole", "ElvizoInputManager", "AudioManager", "ServerProgram",
+                // Updated before Network: the race elements that Network's state change makes are slid only once started.
+                "PlayerCamera/RaceLeaderboard:RaceLeaderboard",
+                "Network", "SplitscreenManager",
                 "Player:PlayerMovement", "Player:PlayerCheckpointManager", "PlayerCamera:GUIIngame",
                 "PlayerCamera/Rig/Main Camera:CameraMovement", "PlayerCamera/Rig/Main Camera:ElvizoMenuRaycaster",
                 // The per-player HUD: SplitscreenManager looks these up inside the player's camera rig.
                 "PlayerCamera/GamepadCursor:GamepadCursor", "PlayerCamera/BuildingCamera:BuildingCameraPC",
                 "PlayerCamera/GUIEscapeMenu:GUIEscapeMenu", "PlayerCamera/GUIPlayerlist:GUIPlayerlist",
-                "PlayerCamera/TeamsVote:TeamsVote", "PlayerCamera/RaceResult:RaceResult", "PlayerCamera/RaceLeaderboard:RaceLeaderboard",
+                "PlayerCamera/TeamsVote:TeamsVote", "PlayerCamera/RaceResult:RaceResult",
                 "PlayerCamera/CreditsManager:CreditsManager", "PlayerCamera/ObstaclePlacerPC:ObstaclePlacerPC",
                 "PlayerCamera/MapVoteManager:MapVoteManager", "PlayerCamera/GUIPlayerSpeedText:GUIPlayerSpeedText",
                 "PlayerCamera/KillEventsManager:KillEventsManager",
@@ -88,7 +91,7 @@ namespace Host
             { "RaceLeaderboard.prefabLeaderboardPlayerElement", "LeaderboardPlayerElement" },
             { "RaceResult.selfGoalPositionPrefab", "RaceResultOwnPosition ElvizoAnim" },
             { "RaceResult.raceResultPlayerElementPrefab", "RaceResultPlayerElement" },
-            { "PointsScreenManager.prefabPointsPlayerElement", "PointsScreenPlayerElement" },
+            { "PointsScreenManager.prefabPointsPlayerElement", "PointsScreenPlayerElement ElvizoAnim" },
             { "KillEventsManager.prefabKillEvent", "KillEventElement" },
             { "ChatManager.chatLinePrefab", "TMPro.TextMeshProUGUI" },
             { "GUIPlayerlist.playerElement", "GUIPlayerlistElement" },
@@ -102,6 +105,7 @@ namespace Host
         /// <summary>
         /// Serialized values that the scripts need other than blank: a width for each ASCII character
         /// of the chat; null for a reference the prefab leaves empty (a prefab holds no scene object);
+        /// a scroll view's rows are only those the scripts add;
         /// engine components' fields by the engine type ("SpriteRenderer.sprite": the sprite it shows).
         /// </summary>
         static readonly Dictionary<string, object> values = new Dictionary<string, object>
@@ -110,6 +114,7 @@ namespace Host
             { "Map.playerMovementCamTurning", null },
             { "Map.raceLeaderboard", null },
             { "SpriteRenderer.sprite", new Sprite { name = "Sprite" } },
+            { "ElvizoMenuScrollview.fixElements", new Transform[0] },
         };
 
         /// <summary>

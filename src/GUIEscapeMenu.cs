@@ -132,7 +132,7 @@ public class GUIEscapeMenu : MonoBehaviour
 
 	public void ChangeSurrenderButtonText(string text)
 	{
-		this.buttonSurrender.GetComponentInChildren<TextMeshPro>().text = text;
+		this.buttonSurrender.GetComponentInChildren<TextMeshPro>(true).text = text;
 	}
 
     public bool IsSurrenderButtonAlwaysInvis { get; set; }
