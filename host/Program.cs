@@ -40,17 +40,27 @@ namespace Host
                 "Global Volume:UnityEngine.Rendering.Volume" } },
             { "Menu", new[] { "ElvizoConsole", "MainmenuConnecting" } },
             { "Game", new[] {
-                "ElvizoConsole", "ElvizoInputManager", "AudioManager", "ServerProgram", "Network", "SplitscreenManager",
+                "ElvizoConsole", "ElvizoInputManager", "AudioManager", "ServerProgram",
+                // Updated before Network: the race elements that Network's state change makes are slid only once started.
+                "PlayerCamera/RaceLeaderboard:RaceLeaderboard",
+                "Network", "SplitscreenManager",
                 "Player:PlayerMovement", "Player:PlayerCheckpointManager", "PlayerCamera:GUIIngame",
                 "PlayerCamera/Rig/Main Camera:CameraMovement", "PlayerCamera/Rig/Main Camera:ElvizoMenuRaycaster",
+                // The per-player HUD: SplitscreenManager looks these up inside the player's camera rig.
+                "PlayerCamera/GamepadCursor:GamepadCursor", "PlayerCamera/BuildingCamera:BuildingCameraPC",
+                "PlayerCamera/GUIEscapeMenu:GUIEscapeMenu", "PlayerCamera/GUIPlayerlist:GUIPlayerlist",
+                "PlayerCamera/TeamsVote:TeamsVote", "PlayerCamera/RaceResult:RaceResult",
+                "PlayerCamera/CreditsManager:CreditsManager", "PlayerCamera/ObstaclePlacerPC:ObstaclePlacerPC",
+                "PlayerCamera/MapVoteManager:MapVoteManager", "PlayerCamera/GUIPlayerSpeedText:GUIPlayerSpeedText",
+                "PlayerCamera/KillEventsManager:KillEventsManager",
                 "PlayersManager", "MapsManager", "ChatManager", "ChatCommands", "AdminCommands", "LeaderboardsManager",
-                "BuildingManager", "BuildingManagerRemote", "CreditsManager", "BuildTimeLeft", "ObstaclesNetworkSender",
-                "ObstaclesNetworkReceiver", "ObstacleSelectorPC", "ObstaclePlacerPC", "ObstacleEditUI", "GUIPlayerlist",
-                "GUIReadyStateSender", "GUIAllPlayersReadyCountdown", "HostSettings", "GUISkillSelection",
-                "SkillBoxManager", "SkillsInstanceManager", "AmpelManager", "KillEventsManager", "RaceInfo", "RaceLeaderboard",
-                "RaceResult", "PointsScreenManager", "AwardsManager", "PodestManager", "GameEndRewards",
-                "ExperiencePointsSettings", "PlayerStatsCollector", "MapVoteManager", "TeamsVote", "GUIIngameVotingMenu",
-                "GUITopleftVoting", "WeeklyChallengeManager", "GUIEscapeMenu", "GUIEscapeMenuDullyCheck", "TutorialManager",
+                "BuildingManager", "BuildingManagerRemote", "BuildTimeLeft", "ObstaclesNetworkSender",
+                "ObstaclesNetworkReceiver", "ObstacleSelectorPC", "ObstacleEditUI",
+                "GUIReadyStateSender", "GUIAllPlayersReadyCountdown", "HostSettings", "GUISkillSelection", "GUIPlayerCubePreviews",
+                "SkillBoxManager", "SkillsInstanceManager", "RaceInfo",
+                "PointsScreenManager", "AwardsManager", "PodestManager", "GameEndRewards",
+                "ExperiencePointsSettings", "PlayerStatsCollector", "GUIIngameVotingMenu",
+                "GUITopleftVoting", "WeeklyChallengeManager", "GUIEscapeMenuDullyCheck", "TutorialManager",
                 "HighlightsReplayRecorder", "HighlightsDecider", "HighlightsManager", "HighlightsReplayShower",
                 "WeatherManager", "CubeGallBomber" } },
         };
@@ -95,11 +105,15 @@ namespace Host
             { "GUISkillSelection.prefabSkillInfo", "GUISkillInfoPanel" },
             { "SkillBoxManager.boxPrefab", "SkillBox" },
             { "RaceLeaderboard.prefabLeaderboardPlayerElement", "LeaderboardPlayerElement" },
-            { "RaceResult.selfGoalPositionPrefab", "RaceResultOwnPosition" },
+            { "RaceResult.selfGoalPositionPrefab", "RaceResultOwnPosition ElvizoAnim" },
             { "RaceResult.raceResultPlayerElementPrefab", "RaceResultPlayerElement" },
-            { "PointsScreenManager.prefabPointsPlayerElement", "PointsScreenPlayerElement" },
+            { "PointsScreenManager.prefabPointsPlayerElement", "PointsScreenPlayerElement ElvizoAnim" },
             { "KillEventsManager.prefabKillEvent", "KillEventElement" },
             { "ChatManager.chatLinePrefab", "TMPro.TextMeshProUGUI" },
+            { "GUIPlayerlist.playerElement", "GUIPlayerlistElement" },
+            { "SkillMeter.pointPrefab", "MeshRenderer" },
+            { "PointsScreenPlayerElement.prefabPointCube", "ElvizoAnim MeshRenderer" },
+            { "WeatherObjectsContainer.prefabs", "Transform" },
             // Game scene: entry points
             { "GUIIngame.prefabObstacleShop", "ElvizoAnim UI:ObstacleShopUI Obstacle:ObstacleShopDisplayedObstacle BuySure:ObstacleShopBuySure Back:ObstacleShopBackButton" },
             { "ObstacleShopDisplayedObstacle.textNotEnoughMoney", "ObstacleShopTextNotEnoughMoney Text:TMPro.TextMeshPro" },
@@ -115,8 +129,10 @@ namespace Host
 
         /// <summary>
         /// Serialized values that the scripts need other than blank: a width for each ASCII character
-        /// of the chat; lists the scene leaves empty; references it leaves unset (null); settings a
-        /// prefab's script holds ("Class.field" of the script's own class first, then of the declaring one).
+        /// of the chat; lists the scene leaves empty; references it or a prefab leaves unset (null, a
+        /// prefab holds no scene object); settings a prefab's script holds ("Class.field" of the
+        /// script's own class first, then of the declaring one); engine components' fields by the
+        /// engine type ("SpriteRenderer.sprite": the sprite it shows).
         /// </summary>
         static readonly Dictionary<string, object> values = new Dictionary<string, object>
         {
@@ -134,6 +150,19 @@ namespace Host
             { "StroppoWeekRewards.stroppoDropElements", new[] { new SeasonPassDropElement(SeasonPassElementType.SKIN, 9, 1), new SeasonPassDropElement(SeasonPassElementType.HORN, 2, 1), new SeasonPassDropElement(SeasonPassElementType.LOOTBOX, 0, 1) } },
             { "Volume.sharedProfile", new UnityEngine.Rendering.VolumeProfile { components = { new UnityEngine.Rendering.Universal.DepthOfField { name = "DepthOfField" } } } },
             { "SpriteRenderer.sprite", Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero) },
+            // Game scene
+            { "Map.playerMovementCamTurning", null },
+            { "Map.raceLeaderboard", null },
+        };
+
+        /// <summary>
+        /// Serialized references to a particular scene object (its path in Scenes): the object itself for
+        /// a GameObject field, else its component of the field's type.
+        /// </summary>
+        static readonly Dictionary<string, string> references = new Dictionary<string, string>
+        {
+            { "SplitscreenManager.firstPlayerCamera", "PlayerCamera/Rig/Main Camera" },
+            { "CameraMovement.player", "Player" },
         };
 
         /// <summary>
@@ -145,7 +174,7 @@ namespace Host
         {
             { "ElvizoMenuRaycaster", "Camera" },
             { "CameraMovement", "Camera" },
-            { "PlayerMovement", "Rigidbody" },
+            { "PlayerMovement", "Rigidbody BoxCollider PlayerBase EmoteHandler PlayerTouchDetector PlayerGroundedEffectParticles WallStickSoundDetector GroundDetector:PlayerGroundDetector" },
             { "ObstacleEditUI", "ElvizoAnim" },
             { "PointsScreenManager", "ElvizoAnim" },
             { "GameObject", "TMPro.TextMeshPro" },
@@ -159,6 +188,10 @@ namespace Host
             { "MainMenuLootapparat", "ElvizoAnim" },
             { "SeasonPassUnlockAnim.objectSkinDrop", "MeshRenderer" },
             // Game scene: player, camera rig, map, race HUD
+            { "Map.start", "Checkpoint" },
+            { "Map.forbiddenZones", "CanonBoostTrigger" },
+            { "LeaderboardPlayerElement.sliderObject", "MeshRenderer" },
+            { "GUIIngame", "SkillMeter:SkillMeter" },
             // Game scene: entry points
             { "GUISkillSelection.selfAnim", "ElvizoAnimMover" },
             { "WeeklyChallengeManager.menuPanel", "WeeklyChallengeIngamePanel" },
@@ -392,12 +425,6 @@ namespace Host
         /// </summary>
         static void Wire()
         {
-            foreach (SplitscreenManager splitscreen in sceneScripts.Values.OfType<SplitscreenManager>())
-            {
-                // Player 0's camera is the scene's player camera.
-                typeof(SplitscreenManager).GetField("firstPlayerCamera", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(splitscreen, sceneScripts.Values.OfType<CameraMovement>().First().GetComponent<Camera>());
-            }
             foreach (ElvizoConsole console in sceneScripts.Values.OfType<ElvizoConsole>())
             {
                 var field = (TMP_InputField)typeof(ElvizoConsole).GetField("inputField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(console);
@@ -426,7 +453,13 @@ namespace Host
                     else if (serialized && !field.IsInitOnly && field.GetValue(script) == null)
                     {
                         string prefab;
-                        if (!Prefabs.TryGetValue(key, out prefab))
+                        string path;
+                        if (references.TryGetValue(key, out path) && sceneObjects.ContainsKey(path))
+                        {
+                            GameObject target = sceneObjects[path];
+                            field.SetValue(script, field.FieldType == typeof(GameObject) ? target : (object)target.GetComponent(field.FieldType));
+                        }
+                        else if (!Prefabs.TryGetValue(key, out prefab))
                         {
                             field.SetValue(script, Placeholder(field.FieldType, key, field.Name, owner, depth));
                         }
@@ -499,7 +532,13 @@ namespace Host
             bool serializable = type.IsSerializable || typeof(IList).IsAssignableFrom(type) || (type.Namespace ?? "").StartsWith("UnityEngine") || (type.BaseType?.Namespace ?? "") == "UnityEngine.Events";
             if (type.IsClass && !type.IsAbstract && serializable && type.GetConstructor(Type.EmptyTypes) != null)
             {
-                return Activator.CreateInstance(type);
+                object instance = Activator.CreateInstance(type);
+                if (type.Assembly == typeof(LoadingScene).Assembly && depth <= 3)
+                {
+                    // A serializable class of the project holds its own serialized fields.
+                    FillFields(instance, owner, depth + 1);
+                }
+                return instance;
             }
             return null;
         }
