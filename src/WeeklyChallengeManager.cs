@@ -65,9 +65,12 @@ public class WeeklyChallengeManager : MonoBehaviour
         ingameMenuPanel = menuPanel.GetComponent<WeeklyChallengeIngamePanel>();
 
         // The scene runs as a challenge only if the flag was set before loading; the flag is
-        // cleared once used so a later normal load of this scene removes the manager.
+        // cleared once used so a later normal load of this scene removes the manager. Destroy takes
+        // effect at the end of the frame, so the manager is also disabled: its Update would run
+        // this frame without a map.
         if (!ServerInfo.PreInfosIsChallenge) //Accidently loaded challenge
         {
+            enabled = false;
             Destroy(gameObject);
             return;
         }
