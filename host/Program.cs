@@ -111,6 +111,7 @@ namespace Host
             { "KillEventsManager.prefabKillEvent", "KillEventElement" },
             { "ChatManager.chatLinePrefab", "TMPro.TextMeshProUGUI" },
             { "GUIPlayerlist.playerElement", "GUIPlayerlistElement" },
+            { "PlayersManager.prefabOtherPlayer", "PlayerBase OtherPlayer Rigidbody EmoteHandler PlayerGroundedEffectParticles MeshRenderer" },
             { "SkillMeter.pointPrefab", "MeshRenderer" },
             { "PointsScreenPlayerElement.prefabPointCube", "ElvizoAnim MeshRenderer" },
             { "WeatherObjectsContainer.prefabs", "Transform" },
