@@ -23,7 +23,7 @@ namespace Tests
             TestGame.StartToMainMenu();
             TestGame.Input("click MatchmakingLobby.ButtonPlayLocalSplitscreen");
             Assert.True(TestGame.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Network.Inst != null && Network.Inst.State == GameState.BUILDING, 15));
-            TestGame.Input("click GUIIngame.GoReady 0");
+            TestGame.Input("click GUIPlayerlist.ButtonReadyClick");
             Assert.True(TestGame.RunUntil(() => Network.Inst.State == GameState.GAME, 15));
 
             TestGame.Input("click KillEventsManager.AddEvent 0 SAW");
@@ -32,6 +32,7 @@ namespace Tests
             KillEventElement[] elements = Object.FindObjectsOfType<KillEventElement>();
             Assert.Equal(new[] { "SAW", "IN_WATER" }, elements.Select(e => e.GetComponentInChildren<SpriteRenderer>().sprite.name).ToArray());
             Assert.All(elements, e => Assert.Equal(Network.Inst.GetPlayer(0).playername, e.Playername));
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>

@@ -75,6 +75,7 @@ namespace Tests
             Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.Players.Length == 1, 15));
             Assert.False(Network.IsSelfHost);
             Assert.Equal(SteamSelfInfo.SelfName, Network.Inst.GetPlayer(Network.OwnID).playername);
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -97,6 +98,7 @@ namespace Tests
             Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.State == GameState.BUILDING && Network.Inst.Players.Length > 0, 15));
             Assert.Contains("[MATCHMAKING]: queue_solo from", TestGame.Log);
             Assert.Equal(new[] { SteamSelfInfo.SelfName }, Network.Inst.Players.Select(p => p.playername).ToArray());
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -135,6 +137,28 @@ namespace Tests
             Assert.False(Network.IsTutorial);
             Assert.Equal(SteamSelfInfo.SelfName, Network.Inst.GetPlayer(Network.OwnID).playername);
             Assert.Contains("[SERVER]: Player connected. ID: [0]", TestGame.Log);
+            TestGame.AssertNoExceptions();
+        }
+
+        /// <summary>
+        /// Job 30: the weather the server sends is applied to the map: its day light alone is on,
+        /// its sky is shown and a prop stands on each of the map's spawns.
+        /// </summary>
+        [Fact]
+        public void ServerWeatherIsAppliedToMap()
+        {
+            startLocalGame();
+            WeatherManager weather = Object.FindObjectOfType<WeatherManager>();
+            Assert.True(TestGame.RunUntil(() => TestGame.Log.Contains("Used random weather value: "), 5));
+
+            int index = TestGame.Field<int>(weather, "currentWeatherIndex");
+            GameObject[] dayLights = TestGame.Field<GameObject[]>(weather, "dayLights");
+            Assert.InRange(index, 0, dayLights.Length - 1);
+            Assert.Equal(Enumerable.Range(0, dayLights.Length).Select(i => i == index), dayLights.Select(l => l.activeSelf));
+            Assert.Same(TestGame.Field<Material[]>(weather, "skyBoxes")[index], RenderSettings.skybox);
+            Transform[] spawns = Object.FindObjectOfType<MapsManager>().Map.EnvironmentObjectSpawns;
+            Assert.Equal(spawns.Select(t => t.position), TestGame.Field<System.Collections.Generic.List<GameObject>>(weather, "instEnvObjs").Select(o => o.transform.position));
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -155,6 +179,7 @@ namespace Tests
             Assert.Equal(WeeklyChallengesData.Inst.GetCurrentChallenge().UniqueID, Inventory.LastAttemptedWeeklyChallenge);
             GameObject surrender = (GameObject)typeof(GUIEscapeMenu).GetField("buttonSurrender", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<GUIEscapeMenu>());
             Assert.Equal(GenLanguage.Translate("Retry"), surrender.GetComponentInChildren<TextMeshPro>(true).text);
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -181,19 +206,29 @@ namespace Tests
             int resets = resetsInLog();
             console("resetserver");
             Assert.True(TestGame.RunUntil(() => resetsInLog() == resets + 1, 5));
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
-        /// Job 12: the ready button readies the local player and the server goes to ALL_READY.
+        /// Job 12: a map row picked in the host settings and applied is sent; the ready button
+        /// readies the local player and the server goes to ALL_READY.
         /// </summary>
         [Fact]
-        public void ReadyTakesServerToAllReady()
+        public void HostSettingsApplyAndReadyTakesServerToAllReady()
         {
             startLocalGame();
-            TestGame.Input("click GUIIngame.GoReady " + Network.OwnID);
+            TestGame.Input("click GUIPlayerlist.ButtonHostSettingsClick");
+            TestGame.Input("click HostSettings.ButtonPageClick 1");
+            TestGame.Input("click HostSettingMapRow.ButtonMapClick 2");
+            TestGame.Input("click HostSettings.ButtonApplyClick");
+            // The settings sent begin with the picked map's id.
+            ulong picked = TestGame.Field<ulong[]>(Object.FindObjectOfType<HostSettingMapRow>(), "mapIDs")[2];
+            Assert.Equal((int)picked, System.BitConverter.ToInt32(TestGame.Field<byte[]>(Object.FindObjectOfType<HostSettings>(), "sendBytes"), 0));
 
+            TestGame.Input("click GUIPlayerlist.ButtonReadyClick");
             Assert.True(Object.FindObjectOfType<GUIIngame>().IsSelfReady);
             Assert.True(TestGame.RunUntil(() => Network.Inst.State == GameState.ALL_READY, 5));
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -225,6 +260,7 @@ namespace Tests
             Assert.Contains("Chat:   [" + otherID + "] Bad **** Driver", TestGame.Log);
             Assert.Contains("Chat:   [" + Network.OwnID + "] " + SteamSelfInfo.SelfName, TestGame.Log);
             Assert.DoesNotContain("shit", TestGame.Log);
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -240,6 +276,7 @@ namespace Tests
             TestGame.Input("click GUIEscapeMenuDullyCheck.BackToMenu");
 
             Assert.True(TestGame.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenuArrangement", 10));
+            TestGame.AssertNoExceptions();
         }
     }
 }

@@ -32,32 +32,60 @@ namespace Tests
             List<GameState> changes = new List<GameState>();
             network.GameStateChange += (newState, oldState) => changes.Add(newState);
 
-            TestGame.Input("click GUIIngame.GoReady 0");
+            TestGame.Input("click GUIPlayerlist.ButtonReadyClick");
 
             Assert.True(TestGame.RunUntil(() => network.State == GameState.GAME, 15));
             Assert.Equal(new[] { GameState.ALL_READY, GameState.TRANSITION_TO_START, GameState.PRE_GAME, GameState.GAME }, changes.ToArray());
             Assert.Contains("[SERVER]: Player [0] sent his obstacles. Amount: 0", TestGame.Log);
             Assert.Contains("[SERVER]: Player [0] has received the ALL OBSTACLES message", TestGame.Log);
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
-        /// Job 15: a skill chosen in the building phase reaches the server with the ready message and
+        /// Job 15: a skill ticked in the skill choice reaches the server with the ready message and
         /// comes back in the skills list, instantiated for the player.
         /// </summary>
         [Fact]
         public void ChosenSkillComesBackInSkillsList()
         {
             startLocalGame();
-            GUISkillSelectionElement element = Object.FindObjectsOfType<GUISkillSelectionElement>().First(e => e.SkillInfo == Skills.Inst.skills[2]);
-            ElvizoMenuCheckbox checkbox = element.GetComponentInChildren<ElvizoMenuCheckbox>();
-            // The element's prefab binds its checkbox to it.
-            checkbox.checkedChanged.AddListener(element.CheckedChanged);
-            checkbox.ClickUp(Vector3.zero);
+            TestGame.Input("click GUIIngame.ButtonSkillClick");
+            TestGame.Input("click GUISkillSelectionElement.CheckedChanged");
+            int chosen = System.Array.IndexOf(Skills.Inst.skills, Object.FindObjectOfType<GUISkillSelectionElement>().SkillInfo);
 
-            TestGame.Input("click GUIIngame.GoReady 0");
+            TestGame.Input("click GUIPlayerlist.ButtonReadyClick");
 
-            Assert.Equal(2, Object.FindObjectOfType<GUISkillSelection>().SelectedSkill);
-            Assert.True(TestGame.RunUntil(() => Object.FindObjectsOfType<Skill>().Any(s => s.PlayerID == 0 && s.SkillID == 2), 15));
+            Assert.Equal(chosen, Object.FindObjectOfType<GUISkillSelection>().SelectedSkill);
+            Assert.True(TestGame.RunUntil(() => Object.FindObjectsOfType<Skill>().Any(s => s.PlayerID == 0 && s.SkillID == chosen), 15));
+            TestGame.AssertNoExceptions();
+        }
+
+        /// <summary>
+        /// Job 13: the first round is a plain race without build time, so the build button does
+        /// nothing; in the second round's building phase it opens building mode, and a category and
+        /// an obstacle picked put that obstacle in hand.
+        /// </summary>
+        [Fact]
+        public void SecondRoundBuildingHoldsPickedObstacle()
+        {
+            Network network = startLocalGame();
+            GUIIngame gui = Object.FindObjectOfType<GUIIngame>();
+            TestGame.Input("click GUIIngame.ButtonBuildClick");
+            Assert.False(gui.IsInBuilding);
+            TestGame.Input("click GUIPlayerlist.ButtonReadyClick");
+            Assert.True(TestGame.RunUntil(() => network.State == GameState.GAME, 15));
+            TestGame.Input("key Escape");
+            TestGame.Input("click GUIEscapeMenu.ButtonSurrenderClick");
+            Assert.True(TestGame.RunUntil(() => network.State == GameState.BUILDING, 45));
+            TestGame.Frames(1f);
+
+            TestGame.Input("click GUIIngame.ButtonBuildClick");
+            Assert.True(gui.IsInBuilding);
+            TestGame.Input("click ObstacleSelCategoryElement.ButtonClicked 0");
+            TestGame.Input("click ObstacleSelObstacleElement.SelfButtonClick");
+            EvolvableObstacle picked = Object.FindObjectOfType<ObstacleSelObstacleElement>().EvolvableObstacle;
+            Assert.Equal(picked.basicObstacle, Object.FindObjectOfType<ObstacleSelectorPC>().CurrentSelectedObstacle);
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -68,11 +96,11 @@ namespace Tests
         public void SurrenderEndsRoundIntoPointsScreen()
         {
             Network network = startLocalGame();
-            TestGame.Input("click GUIIngame.GoReady 0");
+            TestGame.Input("click GUIPlayerlist.ButtonReadyClick");
             Assert.True(TestGame.RunUntil(() => network.State == GameState.GAME, 15));
             int experience = Inventory.Experience;
 
-            TestGame.Input("click GUIEscapeMenu.SetIsShown True");
+            TestGame.Input("key Escape");
             TestGame.Input("click GUIEscapeMenu.ButtonSurrenderClick");
 
             Assert.True(TestGame.RunUntil(() => network.State == GameState.POINTS_SCREEN, 30));
@@ -80,6 +108,7 @@ namespace Tests
             Assert.Contains("Sending surrender", TestGame.Log);
             Assert.True(Inventory.Experience > experience);
             Assert.True(TestGame.RunUntil(() => Object.FindObjectsOfType<PointsScreenPlayerElement>().Length == 1, 10));
+            TestGame.AssertNoExceptions();
         }
     }
 }

@@ -45,6 +45,33 @@ namespace Tests
         }
 
         /// <summary>
+        /// Job 21, in a game: the upgrade button opens the shop with a category, its obstacles and
+        /// their tiers; buying a tier the player can't afford is refused with the shop's notice and
+        /// nothing is bought; Back closes the shop.
+        /// </summary>
+        [Fact]
+        public void InGameShopRefusesUnaffordableTierAndCloses()
+        {
+            TestGame.StartToMainMenu();
+            TestGame.Input("click MatchmakingLobby.ButtonPlayLocalSplitscreen");
+            Assert.True(TestGame.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game" && Network.Inst != null && Network.Inst.State == GameState.BUILDING, 15));
+            TestGame.Input("click GUIIngame.ButtonUpgradeObstaclesClick");
+            TestGame.Input("click ObstacleShopCategoryButton.ButtonSelfClick");
+            TestGame.Input("click ObstacleShopObstacleButton.SelfClick");
+            TestGame.Frames(0.5f);
+
+            ObstacleShopHexaButton tier = UnityEngine.Object.FindObjectsOfType<ObstacleShopHexaButton>().First(h => !h.IsOwned && !h.IsAffordable);
+            tier.SelfClick();
+            TestGame.Input("click ObstacleShopDisplayedObstacle.ButtonBuyClick");
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<ObstacleShopTextNotEnoughMoney>());
+            Assert.False(Inventory.OwnsObstacle(tier.ObstacleID));
+
+            TestGame.Input("click ObstacleShopBackButton.BackButtonClicked");
+            Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<ObstacleShopUI>() == null, 5));
+            TestGame.AssertNoExceptions();
+        }
+
+        /// <summary>
         /// Job 22: the horn list shows the horns; ticking an owned horn's checkbox saves it as
         /// selected and sets the achievement.
         /// </summary>

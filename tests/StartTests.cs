@@ -26,6 +26,7 @@ namespace Tests
 
             Assert.Contains("Displaying all registered commands", TestGame.Log);
             Assert.Contains("  connect         Connect directly to a specific ip and port", TestGame.Log);
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -43,6 +44,7 @@ namespace Tests
             Assert.Equal(SpecialEventType.NONE, SpecialEvent.CurrentEvent.eventType);
             Assert.False(eventBar.activeSelf);
             Assert.True(challengeBar.activeSelf);
+            TestGame.AssertNoExceptions();
         }
 
         /// <summary>
@@ -57,6 +59,7 @@ namespace Tests
             Assert.True(TestGame.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Object.FindObjectOfType<Network>() != null && Network.OwnID != 255, 15));
             Assert.True(Network.IsTutorial);
             Assert.Contains("[SERVER]: Player connected. ID: [0]", TestGame.Log);
+            TestGame.AssertNoExceptions();
         }
     }
 }

@@ -35,6 +35,9 @@ namespace Tests
         public static void StartToMainMenu()
         {
             StandInHost.Reset();
+            // A new start of the program: the one music manager a run keeps went with the reset, so
+            // its count of instances starts over too.
+            typeof(MusicManager).GetField("instancesAmount", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 0);
             CaptureLog();
             // As the built game starts: the loading scene goes to the main menu, not to an earlier test's scene.
             LoadingScene.SceneToLoad = "MainMenuArrangement";
