@@ -193,6 +193,7 @@ namespace Host
             { "Map.forbiddenZones", "CanonBoostTrigger" },
             { "LeaderboardPlayerElement.sliderObject", "MeshRenderer" },
             { "GUIIngame", "SkillMeter:SkillMeter" },
+            { "OtherPlayer.playernameParent", "Name:TMPro.TextMeshPro" },
             // Game scene: entry points
             { "GUISkillSelection.selfAnim", "ElvizoAnimMover" },
             { "WeeklyChallengeManager.menuPanel", "WeeklyChallengeIngamePanel" },
@@ -480,6 +481,16 @@ namespace Host
         const int arrayPlaceholders = 5;
 
         /// <summary>
+        /// Arrays the scene fills with more entries than that: the menu camera's positions, read by
+        /// the index the menus move it to (up to 9, the paint shop).
+        /// </summary>
+        static readonly Dictionary<string, int> arrayLengths = new Dictionary<string, int>
+        {
+            { "MenuCameraMovement.cameraPositions", 10 },
+            { "MenuCameraMovement.cameraLookatPositions", 10 },
+        };
+
+        /// <summary>
         /// Prefab lists hold one for each map the server picks from (Game's amountOfMaps).
         /// </summary>
         const int prefabArrayLength = 19;
@@ -497,8 +508,13 @@ namespace Host
             if (type.IsArray)
             {
                 Type element = type.GetElementType();
-                Array array = Array.CreateInstance(element, arrayPlaceholders);
-                for (int i = 0; i < arrayPlaceholders && !element.IsValueType; i++)
+                int length;
+                if (!arrayLengths.TryGetValue(key, out length))
+                {
+                    length = arrayPlaceholders;
+                }
+                Array array = Array.CreateInstance(element, length);
+                for (int i = 0; i < length && !element.IsValueType; i++)
                 {
                     array.SetValue(Placeholder(element, key, name + i, owner, depth), i);
                 }
