@@ -446,13 +446,17 @@ namespace Host
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), true);
+                    if (!serialized || field.IsInitOnly)
+                    {
+                        continue;
+                    }
                     string key = t.Name + "." + field.Name;
                     object value;
-                    if (serialized && !field.IsInitOnly && (values.TryGetValue(script.GetType().Name + "." + field.Name, out value) || values.TryGetValue(key, out value)))
+                    if (values.TryGetValue(script.GetType().Name + "." + field.Name, out value) || values.TryGetValue(key, out value))
                     {
                         field.SetValue(script, value);
                     }
-                    else if (serialized && !field.IsInitOnly && field.GetValue(script) == null)
+                    else if (field.GetValue(script) == null)
                     {
                         string prefab;
                         string path;
