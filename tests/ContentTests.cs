@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -20,9 +19,7 @@ namespace Tests
         [Fact]
         public void KillFeedShowsEventIcon()
         {
-            TestGame.StartToMainMenu();
-            TestGame.Input("click MatchmakingLobby.ButtonPlayLocalSplitscreen");
-            Assert.True(TestGame.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Network.Inst != null && Network.Inst.State == GameState.BUILDING, 15));
+            TestGame.StartLocalGame();
             TestGame.Input("click GUIPlayerlist.ButtonReadyClick");
             Assert.True(TestGame.RunUntil(() => Network.Inst.State == GameState.GAME, 15));
 

@@ -34,16 +34,6 @@ namespace Tests
             return SceneManager.GetActiveScene().name == "Game" && Network.Inst != null && Network.OwnID != 255;
         }
 
-        /// <summary>
-        /// The main menu's local game: the in-process server with the local player in it.
-        /// </summary>
-        private static void startLocalGame()
-        {
-            TestGame.StartToMainMenu();
-            TestGame.Input("click MatchmakingLobby.ButtonPlayLocalSplitscreen");
-            Assert.True(TestGame.RunUntil(() => inGame() && Network.Inst.State == GameState.BUILDING && Network.Inst.Players.Length > 0, 15));
-        }
-
         private static int resetsInLog()
         {
             return TestGame.Log.Split('\n').Count(l => l == "[SERVER]: Resettings teams...");
@@ -147,7 +137,7 @@ namespace Tests
         [Fact]
         public void ServerWeatherIsAppliedToMap()
         {
-            startLocalGame();
+            TestGame.StartLocalGame();
             WeatherManager weather = Object.FindObjectOfType<WeatherManager>();
             Assert.True(TestGame.RunUntil(() => TestGame.Log.Contains("Used random weather value: "), 5));
 
@@ -189,7 +179,7 @@ namespace Tests
         [Fact]
         public void AdminCommandsNeedCheatThenReachServer()
         {
-            startLocalGame();
+            TestGame.StartLocalGame();
             console("setteams 2");
             console("cheat nothing");
             TestGame.Frames(0.3f);
@@ -216,7 +206,7 @@ namespace Tests
         [Fact]
         public void HostSettingsApplyAndReadyTakesServerToAllReady()
         {
-            startLocalGame();
+            TestGame.StartLocalGame();
             TestGame.Input("click GUIPlayerlist.ButtonHostSettingsClick");
             TestGame.Input("click HostSettings.ButtonPageClick 1");
             TestGame.Input("click HostSettingMapRow.ButtonMapClick 2");
@@ -270,7 +260,7 @@ namespace Tests
         [Fact]
         public void EscapeMenuLeavesToMainMenu()
         {
-            startLocalGame();
+            TestGame.StartLocalGame();
             TestGame.Input("key Escape");
             TestGame.Input("click GUIEscapeMenu.ButtonBackToMenuClick");
             TestGame.Input("click GUIEscapeMenuDullyCheck.BackToMenu");

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -12,23 +11,12 @@ namespace Tests
     public class RoundTests
     {
         /// <summary>
-        /// The local game through the in-process server, in its building phase.
-        /// </summary>
-        private static Network startLocalGame()
-        {
-            TestGame.StartToMainMenu();
-            TestGame.Input("click MatchmakingLobby.ButtonPlayLocalSplitscreen");
-            Assert.True(TestGame.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Network.Inst != null && Network.Inst.State == GameState.BUILDING, 15));
-            return Network.Inst;
-        }
-
-        /// <summary>
         /// Job 14: readying takes the round through the race states up to the race itself.
         /// </summary>
         [Fact]
         public void ReadyingTakesRoundThroughRaceStates()
         {
-            Network network = startLocalGame();
+            Network network = TestGame.StartLocalGame();
             List<GameState> changes = new List<GameState>();
             network.GameStateChange += (newState, oldState) => changes.Add(newState);
 
@@ -48,7 +36,7 @@ namespace Tests
         [Fact]
         public void ChosenSkillComesBackInSkillsList()
         {
-            startLocalGame();
+            TestGame.StartLocalGame();
             TestGame.Input("click GUIIngame.ButtonSkillClick");
             TestGame.Input("click GUISkillSelectionElement.CheckedChanged");
             int chosen = System.Array.IndexOf(Skills.Inst.skills, Object.FindObjectOfType<GUISkillSelectionElement>().SkillInfo);
@@ -68,7 +56,7 @@ namespace Tests
         [Fact]
         public void SecondRoundBuildingHoldsPickedObstacle()
         {
-            Network network = startLocalGame();
+            Network network = TestGame.StartLocalGame();
             GUIIngame gui = Object.FindObjectOfType<GUIIngame>();
             TestGame.Input("click GUIIngame.ButtonBuildClick");
             Assert.False(gui.IsInBuilding);
@@ -95,7 +83,7 @@ namespace Tests
         [Fact]
         public void SurrenderEndsRoundIntoPointsScreen()
         {
-            Network network = startLocalGame();
+            Network network = TestGame.StartLocalGame();
             TestGame.Input("click GUIPlayerlist.ButtonReadyClick");
             Assert.True(TestGame.RunUntil(() => network.State == GameState.GAME, 15));
             int experience = Inventory.Experience;

@@ -52,9 +52,7 @@ namespace Tests
         [Fact]
         public void InGameShopRefusesUnaffordableTierAndCloses()
         {
-            TestGame.StartToMainMenu();
-            TestGame.Input("click MatchmakingLobby.ButtonPlayLocalSplitscreen");
-            Assert.True(TestGame.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game" && Network.Inst != null && Network.Inst.State == GameState.BUILDING, 15));
+            TestGame.StartLocalGame();
             TestGame.Input("click GUIIngame.ButtonUpgradeObstaclesClick");
             TestGame.Input("click ObstacleShopCategoryButton.ButtonSelfClick");
             TestGame.Input("click ObstacleShopObstacleButton.SelfClick");

@@ -46,6 +46,19 @@ namespace Tests
         }
 
         /// <summary>
+        /// The main menu's local game: the in-process server with the local player in it, in its
+        /// building phase.
+        /// </summary>
+        public static Network StartLocalGame()
+        {
+            StartToMainMenu();
+            Input("click MatchmakingLobby.ButtonPlayLocalSplitscreen");
+            Xunit.Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Network.Inst != null && Network.OwnID != 255
+                && Network.Inst.State == GameState.BUILDING && Network.Inst.Players.Length > 0, 15));
+            return Network.Inst;
+        }
+
+        /// <summary>
         /// Keeps what is written to the console from now on in Log.
         /// </summary>
         public static void CaptureLog()
