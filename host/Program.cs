@@ -296,12 +296,21 @@ namespace Host
         }
 
         /// <summary>
-        /// What a UI button bound to Class.Method does: calls it on the scene's object of that class.
+        /// What a UI button bound to Class.Method does: calls it on the scene's object of that class,
+        /// or with Class[N].Method on the N-th of them (from 0, in the order the scene made them).
         /// </summary>
         static void Click(string[] words)
         {
             int dot = words[0].LastIndexOf('.');
-            Type type = FindType(words[0].Substring(0, dot));
+            string className = words[0].Substring(0, dot);
+            int place = 0;
+            int bracket = className.IndexOf('[');
+            if (bracket >= 0)
+            {
+                place = int.Parse(className.Substring(bracket + 1, className.Length - bracket - 2));
+                className = className.Substring(0, bracket);
+            }
+            Type type = FindType(className);
             string methodName = words[0].Substring(dot + 1);
             string[] args = words.Skip(1).ToArray();
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
@@ -309,12 +318,17 @@ namespace Host
             object[] values = method.GetParameters()
                 .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
                 .ToArray();
-            object target = method.IsStatic ? null : UnityEngine.Object.FindObjectOfType(type);
+            object target = method.IsStatic ? null : UnityEngine.Object.FindObjectsOfType<Component>().Where(type.IsInstanceOfType).ElementAt(place);
             string checkbox;
-            if (checkboxes.TryGetValue(words[0], out checkbox))
+            if (checkboxes.TryGetValue(className + "." + methodName, out checkbox))
             {
-                // The handler is bound to the checkbox's checkedChanged: a click flips the box first.
+                // The handler is bound to the checkbox's checkedChanged: a click flips the box first,
+                // and a disabled box takes no click.
                 var box = (ElvizoMenuCheckbox)type.GetField(checkbox, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+                if (box.IsDisabled)
+                {
+                    return;
+                }
                 box.IsChecked = !box.IsChecked;
             }
             method.Invoke(target, values);
@@ -327,6 +341,7 @@ namespace Host
         static readonly Dictionary<string, string> checkboxes = new Dictionary<string, string>
         {
             { "GUISkillSelectionElement.CheckedChanged", "ownCheckbox" },
+            { "MainMenuHornUIElement.CheckedChanged", "checkBox" },
         };
 
         static readonly Dictionary<Type, Component> sceneScripts = new Dictionary<Type, Component>();
