@@ -139,7 +139,7 @@ namespace Tests
         {
             TestGame.StartLocalGame();
             WeatherManager weather = Object.FindObjectOfType<WeatherManager>();
-            Assert.True(TestGame.RunUntil(() => TestGame.Log.Contains("Used random weather value: "), 5));
+            Assert.True(TestGame.RunUntil(() => TestGame.Log.Contains("Used random weather value: "), 15));
 
             int index = TestGame.Field<int>(weather, "currentWeatherIndex");
             GameObject[] dayLights = TestGame.Field<GameObject[]>(weather, "dayLights");

@@ -98,5 +98,31 @@ namespace Tests
             Assert.True(TestGame.RunUntil(() => Object.FindObjectsOfType<PointsScreenPlayerElement>().Length == 1, 10));
             TestGame.AssertNoExceptions();
         }
+
+        /// <summary>
+        /// Job 17: after the last round and the podest the map vote opens; the map of the panel the
+        /// player clicked is the one the server switches to.
+        /// </summary>
+        [Fact]
+        public void MapVoteSwitchesToVotedMap()
+        {
+            Network network = TestGame.StartLocalGame();
+            Object.FindObjectOfType<ServerProgram>().SetAmountOfRounds(1);
+            TestGame.Input("click GUIPlayerlist.ButtonReadyClick");
+            Assert.True(TestGame.RunUntil(() => network.State == GameState.GAME, 15));
+            TestGame.Input("key Escape");
+            TestGame.Input("click GUIEscapeMenu.ButtonSurrenderClick");
+            Assert.True(TestGame.RunUntil(() => network.State == GameState.PODEST, 60));
+            Assert.True(TestGame.RunUntil(() => network.State == GameState.MAP_VOTE, 45));
+
+            TestGame.Input("click MapVoteManager.MapPanelClick 1");
+            // The maps the in-process server offers; the client shows them on its panels in this order.
+            var games = (System.Collections.IDictionary)typeof(ServerProgram).GetField("games", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            int voted = TestGame.Field<List<int>>(games[0], "mapsToVote")[1];
+            Assert.True(TestGame.RunUntil(() => network.State == GameState.BUILDING, 20));
+            Assert.Contains("Switch map, going to building", TestGame.Log);
+            Assert.True(TestGame.RunUntil(() => ServerInfo.CurrentMap == voted, 5));
+            TestGame.AssertNoExceptions();
+        }
     }
 }

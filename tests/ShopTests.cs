@@ -58,8 +58,10 @@ namespace Tests
             TestGame.Input("click ObstacleShopObstacleButton.SelfClick");
             TestGame.Frames(0.5f);
 
-            ObstacleShopHexaButton tier = UnityEngine.Object.FindObjectsOfType<ObstacleShopHexaButton>().First(h => !h.IsOwned && !h.IsAffordable);
-            tier.SelfClick();
+            // The centre hexa is the owned base, the next the first tier of its first rod.
+            TestGame.Input("click ObstacleShopHexaButton[1].SelfClick");
+            ObstacleShopHexaButton tier = UnityEngine.Object.FindObjectsOfType<ObstacleShopHexaButton>()[1];
+            Assert.False(tier.IsOwned || tier.IsAffordable);
             TestGame.Input("click ObstacleShopDisplayedObstacle.ButtonBuyClick");
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<ObstacleShopTextNotEnoughMoney>());
             Assert.False(Inventory.OwnsObstacle(tier.ObstacleID));
@@ -70,23 +72,25 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 22: the horn list shows the horns; ticking an owned horn's checkbox saves it as
-        /// selected and sets the achievement.
+        /// Job 22: the horn list shows the horns; ticking an owned horn's row saves it as selected and
+        /// sets the achievement, while the row of a horn not owned takes no click.
         /// </summary>
         [Fact]
         public void HornListShowsHornsAndSavesSelectedHorn()
         {
+            FileManager.SetValue("horn-owned-1", false);
+            FileManager.SetValue("horn-owned-2", true);
+            FileManager.SetValue("selected-horn-1", false);
+            FileManager.SetValue("selected-horn-2", false);
             TestGame.StartToMainMenu();
             var elements = UnityEngine.Object.FindObjectsOfType<MainMenuHornUIElement>();
-            Assert.Equal(Horns.Inst.horns.Select(h => h.hornName).OrderBy(n => n), elements.Select(e => TestGame.Field<TextMeshPro>(e, "textMeshHornName").text).OrderBy(n => n));
-            MainMenuHornUIElement classic = elements.Single(e => e.HornID == 0);
-            Assert.True(classic.IsOwned);
-            // The prefab's binding of the checkbox to its row.
-            classic.CheckBox.checkedChanged.AddListener(classic.CheckedChanged);
-            bool before = classic.CheckBox.IsChecked;
-            classic.CheckBox.ClickUp(Vector3.zero);
+            Assert.Equal(Horns.Inst.horns.Select(h => h.hornName), elements.Select(e => TestGame.Field<TextMeshPro>(e, "textMeshHornName").text));
 
-            Assert.Equal(!before, (bool)FileManager.GetValue("selected-horn-0", before));
+            TestGame.Input("click MainMenuHornUIElement[1].CheckedChanged");
+            TestGame.Input("click MainMenuHornUIElement[2].CheckedChanged");
+
+            Assert.False((bool)FileManager.GetValue("selected-horn-1", false));
+            Assert.True((bool)FileManager.GetValue("selected-horn-2", false));
             bool achieved;
             Assert.True(SteamUserStats.GetAchievement("Horn_equip", out achieved) && achieved);
             TestGame.AssertNoExceptions();
