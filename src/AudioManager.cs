@@ -62,6 +62,8 @@ public class AudioManager : MonoBehaviour
                 // compares equal to null.
                 if(instAudioSources[i] == null)
                 {
+                    instAudioSourcesGO.RemoveAt(i);
+                    instAudioSourcesStrings.RemoveAt(i);
                     instAudioSources.RemoveAt(i);
                     i--;
                     continue;
@@ -253,6 +255,7 @@ public class AudioManager : MonoBehaviour
                     inst.instAudioSources.RemoveAt(i);
                     inst.instAudioSourcesStrings.RemoveAt(i);
                     inst.instAudioSourcesGO.RemoveAt(i);
+                    i--;
                 }
                 else
                     StopAllInstSources(); // Index found in an array with a different index count
