@@ -679,9 +679,9 @@ public class CameraMovement : MonoBehaviour
                 }
                 
  
-                // The index only changes if the player is known to the network and not in the
+                // The index only changes if the player was found, is known to the network and not in the
                 // goal. The name text is refreshed either way.
-                if (network.GetPlayer(playerID)!=null && !network.GetPlayer(playerID).isInGoal) {
+                if (spectPlayerIndexP >= 0 && network.GetPlayer(playerID)!=null && !network.GetPlayer(playerID).isInGoal) {
                     spectatePlayerIndex = spectPlayerIndexP;
                 }
                 refreshPlayerSpectateText();
