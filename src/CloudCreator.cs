@@ -32,7 +32,7 @@ public class CloudCreator : MonoBehaviour
         // x_offset - 1.
         float randomx = Random.Range(-x_offset, x_offset);
         float randomz = Random.Range(-z_offset, z_offset);
-        Vector3 pos = new Vector3 (0+randomx,transform.position.y,0+randomz);
+        Vector3 pos = new Vector3 (0+randomx,0,0+randomz);
         GameObject cloudGO = Instantiate(cloud, transform.position + pos, transform.rotation);
         curTime = timeUntilSpawn;
     }
