@@ -73,6 +73,8 @@ namespace Tests
             TextWriter console = Console.Out;
             TeeWriter log = new TeeWriter(console);
             Console.SetOut(log);
+            // As the main menu does before a game that is not the tutorial.
+            ServerInfo.PreInfoIsTutorial = false;
             GameObject serverObject = new GameObject("ServerProgram");
             try
             {
@@ -96,6 +98,14 @@ namespace Tests
                     states = received.Count(d => d.Length == 3 && d[0] == 128 && d[1] == 2);
                 }
                 Assert.InRange(states, 7, 13);
+
+                // A player who leaves (0,14 with its ID) is disconnected by the next watchdog tick.
+                program.DataIn(new byte[] { 0, 14, 0 });
+                for (int i = 0; i < 30 && !log.ToString().Contains("Disconnected player [0]"); i++)
+                {
+                    Thread.Sleep(100);
+                }
+                Assert.Contains("Disconnected player [0]", log.ToString());
             }
             finally
             {

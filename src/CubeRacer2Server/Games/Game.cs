@@ -506,11 +506,15 @@ namespace CubeRacer2Server.Games
                 {
                     if ((getPlayerAmount() + 1) <= maxPlayers)
                     {
-                        for (int i = 2; i < data.Length; i += 4 + ((((int)(data[i + 0]) << 24)) | ((int)(data[i + 1]) << 16) | ((int)(data[i + 2]) << 8) | ((int)(data[i + 3]))))
+                        for (int i = 2; i + 4 <= data.Length && getPlayerAmount() < maxPlayers; i += 4 + ((((int)(data[i + 0]) << 24)) | ((int)(data[i + 1]) << 16) | ((int)(data[i + 2]) << 8) | ((int)(data[i + 3]))))
                         {
                             byte freeID = getNextFreeID();
 
                             int additionalByteLength = ((((int)((data[i + 0]) << 24)) | ((int)(data[i + 1]) << 16) | ((int)(data[i + 2]) << 8) | ((int)(data[i + 3]))));
+                            if (additionalByteLength < 0 || additionalByteLength > data.Length - i - 4)
+                            {
+                                break;
+                            }
                             byte[] additionalBytes = new byte[additionalByteLength];
                             for (int j = 0; j < additionalByteLength; j++)
                             {
@@ -577,7 +581,7 @@ namespace CubeRacer2Server.Games
                 {
                     if (state == GameState.GAME)
                     {
-                        if (!players[data2].IsInGoal)
+                        if (connectedPlayers[data2] && !players[data2].IsInGoal)
                         {
                             players[data2].IsInGoal = true;
                             players[data2].RaceTime = ((float)(DateTime.Now - raceStartTime).TotalSeconds);
@@ -678,7 +682,7 @@ namespace CubeRacer2Server.Games
                 {
                     if (state == GameState.GAME)
                     {
-                        if (!players[playerID].IsInGoal)
+                        if (connectedPlayers[playerID] && !players[playerID].IsInGoal)
                         {
                             players[playerID].IsInGoal = true;
                             //add timepenalty
@@ -2206,6 +2210,12 @@ namespace CubeRacer2Server.Games
                 if (connectedPlayers[i])
                 {
                     players[i].NoMessageFor += elapsedTime;
+                    // A tutorial server quits when its last player goes, which in process would end
+                    // the game, so its one player is left to the scene that ends it.
+                    if (!isTutorialServer && players[i].NoMessageFor >= clientTimeout)
+                    {
+                        disconnectPlayer((byte)i);
+                    }
                 }
             }
         }
