@@ -16,7 +16,7 @@ public class ElvizoAnimSpriteFlipper : GenAnim
     private Sprite targetSprite;
     private Vector3 startRot = Vector3.zero;
 
-    private float s = 0f;
+    private float s = 1f;
     
     public override bool ImplSprite => true;
 
