@@ -40,6 +40,7 @@ public class ElvizoAnimTextCifferer : GenAnim
         else
         {
             firstRemove = true;
+            justIncrement = false;
             s = 0f;
             remainText = text;
         }
