@@ -227,9 +227,13 @@ public class ElvizoConsole : MonoBehaviour, ICommandListener
             }
         }else if (command == "clear")
         {
-            // Only drops lines not yet written; text already in the field stays.
+            // Drops lines not yet written and clears the text already in the field.
             queuedWriteLines.Clear();
             queuedWriteLines = new List<string>();
+            minText = prefix;
+            curEditText = "";
+            inputField.text = minText;
+            inputField.caretPosition = inputField.text.Length;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Tests
     {
         /// <summary>
         /// Job 1 and 19: the start reaches the main menu and writes the save; the console lists its
-        /// commands.
+        /// commands and clears.
         /// </summary>
         [Fact]
         public void StartReachesMainMenuWritesSaveAndConsoleListsCommands()
@@ -26,6 +26,12 @@ namespace Tests
 
             Assert.Contains("Displaying all registered commands", TestGame.Log);
             Assert.Contains("  connect         Connect directly to a specific ip and port", TestGame.Log);
+
+            // clear empties the console down to its prefix.
+            TestGame.Input("type clear");
+            TestGame.Input("key Return");
+            TestGame.Frames(0.5f);
+            Assert.Equal("> ", TestGame.Field<TMPro.TMP_InputField>(Object.FindObjectOfType<ElvizoConsole>(), "inputField").text);
             TestGame.AssertNoExceptions();
         }
 
