@@ -829,9 +829,9 @@ public class InputMap
         if (assignedButton.Length >= 3 && assignedButton.Substring(0, 3) == "kc_") //e.g.: kc_n
         {
             hasKeyCode = true;
-            // The text after "kc_" is upper-cased and parsed as a KeyCode name; a name that is not
-            // a KeyCode makes Enum.Parse throw.
-            cachedKeycode = (KeyCode)Enum.Parse(typeof(KeyCode), assignedButton.Substring(3).ToUpper());
+            // The text after "kc_" is upper-cased and parsed as a KeyCode name, ignoring case; a
+            // name that is not a KeyCode makes Enum.Parse throw.
+            cachedKeycode = (KeyCode)Enum.Parse(typeof(KeyCode), assignedButton.Substring(3).ToUpper(), true);
         }
         else
         {
