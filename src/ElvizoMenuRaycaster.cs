@@ -10,7 +10,7 @@ public class ElvizoMenuRaycaster : MonoBehaviour
     private Camera camWithViewPortRect;
 
     private Vector2 rectOffset = Vector2.zero;
-    private Vector2 rectSize = Vector2.zero;
+    private Vector2 rectSize = Vector2.one;
     private Camera overrideCam;
 
     private bool cursorVisible = true;
@@ -42,6 +42,10 @@ public class ElvizoMenuRaycaster : MonoBehaviour
         layerMask = LayerMask.GetMask("ElvizoMenu");
         layerMaskScrollviews = LayerMask.GetMask("ElvizoMenuScroll");
         overrideCam = GetComponent<Camera>();
+        if (overrideCam == null)
+        {
+            overrideCam = Camera.main;
+        }
 
         if (camWithViewPortRect != null)
         {
