@@ -22,7 +22,7 @@ public class GPUMeshRendererIndirect : MonoBehaviour
     {
         // Bounds are for culling the whole batch; instances lie within ±positionSpread of the
         // centre.
-        bounds = new Bounds(transform.position, Vector3.one * (positionSpread + 1));
+        bounds = new Bounds(transform.position, Vector3.one * 2 * (positionSpread + 1));
         initializeBuffers();
     }
 
@@ -78,6 +78,10 @@ public class GPUMeshRendererIndirect : MonoBehaviour
 
     void Update()
     {
+        if (argsBuffers == null)
+        {
+            setup();
+        }
         for (int i = 0; i < mesh.subMeshCount; i++)
         {
             Graphics.DrawMeshInstancedIndirect(mesh, i, materials[i], bounds, argsBuffers[i], castShadows: UnityEngine.Rendering.ShadowCastingMode.On, receiveShadows: true);
