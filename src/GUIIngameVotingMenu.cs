@@ -100,7 +100,7 @@ public class GUIIngameVotingMenu : MonoBehaviour
         else
         {
             // Stepping back from 0 gives -1, which the check below wraps to the last player.
-            curSelectedPlayerIndex--;
+            curSelectedPlayerIndex = (curSelectedPlayerIndex - 1) % players.Length;
         }
         if (curSelectedPlayerIndex < 0)
         {
