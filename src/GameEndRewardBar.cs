@@ -69,12 +69,11 @@ public class GameEndRewardBar : MonoBehaviour
     {
         if (waitTime > 0f)
         {
-            float before = waitTime;
             waitTime -= Time.deltaTime;
 
-            // Crossing preScaleTime fires once and starts the scale-up, so the bar appears
-            // preScaleTime seconds before counting begins.
-            if (before >= preScaleTime && waitTime < preScaleTime)
+            // Dropping below preScaleTime fires once, while the bar is still hidden, and starts the
+            // scale-up, so the bar appears up to preScaleTime seconds before counting begins.
+            if (!meshRenderer.enabled && waitTime < preScaleTime)
             {
                 textMesh.text = preText + beginVal.ToString() + postText;
                 animScaleUp.Scale = new Vector3(1f, 1f, 1f);
