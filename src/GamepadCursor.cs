@@ -34,7 +34,7 @@ public class GamepadCursor : MonoBehaviour
     private ElvizoInputManager inputManager;
 
     private Vector2 rectOffset = Vector2.zero;
-    private Vector2 rectSize = Vector2.zero;
+    private Vector2 rectSize = Vector2.one;
 
     // Start is called before the first frame update
     void Start()
