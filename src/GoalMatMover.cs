@@ -10,7 +10,7 @@ public class GoalMatMover : MonoBehaviour
 
     void Start()
     {
-        goalMaterial = new Material(GetComponent<Renderer>().material);
+        goalMaterial = GetComponent<Renderer>().material;
         offset = 0;
     }
 
