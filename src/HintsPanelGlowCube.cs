@@ -24,7 +24,8 @@ public class HintsPanelGlowCube : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Starts at corner 0, so nextCornerIndex starts at 1.
+        // Starts at corner 0, so nextCornerIndex starts at 1 (or 0 with a single corner).
+        nextCornerIndex %= glowCorners.Length;
         transform.localPosition = glowCorners[0].transform.localPosition;
         transform.localRotation = Quaternion.Euler(glowCorners[0].CubeRotation);
 
