@@ -310,7 +310,7 @@ public class HostSettings : MonoBehaviour
         {
             SelectMap(ServerInfo.CurrentCustomMap);
         }
-        else
+        else if (ServerInfo.CurrentMap != -1)
         {
             SelectMap((ulong)ServerInfo.CurrentMap);
         }
