@@ -18,7 +18,7 @@ public class LightMover : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        y_Rot = camera.transform.rotation.y;
-        sun.transform.rotation = new Quaternion(39.724f, y_Rot, 90, 0);
+        y_Rot = camera.transform.rotation.eulerAngles.y;
+        sun.transform.rotation = Quaternion.Euler(39.724f, y_Rot, 90);
     }
 }
