@@ -52,11 +52,10 @@ public class MainMenuHornList : MonoBehaviour
             switch (curType)
             {
                 case HornShopType.HORN:
-                    // The selection is read with the id from before the skip below, so it can
-                    // belong to a deactivated horn.
-                    alreadyHaveACheckedHorn = (bool) FileManager.GetValue("selected-horn-" + skinID, false);
-                    
                     while (skinID < Horns.Inst.horns.Length && Horns.Inst.horns[skinID].copyrightDeactivated) skinID++;
+                    
+                    // The selection is read with the id after deactivated horns are skipped.
+                    alreadyHaveACheckedHorn = (bool) FileManager.GetValue("selected-horn-" + skinID, false);
                     
                     ball.GetComponent<MainMenuHornUIElement>().HornID = skinID;
                     ball.GetComponent<MainMenuHornUIElement>().HornSound = Horns.Inst.horns[skinID];
@@ -136,19 +135,19 @@ public class MainMenuHornList : MonoBehaviour
     public Transform PlayerPreview => previewPlayer;
 
     /// <summary>
-    /// Compares the row index with the id, so it only fits when rows and ids line up, with no horns
-    /// skipped.
+    /// Compares the horn id of each row for horns, or the row index for emotes, with the id.
     /// </summary>
     public void RefreshPanel(int specificHornID)
     {
         for (int i = 0; i < scrollView.Elements.Count; i++)
         {
-            if (i == specificHornID)
+            int rowID = curType == HornShopType.HORN ? scrollView.Elements[i].GetComponent<MainMenuHornUIElement>().HornID : i;
+            if (rowID == specificHornID)
             {
                 switch (curType)
                 {
                     case HornShopType.HORN:
-                        scrollView.Elements[i].GetComponent<MainMenuHornUIElement>().IsOwned = Inventory.OwnsHorn(i);
+                        scrollView.Elements[i].GetComponent<MainMenuHornUIElement>().IsOwned = Inventory.OwnsHorn(rowID);
                         break;
                     case HornShopType.EMOTE:
                         scrollView.Elements[i].GetComponent<MainMenuHornUIElement>().IsOwned = Inventory.OwnsEmote(i);
