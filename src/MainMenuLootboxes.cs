@@ -143,16 +143,20 @@ public class MainMenuLootboxes : MonoBehaviour, ICommandListener
 	{
 		// A click while a drop is flying up is not spent on a new box; it sends the current drop
 		// away instead.
-		if (Inventory.Lootboxes > 0 && !isFlyingUp && zoomedIn)
+		if (Inventory.Lootboxes > 0 && !isFlyingUp && zoomedIn && itemsToDrop.Count > 0)
 		{
-			// The box is spent before the drop is drawn; with an empty pool generateDrop has no
-			// item to return.
+			// The box is spent before the drop is drawn; with an empty pool no box is opened.
 			Inventory.Lootboxes--;
 			refreshLootboxAmountText();
 			DroppedItem droppedItem = generateDrop();
 			if (droppedItem.skinID != -1)
 			{
 				Inventory.SetSkinOwned(droppedItem.skinID);
+				if (instHatTrans != null)
+				{
+					UnityEngine.Object.Destroy(instHatTrans.gameObject);
+					instHatTrans = null;
+				}
 				dropObjectSkin.SetActive(value: true);
 				dropObjectHorn.SetActive(value: false);
 				dropObjectSkin.GetComponentInChildren<MeshRenderer>().sharedMaterial = Skins.Inst.skins[droppedItem.skinID].skinMaterial;
