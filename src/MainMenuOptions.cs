@@ -145,6 +145,8 @@ public class MainMenuOptions : MonoBehaviour {
       if ( instInputSettings != null ) {
          instInputSettings.GetComponent<ElvizoInputSettings>().CancelAndClose();
          instInputSettings = null;
+         gamepadDetector.FinishUseOverrideDevice();
+         wasInstInputSettingsNull = true;
       }
       // Opening the profile list applies the other panels and so saves their current values. It
       // does not discard them.
