@@ -81,7 +81,7 @@ public class MainMenuWorkshop : MonoBehaviour
     void Update() {
         // Path checks pause during an upload so a typed path cannot replace curCustomMap before
         // the upload callback uses it.
-        if (!isUploading) {
+        if (!isUploading && !waitingForSteam) {
             float checkInputInterval = 0.25f;
 
             // Only update the map path when the user typed text fro a while
@@ -246,11 +246,14 @@ public class MainMenuWorkshop : MonoBehaviour
 
         // The preview is resampled to 640x360 and written to a temporary PNG because the preview
         // is set from a file path.
-        Texture2D scaledTexture = scaleTexture((Texture2D)meshRendererImagePreview.sharedMaterial.mainTexture, 640, 360);
-        byte[] bytesImage = scaledTexture.EncodeToPNG();
-        File.WriteAllBytes("./workshop_preview.png", bytesImage);
+        Texture2D previewTexture = (Texture2D)meshRendererImagePreview.sharedMaterial.mainTexture;
+        if (previewTexture != null) {
+            Texture2D scaledTexture = scaleTexture(previewTexture, 640, 360);
+            byte[] bytesImage = scaledTexture.EncodeToPNG();
+            File.WriteAllBytes("./workshop_preview.png", bytesImage);
 
-        SteamUGC.SetItemPreview(updateHandle, Path.GetFullPath("./workshop_preview.png"));
+            SteamUGC.SetItemPreview(updateHandle, Path.GetFullPath("./workshop_preview.png"));
+        }
 
 
         loadingAnimUploading.LocalPosition = loadingAnimPosVisUploading.localPosition;
