@@ -138,6 +138,7 @@ public class MapVoteManager : MonoBehaviour {
             // Resets the local estimate so an old negative value does not trigger the finish
             // display at once.
             timeLeftFloat = 10f;
+            timeLeftFloatOld = 10f;
             selfVoteIndex = -1;
 			
             animPanel.Position = posVisible.position;
