@@ -44,6 +44,11 @@ public class MapsManager : MonoBehaviour
       {
         Destroy(this.instMap);
       }
+      if (this.downloadingMap != null)
+      {
+        Destroy(this.downloadingMap.gameObject);
+        this.downloadingMap = null;
+      }
 
       // Non-negative indices select a standard map.
       if (ServerInfo.CurrentMap >= 0 && ServerInfo.CurrentMap < maps.Length && maps[ServerInfo.CurrentMap] != null)
