@@ -63,6 +63,11 @@ public class MinimapController : MonoBehaviour
     {
         Map map = mapsManager.Map;
 
+        if (map == null)
+        {
+            return;
+        }
+
         // Example: bounds (0,0) to (1000,2000) and a click at (0.5,0.25) give world x 500, z 500.
         Vector3 worldPosition = new Vector3(map.MiniMapWorldPosMin.x + relativePos.x * (map.MiniMapWorldPosMax.x - map.MiniMapWorldPosMin.x), 1500f, map.MiniMapWorldPosMin.y + relativePos.y * (map.MiniMapWorldPosMax.y - map.MiniMapWorldPosMin.y));
 
