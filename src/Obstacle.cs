@@ -1047,7 +1047,7 @@ public class Obstacle : MonoBehaviour, IObstacleArrowManager
 
     public bool CanPlace()
     {
-        return HasValidConfig;
+        return HasValidConfig && !IsInForbiddenZone;
     }
 
     private bool isGlowing;
