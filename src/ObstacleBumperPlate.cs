@@ -67,9 +67,9 @@ public class ObstacleBumperPlate: Obstacle
                         offset.x, 0, offset.y
                     ));
                 }
-                // Runs in LateUpdate but counts down by fixedDeltaTime, so cooldown speed depends
-                // on frame rate against the physics rate.
-                bumpersCooldown[x, y] -= Time.fixedDeltaTime;
+                // Runs in LateUpdate and counts down by deltaTime, so cooldown follows real time
+                // whatever the frame rate.
+                bumpersCooldown[x, y] -= Time.deltaTime;
             }
         }
     }
