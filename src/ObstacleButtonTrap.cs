@@ -82,8 +82,8 @@ public class ObstacleButtonTrap : Obstacle
     /// Shows the trigger area while editing.
     /// </summary>
     public override EditableObstacle SetBeingEdited(bool isBeingEdited, bool enterQuickMode, CreditsManager creditsManager, ObstacleEditUI obstacleEditUI, Obstacle parentObstacle) {
-        if (isBeingEdited && triggerAreaVisible != null)
-            triggerAreaVisible.enabled = true;
+        if (triggerAreaVisible != null)
+            triggerAreaVisible.enabled = isBeingEdited;
 
         return base.SetBeingEdited(isBeingEdited, enterQuickMode, creditsManager, obstacleEditUI, parentObstacle);
     }
