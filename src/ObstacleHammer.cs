@@ -169,9 +169,9 @@ public class ObstacleHammer : Obstacle {
         else if (hammerMode == HammerMode.ROTATING) {
 
 
-            // The cycle number, rounded, seeds the new yaw, so all clients pick the same direction
-            // for a given cycle.
-            int rndFac =(int) (SyncCounter / (waitTime + waitTimeDown + hammerTime + upTime) + 0.5f);
+            // The cycle number, counted with the same offset as time, seeds the new yaw, so all
+            // clients pick the same direction for a given cycle.
+            int rndFac = Mathf.FloorToInt(((float)this.SyncCounter + rnd / 100.0f) / (waitTime + waitTimeDown + hammerTime + upTime));
 
             // calc for which part we are in right now, calcualte state/phase
             float fac = 1.0f - (hammerTime - time) / hammerTime;
