@@ -208,6 +208,7 @@ public class ObstacleRendering
         else if (ShopHoverMode)
             replacementMat = shopHoverMaterial;
 
+        checkMatsForDestroyedGameobjects();
         foreach (MatReplacer repl in mats)
         {
             // sharedMaterials returns a copy of the array, so it must be edited and assigned back.
