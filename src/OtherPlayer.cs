@@ -93,6 +93,7 @@ public class OtherPlayer : MonoBehaviour
 
     private bool pendingCustomSkin = false;
     private float pendingCustomSkinCounter = 0;
+    private GameObject instSkinMesh;
 
     private float stateChecker = 0f;
     private GameState oldState = GameState.NONE;
@@ -311,6 +312,7 @@ public class OtherPlayer : MonoBehaviour
             if(skin >= 0)
             {
                 meshRenderer.sharedMaterial = Skins.Inst.skins[skin].skinMaterial;
+                pendingCustomSkin = false;
             }
             else if(network != null && network.GetPlayer(PlayerID) != null && network.GetPlayer(PlayerID).CustomSkinCompletelyReceived)
             {
@@ -381,12 +383,18 @@ public class OtherPlayer : MonoBehaviour
                 }
 
                 //Instantiate Skin Mesh Prefab
+                if(instSkinMesh != null)
+                {
+                    Destroy(instSkinMesh);
+                }
+                meshRenderer.enabled = true;
                 if(Skins.Inst.skins[skin].skinMeshPrefab != null)
                 {
                     GameObject skinMeshInst = Instantiate(Skins.Inst.skins[skin].skinMeshPrefab, meshRenderer.transform);
                     skinMeshInst.transform.localPosition = Vector3.zero;
                     skinMeshInst.transform.localRotation = Quaternion.identity;
                     skinMeshInst.transform.localScale = new Vector3(1, 1, 1);
+                    instSkinMesh = skinMeshInst;
 
                     // The skin mesh replaces the base renderer's look; the base renderer only
                     // stops drawing.
