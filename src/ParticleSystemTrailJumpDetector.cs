@@ -97,5 +97,16 @@ public class ParticleSystemTrailJumpDetector : MonoBehaviour
                 particleSystems[i].SetParticles(particles, count);
             }
         }
+
+        if (trailRenderers != null)
+        {
+            for (int i = 0; i < trailRenderers.Length; i++)
+            {
+                if (trailRenderers[i] != null)
+                {
+                    trailRenderers[i].Clear();
+                }
+            }
+        }
     }
 }

@@ -158,6 +158,11 @@ namespace UnityEngine
     {
         public float time = 5f;
         public bool emitting = true;
+
+        /// <summary>The stand-in keeps no trail points, so there is nothing to clear.</summary>
+        public void Clear()
+        {
+        }
     }
 
     public class Mesh : Object
