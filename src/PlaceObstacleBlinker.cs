@@ -82,6 +82,7 @@ public class PlaceObstacleBlinker : MonoBehaviour
                     // Renderers are enabled before the fade in, because a fade out in progress may
                     // already have turned them off at zero.
                     isFadingIn = true;
+                    isFadingOut = false;
                     for(int i = 0; i < meshRenderers.Length; i++)
                     {
                         meshRenderers[i].enabled = true;
@@ -89,6 +90,7 @@ public class PlaceObstacleBlinker : MonoBehaviour
                 } else
                 {
                     isFadingOut = true;
+                    isFadingIn = false;
                 }
             }
         }
