@@ -44,9 +44,14 @@ public class PlayerCheckpointManager : MonoBehaviour
     {
         get
         {
-            // True when no checkpoint comes after the current one, so the next one reached
+            // True when no checkpoint comes after the next one, so the next one reached
             // finishes the race.
-            return map != null && map.getNextCheckpoint(currentCheckpoint) == null;
+            if (map == null)
+            {
+                return false;
+            }
+            Checkpoint next = map.getNextCheckpoint(currentCheckpoint);
+            return next != null && map.getNextCheckpoint(next) == null;
         }
     }
 
