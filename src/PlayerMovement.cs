@@ -328,8 +328,8 @@ public class PlayerMovement : MonoBehaviour, IPlayerMovement
     void Update()
     {
         SkillBoxCooldown = Mathf.Max(0, SkillBoxCooldown - Time.deltaTime);
-        // Dereferences network unconditionally, so this assumes a Network exists in the scene.
-        if(!whitnessedBuildingPhase && network.State == GameState.READY){
+        // Skipped when no Network exists in the scene.
+        if(!whitnessedBuildingPhase && network != null && network.State == GameState.READY){
             whitnessedBuildingPhase = true;
         }
         if(isConnected)
