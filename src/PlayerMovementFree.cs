@@ -129,7 +129,7 @@ public class PlayerMovementFree : PlayerMovementStrategy
         }
 
         // Holding backwards swaps in the flattening material for up to one second of accumulated
-        // time. Outside that, the timer drains back toward zero.
+        // time. When backward input is released, the timer drains back toward zero.
         if(curAngularBrake != 0 && flatMaterialFor < 1f) {
             flatMaterialFor += Time.fixedDeltaTime;
             // Both materials load on first use. A null normal material is the only signal that
@@ -141,7 +141,8 @@ public class PlayerMovementFree : PlayerMovementStrategy
             cubeBoxColl.material = flatteningMaterial;
         }
         else {
-            flatMaterialFor -= Time.fixedDeltaTime;
+            if(curAngularBrake == 0)
+                flatMaterialFor -= Time.fixedDeltaTime;
             if(flatMaterialFor < 0)
                 flatMaterialFor = 0f;
             if(normalPhysicsMaterial == null) {
