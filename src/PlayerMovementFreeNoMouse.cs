@@ -120,7 +120,7 @@ public class PlayerMovementFreeNoMouse : PlayerMovementStrategy
         }
 
         // Backward input applies the flattening material for up to one second of accumulated time.
-        // Otherwise the timer decays to zero.
+        // Without backward input the timer decays to zero.
         if(curAngularBrake != 0 && flatMaterialFor < 1f) {
             flatMaterialFor += Time.fixedDeltaTime;
             // Materials load lazily. A null normal material means neither is loaded yet.
@@ -131,7 +131,8 @@ public class PlayerMovementFreeNoMouse : PlayerMovementStrategy
             cubeBoxColl.material = flatteningMaterial;
         }
         else {
-            flatMaterialFor -= Time.fixedDeltaTime;
+            if(curAngularBrake == 0)
+                flatMaterialFor -= Time.fixedDeltaTime;
             if(flatMaterialFor < 0)
                 flatMaterialFor = 0f;
             if(normalPhysicsMaterial == null) {
