@@ -45,9 +45,9 @@ public class PlayerMovementHoverzone : PlayerMovementStrategy, IObstacleVisitor
 
     public override void Activate()
     {
-        // The box is centred at zero in the zone's local space and sized from the bounding box
-        // scale. Position checks convert into that space.
-        bounds = new Bounds(Vector3.zero, hoverzone.BoundingBox.localScale);
+        // The box is centred at zero in the zone's local space with unit size, since the
+        // inverse transform already removes the scale. Position checks convert into that space.
+        bounds = new Bounds(Vector3.zero, Vector3.one);
         // Original drag values are saved so End can restore them.
         oldDrag = rig.drag;
         oldAngDrag = rig.angularDrag;
