@@ -4,13 +4,13 @@ using UnityEngine;
 public class PlayerMovementPipe : PlayerMovementStrategy, IObstacleVisitor
 {
     /// <summary>
-    /// The stuck timer, threshold, last position and stuck flag are static, so every pipe strategy
-    /// instance shares them.
+    /// The stuck timer, last position and stuck flag belong to each pipe strategy instance; the
+    /// threshold is static and shared.
     /// </summary>
-    private static float noMovementFor = 0f;
+    private float noMovementFor = 0f;
     private static float movementThresh = 10f;
-    private static Vector3 oldPos = Vector3.zero;
-    private static bool isStuck = false;
+    private Vector3 oldPos = Vector3.zero;
+    private bool isStuck = false;
 
     public Vector3 UpVector { get; set; }
     public float PipeSpeed { get; set; }
@@ -132,8 +132,9 @@ public class PlayerMovementPipe : PlayerMovementStrategy, IObstacleVisitor
     public void boundsCheck()
     {
         // The bounds are centred at zero in the bounding box's local space, sized from its local
-        // scale, so the rigidbody position is transformed into that space first.
-        Vector3 pos = pipe.BoundingBox.InverseTransformPoint(rig.position);
+        // scale, so the rigidbody position is transformed into that space and scaled by the local
+        // scale first.
+        Vector3 pos = Vector3.Scale(pipe.BoundingBox.InverseTransformPoint(rig.position), pipe.BoundingBox.localScale);
 
         // If the player is not in the pipe reset him
         if (!bounds.Contains(pos))
