@@ -235,7 +235,7 @@ public class PlayerMovementFree : PlayerMovementStrategy
 
    
 
-    protected void handleJump() {
+    protected virtual void handleJump() {
         // The cooldown counts down to zero and is clamped so it never goes negative.
         if(jumpCounter > 0.0f) {
             jumpCounter -=  Time.fixedDeltaTime;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class PlayerMovementWater : PlayerMovementFree
 {
-    protected void handleJump()
+    protected override void handleJump()
     {
     }
 }
