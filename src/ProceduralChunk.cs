@@ -15,6 +15,8 @@ public class ProceduralChunk : MonoBehaviour
 
     public int generatedVertices = 0;
 
+    private Mesh renderedMesh;
+
     // Start is called before the first frame update
     void Start()
     {
@@ -41,7 +43,12 @@ public class ProceduralChunk : MonoBehaviour
 
         // A fresh Mesh replaces the old one on every call, so re-rendering never appends to
         // earlier geometry.
-        meshFilter.mesh = new Mesh();
+        if (renderedMesh != null)
+        {
+            if (Application.isPlaying) Destroy(renderedMesh); else DestroyImmediate(renderedMesh);
+        }
+        renderedMesh = new Mesh();
+        meshFilter.mesh = renderedMesh;
         meshFilter.mesh.Clear();
         meshFilter.mesh.subMeshCount = 8;
 

@@ -23,6 +23,9 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
+        /// <summary>The host always runs the scripts as a player, never in an editor.</summary>
+        public static bool isPlaying => true;
+
         /// <summary>Asks the host to end the run (StandInHost.QuitRequested).</summary>
         public static void Quit()
         {
