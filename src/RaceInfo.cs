@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -25,6 +26,7 @@ public class RaceInfo : MonoBehaviour
     float secondsOnCheckpoint;
 
     int playersInGoal;
+    HashSet<PlayerCheckpointManager> racersInGoal = new HashSet<PlayerCheckpointManager>();
     void gameStateChange(GameState newState, GameState oldState)
     {
         if (newState == GameState.PRE_GAME)
@@ -34,12 +36,14 @@ public class RaceInfo : MonoBehaviour
             currentMaxCheckpoint = mapsManager.Map.Checkpoints[0];
             currentMaxCheckpointIndex = 0;
             playersInGoal = 0;
+            racersInGoal.Clear();
         }
     }
 
     public void CheckpointReached(Checkpoint cp, PlayerCheckpointManager pcm)
     {
-        // A repeat of the current furthest checkpoint, or a surrendered racer, changes nothing.
+        // A surrendered racer changes nothing; a repeat of the current furthest checkpoint only
+        // counts a racer that newly reaches the last checkpoint.
         // The search starts after the current index, so checkpoints behind it are ignored.
         if(cp != currentMaxCheckpoint && !pcm.Surrendered)
         {
@@ -50,15 +54,20 @@ public class RaceInfo : MonoBehaviour
                     currentMaxCheckpointIndex = i;
                     currentMaxCheckpoint = cp;
                     secondsOnCheckpoint = 0.0f;
-                    if(i == mapsManager.Map.Checkpoints.Length - 1)
+                    if(i == mapsManager.Map.Checkpoints.Length - 1 && racersInGoal.Add(pcm))
                     {
-                        // This counts every time some racer moves the maximum onto the last
-                        // checkpoint. Once the maximum is there, later racers hitting it match
-                        // currentMaxCheckpoint and are not counted.
+                        // This counts the racer that moves the maximum onto the last
+                        // checkpoint. Later racers hitting it are counted below, once each.
                         playersInGoal++;
                     }
                 }
             }
+        }
+        else if(cp == currentMaxCheckpoint && !pcm.Surrendered
+            && currentMaxCheckpointIndex == mapsManager.Map.Checkpoints.Length - 1
+            && racersInGoal.Add(pcm))
+        {
+            playersInGoal++;
         }
     }
     void Update()
