@@ -162,9 +162,10 @@ public class RailCollisionExtender : MonoBehaviour
                             // collider is reset.
                             Plane plane = new Plane(frontVec, transform.position + frontVec * frontRaycastOffset);
 
+                            int existingIndex = boxColls.IndexOf(boxColl);
                             planes.Add(plane);
                             boxColls.Add(boxColl);
-                            boxCollsOldSizes.Add(boxColl.size);
+                            boxCollsOldSizes.Add(existingIndex >= 0 ? boxCollsOldSizes[existingIndex] : boxColl.size);
                             planesTimeReset.Add(3f);
 
                             beginPlaneSides.Add(plane.GetSide(transform.position));
