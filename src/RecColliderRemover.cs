@@ -44,16 +44,15 @@ public class RecColliderRemover : MonoBehaviour
         {
             Destroy(trans.GetComponent<MeshCollider>());
         }
-        // Only one component per type is removed on each call, so a second collider or script on
-        // the same object is kept.
-        if (trans.GetComponent<Collider>() != null)
+        // Every remaining collider and script on the object is removed, not just the first.
+        foreach (Collider col in trans.GetComponents<Collider>())
         {
-            Destroy(trans.GetComponent<Collider>());
+            Destroy(col);
         }
 
-        if (trans.GetComponent<MonoBehaviour>() != null)
+        foreach (MonoBehaviour mb in trans.GetComponents<MonoBehaviour>())
         {
-            Destroy(trans.GetComponent<MonoBehaviour>());
+            Destroy(mb);
         }
     }
 }
