@@ -87,10 +87,10 @@ public class SeasonPassUnlockAnim : MonoBehaviour
         ppVolume = FindObjectOfType<Volume>();
         for (int i = 0; i < ppVolume.profile.components.Count; i++)
         {
-            Debug.Log("PP Volume name: " + ppVolume.sharedProfile.components[i].name);
-            if (ppVolume.sharedProfile.components[i].name.Contains("DepthOfField"))
+            Debug.Log("PP Volume name: " + ppVolume.profile.components[i].name);
+            if (ppVolume.profile.components[i].name.Contains("DepthOfField"))
             {
-                dof = (DepthOfField)ppVolume.sharedProfile.components[i];
+                dof = (DepthOfField)ppVolume.profile.components[i];
                 dof.active = false;
                 Debug.Log("Found Dof");
             }
@@ -193,7 +193,7 @@ public class SeasonPassUnlockAnim : MonoBehaviour
                 Invoke("delayedPlayHornAudioSource", 1.2f);
                 if (audioSource.clip != null)
                 {
-                    Destroy(hornAudioSource, audioSource.clip.length + 0.1f + 0.7f);
+                    Destroy(hornAudioSource, audioSource.clip.length + 0.1f + 1.2f);
                 } else
                 {
                     Destroy(hornAudioSource, 0.8f);
@@ -227,6 +227,9 @@ public class SeasonPassUnlockAnim : MonoBehaviour
             AudioManager.Play("unlockSeasonPass", false, -1f, soundUnlockDelay);
 
             SeasonPassDropElement.RemoveAt(0);
+            // Only the season pass panel fills this list, one entry per drop.
+            if (ObstacleIDDropped.Count > 0)
+                ObstacleIDDropped.RemoveAt(0);
         }
     }
 
