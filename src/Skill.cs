@@ -76,7 +76,7 @@ public class Skill : MonoBehaviour
             if (isSelfPlayer())
                 skillMeter.Show();
             if (playerMovement == null)
-                playerMovement = playersManager.GetPlayer(Network.OwnID).GetComponent<PlayerMovement>();
+                playerMovement = splitscreenManager.GetPlayer(PlayerID);
         }
         else if (newState == GameState.PRE_GAME)
         {
@@ -103,7 +103,7 @@ public class Skill : MonoBehaviour
         {
             started = true;
             if (playerMovement == null && Network.OwnID != 255)
-                playerMovement = playersManager.GetPlayer(Network.OwnID).GetComponent<PlayerMovement>();
+                playerMovement = splitscreenManager.GetPlayer(PlayerID);
             //splitscreen setup
             owningPlayerSplitscreenIndex = splitscreenManager.GetIndexFromID(PlayerID);
             if (isSelfPlayer())
@@ -129,7 +129,7 @@ public class Skill : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        if (isSelfPlayer() && !skillMeter)
+        if (!skillMeter)
             Start();
         int numberOfCharges = SingleShot ? 1 : numCharges;
         currentCharge = numberOfCharges - 1;
