@@ -60,11 +60,14 @@ public class SkillsInstanceManager : MonoBehaviour
 
                 Destroy(skillToDestroy.gameObject);
                 if (skillID == 255)
-                    break;
+                    return;
 
                 instanciateNewSkill(playerID, skillID);
-                break;
+                return;
             }
+
+        if (skillID != 255)
+            instanciateNewSkill(playerID, skillID);
     }
 
     /// <summary>
