@@ -72,7 +72,7 @@ public class TrailerReplay : MonoBehaviour
         }
 
         // End recording if a recording is ongoing
-        if (oldState == GameState.GAME && newState != GameState.GAME && recording) 
+        if (oldState == GameState.GAME && newState != GameState.GAME && isRecording) 
         {
             RecordedRun newRecordedRun = new RecordedRun();
             newRecordedRun.recordingDatas = new List<RecordingData>();
@@ -187,9 +187,9 @@ public class RecordedRun
             // Neighbours past the end get MaxValue, so a nearer in-range sample wins over them.
             float diff2 = min + 1 < recordingDatas.Count ? Mathf.Abs(val - recordingDatas[min + 1].timeStamp) : float.MaxValue;
             float diff3 = min + 2 < recordingDatas.Count ? Mathf.Abs(val - recordingDatas[min + 2].timeStamp) : float.MaxValue;
-            if (diff1 < diff2 && diff1 < diff3)
+            if (diff1 <= diff2 && diff1 <= diff3)
                 return recordingDatas[min];
-            if (diff2 < diff1 && diff2 < diff3)
+            if (diff2 <= diff3)
                 return recordingDatas[min + 1];
             return recordingDatas[min + 2];
         }
