@@ -20,10 +20,9 @@ public class TrainMover : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Movement starts from this object's position, not the train's, so it only loops when this
-        // script sits on the train.
-        train.transform.position = Vector3.MoveTowards(this.transform.position, endPos.position, movementSpeed * Time.deltaTime);
-        if (this.transform.position == endPos.position)
+        // Movement starts from the train's own position, so it loops wherever this script sits.
+        train.transform.position = Vector3.MoveTowards(train.transform.position, endPos.position, movementSpeed * Time.deltaTime);
+        if (train.transform.position == endPos.position)
         {
             train.transform.position = startPos.position;
         }
