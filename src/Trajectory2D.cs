@@ -150,7 +150,7 @@ public class Trajectory2D
             }
 
 
-            startImpulse = startImpulse + Kp * delta;
+            startImpulse = startImpulse + Kp * delta / time;
             end = calculateEndPoint();
         }
     }
