@@ -26,6 +26,10 @@ public class MainMenuSkinUIElement : MonoBehaviour
     /// read. A fresh array holds zeros, which displays skin 0.
     /// </summary>
     private int[] displayedSkinIDs = null;
+    /// <summary>
+    /// Mesh objects spawned by Refresh, one per renderer slot.
+    /// </summary>
+    private GameObject[] spawnedMeshes = null;
 
     // Start is called before the first frame update
     void Start()
@@ -88,6 +92,15 @@ public class MainMenuSkinUIElement : MonoBehaviour
         for (int i = 0; i < Math.Min(rowMeshRenderers.Length, ElementsPerRow); i++)
         {
             int skinID = DisplayedSkinIDs[i];
+            if (spawnedMeshes == null)
+            {
+                spawnedMeshes = new GameObject[rowMeshRenderers.Length];
+            }
+            if (spawnedMeshes[i] != null)
+            {
+                Destroy(spawnedMeshes[i]);
+                spawnedMeshes[i] = null;
+            }
             // The upper-bound check comes last, so OwnsSkin is called even for IDs beyond the
             // skins table.
             if (skinID >= 0 && Inventory.OwnsSkin(skinID) && skinID < Skins.Inst.skins.Length)
@@ -97,9 +110,10 @@ public class MainMenuSkinUIElement : MonoBehaviour
                 rowButtons[i].MaterialNormal = Skins.Inst.skins[skinID].skinMaterial;
                 if (Skins.Inst.skins[skinID].skinMeshPrefab != null)
                 {
-                    // Each call adds another child mesh under the renderer. Calling Refresh again
-                    // on the same row stacks meshes.
+                    // Each call adds a child mesh under the renderer. The previous one for this
+                    // slot was removed above.
                     GameObject meshObj = Instantiate(Skins.Inst.skins[skinID].skinMeshPrefab, rowMeshRenderers[i].transform);
+                    spawnedMeshes[i] = meshObj;
                     meshObj.transform.localPosition = Vector3.zero;
                     meshObj.transform.localRotation = Quaternion.identity;
                     meshObj.transform.localScale = new Vector3(1f, 1f, 1f);
