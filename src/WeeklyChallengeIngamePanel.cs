@@ -333,9 +333,9 @@ public class WeeklyChallengeIngamePanel : MonoBehaviour
         {
             for (int i = 0; i < weeklyData.linesLeaderboardFriends.Length; i++)
             {
-                // The SKIP check reads linesLeaderboardTimes, while the values copied come from
-                // the friends arrays; skipped rows stay null in the text arrays.
-                if (weeklyData.linesLeaderboardTimes[i] != "SKIP") //Not a skip
+                // The SKIP check reads linesLeaderboardTimesFriends, the same arrays the values
+                // are copied from; skipped rows stay null in the text arrays.
+                if (weeklyData.linesLeaderboardTimesFriends[i] != "SKIP") //Not a skip
                 {
                     textsTitle[i + plusOffset] = weeklyData.linesLeaderboardFriends[i];
                     textsTimes[i + plusOffset] = weeklyData.linesLeaderboardTimesFriends[i];
