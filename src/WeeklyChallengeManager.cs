@@ -87,9 +87,11 @@ public class WeeklyChallengeManager : MonoBehaviour
             ServerInfo.CurrentMap = weeklyChallenge.challengeMapSpecialID; //Set ID
         }
         ShowMenuPanel();
-        // No null check here; a missing current challenge throws on this line even though the
-        // branch above allowed it.
-        serverProgram.SetMap(weeklyChallenge.challengeMapSpecialID);
+        // The map is set only when a current challenge exists, as in the branch above.
+        if (weeklyChallenge != null)
+        {
+            serverProgram.SetMap(weeklyChallenge.challengeMapSpecialID);
+        }
         // A large round count keeps the server from ending the session between repeated attempts.
         serverProgram.SetAmountOfRounds(1024);
 
