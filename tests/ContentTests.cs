@@ -11,7 +11,7 @@ namespace Tests
     public class ContentTests
     {
         /// <summary>
-        /// Issue 10, kill feed: in a self-hosted race a kill event of the local player shows an entry
+        /// Kill feed: in a self-hosted race a kill event of the local player shows an entry
         /// with the player's name and the icon the catalogue of kill-event icons gives its type. The
         /// project's server does not relay kill events (README), so the event is handed to the feed
         /// as the network's receipt of one would.
@@ -33,7 +33,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Issue 10, spline: a follower moving along a closed spline through four child points on a
+        /// Spline: a follower moving along a closed spline through four child points on a
         /// circle stays near that circle, in its plane, and passes each child point.
         /// </summary>
         [Fact]

@@ -53,7 +53,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 8: the console's connect command joins a game server on that port.
+        /// The console's connect command joins a game server on that port.
         /// </summary>
         [Fact]
         public void ConsoleConnectJoinsGameServer()
@@ -69,7 +69,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 6: quick match through the matchmaking stand-in finds the game server and joins it.
+        /// Quick match through the matchmaking stand-in finds the game server and joins it.
         /// </summary>
         [Fact]
         public void QuickMatchFindsGameServerAndJoinsIt()
@@ -92,7 +92,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 7: started with the argument "lobby|42" (a friend's invite), the main menu joins that
+        /// Started with the argument "lobby|42" (a friend's invite), the main menu joins that
         /// lobby through the matchmaking server; the invite panel opens and closes.
         /// </summary>
         [Fact]
@@ -114,7 +114,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 9: the local game runs on the in-process server with the local player (the only
+        /// The local game runs on the in-process server with the local player (the only
         /// input device) in its list.
         /// </summary>
         [Fact]
@@ -131,7 +131,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 30: the weather the server sends is applied to the map: its day light alone is on,
+        /// The weather the server sends is applied to the map: its day light alone is on,
         /// its sky is shown and a prop stands on each of the map's spawns.
         /// </summary>
         [Fact]
@@ -152,7 +152,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 11: the weekly challenge loads "Game" on the in-process server, not self-hosted,
+        /// The weekly challenge loads "Game" on the in-process server, not self-hosted,
         /// and its manager stays to run the current challenge on its map.
         /// </summary>
         [Fact]
@@ -173,7 +173,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 19: admin commands are ignored until "cheat adminmyself"; then setteams, setmap
+        /// Admin commands are ignored until "cheat adminmyself"; then setteams, setmap
         /// and resetserver reach the server.
         /// </summary>
         [Fact]
@@ -200,7 +200,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 12: a map row picked in the host settings and applied is sent; the ready button
+        /// A map row picked in the host settings and applied is sent; the ready button
         /// readies the local player and the server goes to ALL_READY.
         /// </summary>
         [Fact]
@@ -222,7 +222,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 18: chat commands answer in the chat; a rude word in another player's name is
+        /// Chat commands answer in the chat; a rude word in another player's name is
         /// censored when the chat lists the players, other lines pass unchanged.
         /// </summary>
         [Fact]
@@ -254,7 +254,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 20: Escape opens the escape menu; leaving asks first and then goes back to the
+        /// Escape opens the escape menu; leaving asks first and then goes back to the
         /// main menu.
         /// </summary>
         [Fact]

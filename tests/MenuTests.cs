@@ -15,7 +15,7 @@ namespace Tests
     public class MenuTests
     {
         /// <summary>
-        /// Job 2: a new profile typed in the panel is written to ./profiles, selected and listed.
+        /// A new profile typed in the panel is written to ./profiles, selected and listed.
         /// </summary>
         [Fact]
         public void NewProfileIsWrittenAndListed()
@@ -39,7 +39,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 3: the options open the input remapping; assigning a key to an input and saving writes
+        /// The options open the input remapping; assigning a key to an input and saving writes
         /// it to the player's mapping file.
         /// </summary>
         [Fact]
@@ -59,7 +59,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 4: a quality level chosen in the display options is saved.
+        /// A quality level chosen in the display options is saved.
         /// </summary>
         [Fact]
         public void DisplayQualityIsSaved()
@@ -78,7 +78,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 5: changing the language in the gameplay options saves it, reloads the menu and the
+        /// Changing the language in the gameplay options saves it, reloads the menu and the
         /// translations follow.
         /// </summary>
         [Fact]
@@ -103,7 +103,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Jobs 22 and 28: selecting an owned skin saves it and its achievement reads back from Steam;
+        /// Selecting an owned skin saves it and its achievement reads back from Steam;
         /// the stats panel shows the Steam stats.
         /// </summary>
         [Fact]
@@ -123,7 +123,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 22: a custom skin opens the paint shop; fill and save write the skin's image, and back
+        /// A custom skin opens the paint shop; fill and save write the skin's image, and back
         /// closes the shop with the custom skin selected.
         /// </summary>
         [Fact]
@@ -144,7 +144,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 24: buying a box pack opens the store, which closes unpaid: the code reports the purchase
+        /// Buying a box pack opens the store, which closes unpaid: the code reports the purchase
         /// aborted and no box is added; the season pass panel goes back.
         /// </summary>
         [Fact]
@@ -165,7 +165,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Issue 12: the experience bar and level come from the experience data; the weekly challenge
+        /// The experience bar and level come from the experience data; the weekly challenge
         /// panel shows the current challenge.
         /// </summary>
         [Fact]

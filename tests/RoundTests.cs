@@ -11,7 +11,7 @@ namespace Tests
     public class RoundTests
     {
         /// <summary>
-        /// Job 14: readying takes the round through the race states up to the race itself.
+        /// Readying takes the round through the race states up to the race itself.
         /// </summary>
         [Fact]
         public void ReadyingTakesRoundThroughRaceStates()
@@ -30,7 +30,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 15: a skill ticked in the skill choice reaches the server with the ready message and
+        /// A skill ticked in the skill choice reaches the server with the ready message and
         /// comes back in the skills list, instantiated for the player.
         /// </summary>
         [Fact]
@@ -49,7 +49,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 13: the first round is a plain race without build time, so the build button does
+        /// The first round is a plain race without build time, so the build button does
         /// nothing; in the second round's building phase it opens building mode, and a category and
         /// an obstacle picked put that obstacle in hand.
         /// </summary>
@@ -77,7 +77,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 16: surrendering through the escape menu ends the round; the points screen shows it and
+        /// Surrendering through the escape menu ends the round; the points screen shows it and
         /// the round's experience is added.
         /// </summary>
         [Fact]
@@ -100,7 +100,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 17: after the last round and the podest the map vote opens; the map of the panel the
+        /// After the last round and the podest the map vote opens; the map of the panel the
         /// player clicked is the one the server switches to.
         /// </summary>
         [Fact]

@@ -26,7 +26,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 21: the shop lists the catalogue's categories, and each category's obstacles as its
+        /// The shop lists the catalogue's categories, and each category's obstacles as its
         /// category button is clicked.
         /// </summary>
         [Fact]
@@ -45,7 +45,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 21, in a game: the upgrade button opens the shop with a category, its obstacles and
+        /// In a game: the upgrade button opens the shop with a category, its obstacles and
         /// their tiers; buying a tier the player can't afford is refused with the shop's notice and
         /// nothing is bought; Back closes the shop.
         /// </summary>
@@ -72,7 +72,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 22: the horn list shows the horns; ticking an owned horn's row saves it as selected and
+        /// The horn list shows the horns; ticking an owned horn's row saves it as selected and
         /// sets the achievement, while the row of a horn not owned takes no click.
         /// </summary>
         [Fact]
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 23: a box pack in the Steam inventory is credited; turning the loot machine's handle
+        /// A box pack in the Steam inventory is credited; turning the loot machine's handle
         /// spends the box and drops a skin or horn the player did not own.
         /// </summary>
         [Fact]
@@ -126,7 +126,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 23: the reward bundle grants the skin, horn and box it holds and shows their unlock;
+        /// The reward bundle grants the skin, horn and box it holds and shows their unlock;
         /// once all its skins and horns are owned it grants nothing more.
         /// </summary>
         [Fact]
@@ -148,7 +148,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 25: a chosen .crm is created on the workshop, and uploading it with a preview image
+        /// A chosen .crm is created on the workshop, and uploading it with a preview image
         /// succeeds and writes the new published id into the map file.
         /// </summary>
         [Fact]

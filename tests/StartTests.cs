@@ -8,7 +8,7 @@ namespace Tests
     public class StartTests
     {
         /// <summary>
-        /// Job 1 and 19: the start reaches the main menu and writes the save; the console lists its
+        /// The start reaches the main menu and writes the save; the console lists its
         /// commands and clears.
         /// </summary>
         [Fact]
@@ -36,7 +36,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 30: no special event is running now, so the main menu's top bar shows the current
+        /// No special event is running now, so the main menu's top bar shows the current
         /// weekly challenge instead of an event.
         /// </summary>
         [Fact]
@@ -54,7 +54,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Job 10: the tutorial button loads "Game" with the in-process server and the player joins it.
+        /// The tutorial button loads "Game" with the in-process server and the player joins it.
         /// </summary>
         [Fact]
         public void TutorialLoadsGameWithInProcessServer()
