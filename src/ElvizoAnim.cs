@@ -74,19 +74,19 @@ public class ElvizoAnim : MonoBehaviour
         {
             init();
             // True means no animation claimed the property, so the value is applied immediately.
-            bool implemented = true;
+            bool unclaimed = true;
             for (int i = 0; i < anims.Length; i++)
             {
                 // Every animation that implements the property receives the value, not just the
                 // first.
                 if (anims[i].ImplPosition)
                 {
-                    implemented = false;
+                    unclaimed = false;
                     anims[i].SetLocalPosition(value);
                 }
             }
 
-            if (implemented)
+            if (unclaimed)
             {
                 elemHandler.LocalPosition = value;
             }
@@ -104,17 +104,17 @@ public class ElvizoAnim : MonoBehaviour
         set
         {
             init();
-            bool implemented = true;
+            bool unclaimed = true;
             for (int i = 0; i < anims.Length; i++)
             {
                 if (anims[i].ImplPosition)
                 {
-                    implemented = false;
+                    unclaimed = false;
                     anims[i].SetPosition(value);
                 }
             }
 
-            if (implemented)
+            if (unclaimed)
             {
                 elemHandler.Position = value;
             }
@@ -132,17 +132,17 @@ public class ElvizoAnim : MonoBehaviour
         set
         {
             init();
-            bool implemented = true;
+            bool unclaimed = true;
             for (int i = 0; i < anims.Length; i++)
             {
                 if (anims[i].ImplRotation)
                 {
-                    implemented = false;
+                    unclaimed = false;
                     anims[i].SetLocalRotation(value);
                 }
             }
 
-            if (implemented)
+            if (unclaimed)
             {
                 elemHandler.LocalRotation = value;
             }
@@ -160,17 +160,17 @@ public class ElvizoAnim : MonoBehaviour
         set
         {
             init();
-            bool implemented = true;
+            bool unclaimed = true;
             for (int i = 0; i < anims.Length; i++)
             {
                 if (anims[i].ImplRotation)
                 {
-                    implemented = false;
+                    unclaimed = false;
                     anims[i].SetRotation(value);
                 }
             }
 
-            if (implemented)
+            if (unclaimed)
             {
                 elemHandler.Rotation = value;
             }
@@ -188,17 +188,17 @@ public class ElvizoAnim : MonoBehaviour
         set
         {
             init();
-            bool implemented = true;
+            bool unclaimed = true;
             for (int i = 0; i < anims.Length; i++)
             {
                 if (anims[i].ImplScale)
                 {
-                    implemented = false;
+                    unclaimed = false;
                     anims[i].SetScale(value);
                 }
             }
 
-            if (implemented)
+            if (unclaimed)
             {
                 elemHandler.Scale = value;
             }
@@ -216,17 +216,17 @@ public class ElvizoAnim : MonoBehaviour
         set
         {
             init();
-            bool implemented = true;
+            bool unclaimed = true;
             for (int i = 0; i < anims.Length; i++)
             {
                 if (anims[i].ImplVisible)
                 {
-                    implemented = false;
+                    unclaimed = false;
                     anims[i].SetVisible(value);
                 }
             }
 
-            if (implemented)
+            if (unclaimed)
             {
                 elemHandler.Visible = value;
             }
@@ -244,17 +244,17 @@ public class ElvizoAnim : MonoBehaviour
         set
         {
             init();
-            bool implemented = true;
+            bool unclaimed = true;
             for (int i = 0; i < anims.Length; i++)
             {
                 if (anims[i].ImplText)
                 {
-                    implemented = false;
+                    unclaimed = false;
                     anims[i].SetText(value);
                 }
             }
 
-            if (implemented)
+            if (unclaimed)
             {
                 elemHandler.Text = value;
             }
@@ -272,17 +272,17 @@ public class ElvizoAnim : MonoBehaviour
         set
         {
             init();
-            bool implemented = true;
+            bool unclaimed = true;
             for (int i = 0; i < anims.Length; i++)
             {
                 if (anims[i].ImplAlpha)
                 {
-                    implemented = false;
+                    unclaimed = false;
                     anims[i].SetAlpha(value);
                 }
             }
 
-            if (implemented)
+            if (unclaimed)
             {
                 elemHandler.Alpha = value;
             }
@@ -300,17 +300,17 @@ public class ElvizoAnim : MonoBehaviour
         set
         {
             init();
-            bool implemented = true;
+            bool unclaimed = true;
             for (int i = 0; i < anims.Length; i++)
             {
                 if (anims[i].ImplSprite)
                 {
-                    implemented = false;
+                    unclaimed = false;
                     anims[i].SetSprite(value);
                 }
             }
 
-            if (implemented)
+            if (unclaimed)
             {
                 elemHandler.Sprite = value;
             }

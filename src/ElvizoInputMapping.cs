@@ -454,25 +454,25 @@ public class ElvizoInputMapping
     //- cross left
     public bool GetCrossLeftDown()
     {
-        if (getAxisSingle(23) >= 0.5f && wasCrossLeftDown)
+        if (getAxisSingle(23) >= 0.5f && wasCrossLeftLifted)
         {
-            wasCrossLeftDown = false;
+            wasCrossLeftLifted = false;
             return true;
         }
-        else if (getAxisSingle(23) < 0.5f && !wasCrossLeftDown)
-            wasCrossLeftDown = true;
+        else if (getAxisSingle(23) < 0.5f && !wasCrossLeftLifted)
+            wasCrossLeftLifted = true;
         return false;
     }
     //- cross right
     public bool GetCrossRightDown()
     {
-        if (getAxisSingle(24) >= 0.5f && wasCrossRightDown)
+        if (getAxisSingle(24) >= 0.5f && wasCrossRightLifted)
         {
-            wasCrossRightDown = false;
+            wasCrossRightLifted = false;
             return true;
         }
-        else if (getAxisSingle(24) < 0.5f && !wasCrossRightDown)
-            wasCrossRightDown = true;
+        else if (getAxisSingle(24) < 0.5f && !wasCrossRightLifted)
+            wasCrossRightLifted = true;
         return false;
     }
 
@@ -783,8 +783,8 @@ public class ElvizoInputMapping
 
     private bool wasCrossUpLifted = true;
     private bool wasCrossDownLifted = true;
-    private bool wasCrossLeftDown = true;
-    private bool wasCrossRightDown = true;
+    private bool wasCrossLeftLifted = true;
+    private bool wasCrossRightLifted = true;
 }
 
 /// <summary>

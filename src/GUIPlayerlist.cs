@@ -220,7 +220,7 @@ public class GUIPlayerlist : MonoBehaviour
         for (int i = 0; i < network.Players.Length; i++)
         {
             toRemove.Remove(network.Players[i].id);
-            bool create = false;
+            bool exists = false;
             for (int j = 0; j < instElements.Count; j++)
             {
                 if (instElements[j].PlayerID == network.Players[i].id)
@@ -228,11 +228,11 @@ public class GUIPlayerlist : MonoBehaviour
                     instElements[j].PlayerLevel = network.Players[i].playerLevel;
                     instElements[j].EloPoints = network.Players[i].eloPoints;
                     instElements[j].IsHost = network.Players[i].IsHost;
-                    create = true;
+                    exists = true;
                     break;
                 }
             }
-            if (!create)
+            if (!exists)
             {
                 GameObject inst = GameObject.Instantiate(playerElement, scrollView.transform);
                 scrollView.AddElement(inst.transform);

@@ -43,8 +43,8 @@ public class MainMenuHornList : MonoBehaviour
         }
         scrollView.ClearElements();
 
-        // Horn ids skip deactivated horns, so skinID can run ahead of the row index i.
-        int skinID = 0;
+        // Horn ids skip deactivated horns, so hornID can run ahead of the row index i.
+        int hornID = 0;
         for (int i = 0; i < elementsAmount; i++)
         {
             var ball = Instantiate(prefabHornUIElement, scrollView.transform);
@@ -52,14 +52,14 @@ public class MainMenuHornList : MonoBehaviour
             switch (curType)
             {
                 case HornShopType.HORN:
-                    while (skinID < Horns.Inst.horns.Length && Horns.Inst.horns[skinID].copyrightDeactivated) skinID++;
+                    while (hornID < Horns.Inst.horns.Length && Horns.Inst.horns[hornID].copyrightDeactivated) hornID++;
                     
                     // The selection is read with the id after deactivated horns are skipped.
-                    alreadyHaveACheckedHorn = (bool) FileManager.GetValue("selected-horn-" + skinID, false);
+                    alreadyHaveACheckedHorn = (bool) FileManager.GetValue("selected-horn-" + hornID, false);
                     
-                    ball.GetComponent<MainMenuHornUIElement>().HornID = skinID;
-                    ball.GetComponent<MainMenuHornUIElement>().HornSound = Horns.Inst.horns[skinID];
-                    ball.GetComponent<MainMenuHornUIElement>().IsOwned = Inventory.OwnsHorn(skinID);
+                    ball.GetComponent<MainMenuHornUIElement>().HornID = hornID;
+                    ball.GetComponent<MainMenuHornUIElement>().HornSound = Horns.Inst.horns[hornID];
+                    ball.GetComponent<MainMenuHornUIElement>().IsOwned = Inventory.OwnsHorn(hornID);
                     break;
                 case HornShopType.EMOTE:
                     alreadyHaveACheckedHorn = (bool) FileManager.GetValue("selected-emote-" + i, false);
@@ -70,14 +70,14 @@ public class MainMenuHornList : MonoBehaviour
             
             ball.GetComponent<MainMenuHornUIElement>().MainMenuHornList = this;
             // Restores a saved selection, but never for a deactivated horn.
-            if (alreadyHaveACheckedHorn && (curType == HornShopType.EMOTE || !Horns.Inst.horns[skinID].copyrightDeactivated))
+            if (alreadyHaveACheckedHorn && (curType == HornShopType.EMOTE || !Horns.Inst.horns[hornID].copyrightDeactivated))
             {
                 ball.GetComponent<MainMenuHornUIElement>().CheckBox.IsChecked = true;
             }
             
             scrollView.AddElement(ball.transform);
             // Moves past the horn just placed; the emote tab ignores this counter.
-            skinID++;
+            hornID++;
         }
     }
 

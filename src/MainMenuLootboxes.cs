@@ -162,13 +162,13 @@ public class MainMenuLootboxes : MonoBehaviour, ICommandListener
 				dropObjectSkin.GetComponentInChildren<MeshRenderer>().sharedMaterial = Skins.Inst.skins[droppedItem.skinID].skinMaterial;
 				if (Skins.Inst.skins[droppedItem.skinID].prefabHat != null)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate(Skins.Inst.skins[droppedItem.skinID].prefabHat, dropObjectSkin.transform);
-					gameObject.transform.position = dropObjectSkin.transform.position;
+					GameObject hat = UnityEngine.Object.Instantiate(Skins.Inst.skins[droppedItem.skinID].prefabHat, dropObjectSkin.transform);
+					hat.transform.position = dropObjectSkin.transform.position;
 					// The hat starts at zero scale and is grown by Update during the second half
 					// of the fly-up.
-					gameObject.transform.localScale = Vector3.zero;
-					gameObject.transform.rotation = Quaternion.identity;
-					instHatTrans = gameObject.transform;
+					hat.transform.localScale = Vector3.zero;
+					hat.transform.rotation = Quaternion.identity;
+					instHatTrans = hat.transform;
 				}
 				skinList.RefreshPanel(droppedItem.skinID);
 			}
@@ -292,15 +292,15 @@ public class MainMenuLootboxes : MonoBehaviour, ICommandListener
 		// Materials are only reassigned when the hover state changes, not every frame.
 		if ((panelClickOpenLootbox.IsCursorOver || panelZoom.IsCursorOver) != wasCursorOver)
 		{
-			bool flag = panelClickOpenLootbox.IsCursorOver || panelZoom.IsCursorOver;
+			bool isHighlighted = panelClickOpenLootbox.IsCursorOver || panelZoom.IsCursorOver;
 			// With no boxes and nothing flying, the box never highlights, even under the cursor.
 			if (Inventory.Lootboxes == 0 && !isFlyingUp)
 			{
-				flag = false;
+				isHighlighted = false;
 			}
 			for (int i = 0; i < toColorMeshes.Length; i++)
 			{
-				toColorMeshes[i].sharedMaterial = (flag ? materialHighlighted : normalMaterial);
+				toColorMeshes[i].sharedMaterial = (isHighlighted ? materialHighlighted : normalMaterial);
 			}
 			wasCursorOver = panelClickOpenLootbox.IsCursorOver || panelZoom.IsCursorOver;
 		}
@@ -313,8 +313,8 @@ public class MainMenuLootboxes : MonoBehaviour, ICommandListener
 			if (instHatTrans != null)
 			{
 				// Maps flyUpS 0.5..1 to 0..1, so at flyUpS 0.75 the hat curve is evaluated at 0.5.
-				float num = animCurveFlyUp.Evaluate(Mathf.Clamp(flyUpS * 2f - 1f, 0f, 1f));
-				instHatTrans.localScale = new Vector3(num, num, num);
+				float hatScale = animCurveFlyUp.Evaluate(Mathf.Clamp(flyUpS * 2f - 1f, 0f, 1f));
+				instHatTrans.localScale = new Vector3(hatScale, hatScale, hatScale);
 			}
 		}
 		else

@@ -195,7 +195,7 @@ public class Map : MonoBehaviour
     return null;
   }
 
-  public bool[] CheckpointsDontWhoMissedCP
+  public bool[] CheckpointsWithoutMissedHint
   {
     get
     {

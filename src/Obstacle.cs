@@ -623,15 +623,15 @@ public class Obstacle : MonoBehaviour, IObstacleArrowManager
     /// </summary>
     private void fetchSolidColliders()
     {
-        Collider[] collidersWithoutSnappingColliders = GetComponentsInChildren<Collider>();
+        Collider[] allColliders = GetComponentsInChildren<Collider>();
         List<Collider> solidColliders = new List<Collider>();
 
         // Snapping-layer colliders are excluded so only solid colliders remain.
-        for (int x = 0; x < collidersWithoutSnappingColliders.Length; x++)
+        for (int x = 0; x < allColliders.Length; x++)
         {
-            if (collidersWithoutSnappingColliders[x].gameObject.layer != LayerMask.NameToLayer("Snapping"))
+            if (allColliders[x].gameObject.layer != LayerMask.NameToLayer("Snapping"))
             { 
-                solidColliders.Add(collidersWithoutSnappingColliders[x]);
+                solidColliders.Add(allColliders[x]);
             }
         }
 

@@ -16,7 +16,7 @@ public class ObstacleRot : Obstacle
 		base.Start();
 
 		for (int i = 0; i < collisionEnterDetectors.Length; i++) {
-			collisionEnterDetectors[i].CollisionEnter += ObstacleWindmill_CollisionEnter;
+			collisionEnterDetectors[i].CollisionEnter += CollisionEnterDetector_CollisionEnter;
 		}
 	}
 	
@@ -26,7 +26,7 @@ public class ObstacleRot : Obstacle
 		base.Update();
 	}
 
-	protected virtual void ObstacleWindmill_CollisionEnter(Collision c, Collider selfCollider)
+	protected virtual void CollisionEnterDetector_CollisionEnter(Collision c, Collider selfCollider)
 	{
 
 	}
@@ -39,7 +39,7 @@ public class ObstacleRot : Obstacle
 			result[i] = collisionEnterDetectors[i];
 		}
 
-		collisionEnterDetector.CollisionEnter += ObstacleWindmill_CollisionEnter;
+		collisionEnterDetector.CollisionEnter += CollisionEnterDetector_CollisionEnter;
 		result[result.Length - 1] = collisionEnterDetector;
 		collisionEnterDetectors = result;
 

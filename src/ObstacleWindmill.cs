@@ -37,7 +37,7 @@ public class ObstacleWindmill : ObstacleRot
         ((SyncCounter * turnSpeed) % 360));
     }
 
-    protected override void ObstacleWindmill_CollisionEnter(Collision c, Collider selfCollider)
+    protected override void CollisionEnterDetector_CollisionEnter(Collision c, Collider selfCollider)
     {
         if (c.transform.tag == "Player")
         {

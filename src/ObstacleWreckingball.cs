@@ -124,7 +124,7 @@ public class ObstacleWreckingball : ObstacleRot
     /// <summary>
     /// Pushes the player along the ball's surface normal, scaled by the current swing speed.
     /// </summary>
-    protected override void ObstacleWindmill_CollisionEnter(Collision c, Collider selfCollider)
+    protected override void CollisionEnterDetector_CollisionEnter(Collision c, Collider selfCollider)
     {
         if (c.transform.tag == "Player")
         {

@@ -272,12 +272,12 @@ public class RaceLeaderboard : MonoBehaviour
                 float interpolator = (dist1 + dist2) / 2.0f;
 
                 // The warning shows only for the local racer when it seems to be heading past the
-                // next checkpoint. Checkpoints flagged in CheckpointsDontWhoMissedCP are exempt,
+                // next checkpoint. Checkpoints flagged in CheckpointsWithoutMissedHint are exempt,
                 // and indexes beyond that array always warn.
                 if(isBetween && isSelf)
                 {
                     //indicator on screen - you missed a checkpoint
-                    if(cpIndex >= mapsManager.Map.CheckpointsDontWhoMissedCP.Length || !mapsManager.Map.CheckpointsDontWhoMissedCP[cpIndex])
+                    if(cpIndex >= mapsManager.Map.CheckpointsWithoutMissedHint.Length || !mapsManager.Map.CheckpointsWithoutMissedHint[cpIndex])
                     {
                         checkpointMissed.Show(5.0f);
                     }

@@ -122,24 +122,24 @@ public class RaceResult : MonoBehaviour
         while(playerIDs.Count > 0)
         {
             float min = float.MaxValue;
-            byte maxID = 255;
+            byte fastestID = 255;
             int index = -1;
             for (int e = 0; e < playerIDs.Count; e++)
             {
                 if (raceTimes[e] < min)
                 {
                     min = raceTimes[e];
-                    maxID = playerIDs[e];
+                    fastestID = playerIDs[e];
                     index = e;
                 }
             }
             playerIDs.RemoveAt(index);
             raceTimes.RemoveAt(index);
-            playersInGoal.Add(maxID);
+            playersInGoal.Add(fastestID);
             playerRaceTimes.Add(min);
 
             //Own Position
-            if (maxID == SplitscreenPlayerID)
+            if (fastestID == SplitscreenPlayerID)
             {
                 // The place is 1-based. For example, being the third one picked gives 3.
                 selfPosition = playersInGoal.Count;

@@ -121,14 +121,14 @@ public class SkillExplode : Skill
                 // collider surface check; negative instance IDs are skipped.
                 if (Vector3.Distance(myPos, obstacles[i].transform.position) <= destroyRadius * 2f && obstacles[i].InstanceID >= 0)
                 {
-                    float closestSurfacePoint = float.MaxValue;
+                    float closestSurfaceDistance = float.MaxValue;
                     for (int j = 0; j < obstacles[i].AllChildColliders.Length; j++)
                     {
                         float dist = Vector3.Distance(myPos, obstacles[i].AllChildColliders[j].ClosestPoint(myPos));
-                        if (dist < closestSurfacePoint)
-                            closestSurfacePoint = dist;
+                        if (dist < closestSurfaceDistance)
+                            closestSurfaceDistance = dist;
                     }
-                    if (closestSurfacePoint <= destroyRadius)
+                    if (closestSurfaceDistance <= destroyRadius)
                         obst.Add(obstacles[i]);
                 }
             }

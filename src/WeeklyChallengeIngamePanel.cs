@@ -239,11 +239,11 @@ public class WeeklyChallengeIngamePanel : MonoBehaviour
         get { return isVisible; }
         set
         {
-            // Holds the previous value, not a change flag; repositioning runs only when the value
-            // flips, so setting the same value twice does not restart the slide.
-            bool changed = isVisible;
+            // Repositioning runs only when the value flips, so setting the same value twice does
+            // not restart the slide.
+            bool wasVisible = isVisible;
             isVisible = value;
-            if (isVisible != changed) //Only anim when a switch occured
+            if (isVisible != wasVisible) //Only anim when a switch occured
             {
                 animPanel.LocalPosition = (isVisible ? panelPosVis : panelPosInvis).localPosition; //Set to visible/invisible pos
                 // Inverted on purpose: the timing panel moves to its visible position when the
