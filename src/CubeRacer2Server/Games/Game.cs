@@ -493,7 +493,7 @@ namespace CubeRacer2Server.Games
             {
 
                 int data2 = data[2];
-                byte playerID = (byte)data[2];
+                byte playerID = data[2];
 
 
                 if (connectedPlayers[data2])
@@ -713,7 +713,7 @@ namespace CubeRacer2Server.Games
 
                     int mapIndex = BitConverter.ToInt32(data, 3);
 
-                    ulong whatGod = BitConverter.ToUInt64(data, 7);
+                    ulong customMapID = BitConverter.ToUInt64(data, 7);
                     bool resetToDefault = data[15] == 1;
 
                     int amountOfTeams = BitConverter.ToInt32(data, 16);
@@ -1069,7 +1069,7 @@ namespace CubeRacer2Server.Games
             msg.Add((byte)(port >> 8));
             msg.Add((byte)(port));
 
-            msg.Add((byte)maxPlayers);
+            msg.Add(maxPlayers);
             msg.Add((byte)getPlayerAmount());
 
             msg.Add((byte)(currentMap >> 24));
@@ -1389,7 +1389,7 @@ namespace CubeRacer2Server.Games
 
             byteArray.Add((byte)percentInGoalStartTimer);
 
-            byteArray.AddRange(BitConverter.GetBytes((float)-9.81f));
+            byteArray.AddRange(BitConverter.GetBytes(-9.81f));
 
             var unused = BitConverter.GetBytes(0);
             byteArray.AddRange(unused);
@@ -1487,14 +1487,14 @@ namespace CubeRacer2Server.Games
 
         private void checkAllPlayersInGoal()
         {
-            var isEveryoneInGoal = false;
+            var someoneStillRacing = false;
             int connectedPlayersCount = 0;
             int playersInGoalCount = 0;
             for (int i = 0; i < players.Length; i++)
             {
                 if ((connectedPlayers[i]) && (!players[i].IsInGoal) && (players[i].HasStartedRace))
                 {
-                    isEveryoneInGoal = true;
+                    someoneStillRacing = true;
                 }
                 if (connectedPlayers[i] && players[i].HasStartedRace)
                 {
@@ -1505,7 +1505,7 @@ namespace CubeRacer2Server.Games
                     playersInGoalCount++;
                 }
             }
-            if (!isEveryoneInGoal)
+            if (!someoneStillRacing)
             {
                 ServerProgram.Write("All players are in goal");
                 goToState(GameState.POST_GAME);
