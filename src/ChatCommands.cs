@@ -188,9 +188,7 @@ public class ChatCommands : MonoBehaviour
                     if (infos[i] != null && infos[i].id == returnID)
                     {
                         foundPlayer = true;
-                        // The cast to byte assumes player ids fit in 0..255, which matches the
-                        // byte ids used by CommandVoteInfoReceived.
-                        network.SendCommandVote(Network.OwnID, 0, new byte[] { (byte) infos[i].id });
+                        network.SendCommandVote(Network.OwnID, 0, new byte[] { infos[i].id });
                         break;
                     }
                 }

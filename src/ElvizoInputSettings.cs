@@ -64,7 +64,7 @@ public class ElvizoInputSettings : MonoBehaviour
         if (this.OverrideInputMappingFile.Length == 0)
         {
             // Used only when no override path was set before Start runs.
-            this.OverrideInputMappingFile = "./data/input_" + this.OpenPlayer + ".inp";
+            this.OverrideInputMappingFile = ElvizoInputManager.filePathPre + this.OpenPlayer + ".inp";
         }
 
         this.curMapping = new ElvizoInputMapping();
@@ -167,7 +167,7 @@ public class ElvizoInputSettings : MonoBehaviour
         // Saves to the override path and also to the player's default file, so both hold the same
         // mappings.
         this.curMapping.WriteToFile(this.OverrideInputMappingFile);
-        this.curMapping.WriteToFile("./data/input_" + this.OpenPlayer + ".inp");
+        this.curMapping.WriteToFile(ElvizoInputManager.filePathPre + this.OpenPlayer + ".inp");
 
         ElvizoInputManager SIM = FindObjectOfType<ElvizoInputManager>();
         if (SIM != null)
@@ -179,7 +179,7 @@ public class ElvizoInputSettings : MonoBehaviour
         try
         {
             int val = Convert.ToInt32(this.inputMouseSensitivity.Text);
-            FileManager.SetValue("options-gameplay-mouse-sensitivity", (float)val / (float)MainMenuOptionsGameplay.mouseSensitivityFactor);
+            FileManager.SetValue("options-gameplay-mouse-sensitivity", (float)val / MainMenuOptionsGameplay.mouseSensitivityFactor);
         }
         catch (Exception)
         {

@@ -132,7 +132,7 @@ public class ElvizoMenuScrollview : MonoBehaviour
             if (mwheelScrolling)
             {
                 // Only updates the slider for wheel scrolling, so it does not fight a user drag.
-                float ratioElements = ((float)(currentIndexS) / (elements.Count - visibleElements));
+                float ratioElements = (currentIndexS / (elements.Count - visibleElements));
                 slider.SliderValue = ratioElements;
             }
         }

@@ -88,7 +88,7 @@ public class MainMenuOptions : MonoBehaviour {
             playerProfileTexts[i].text = profile.profileName;
             // Write the mappings to an input file
             if ( !onlyUpdateTexts ) {
-               string fileName = "./data/input_" + i + ".inp";
+               string fileName = ElvizoInputManager.filePathPre + i + ".inp";
                profile.AssociatedInputMapping.WriteToFile( fileName , isFirstPlayerKeyboard ? i - 1 : i );
             }
          }

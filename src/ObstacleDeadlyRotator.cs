@@ -26,7 +26,7 @@ public class ObstacleDeadlyRotator : Obstacle {
     private void LateUpdate() {
         // The angle comes from the shared SyncCounter rather than accumulated time, so every
         // client shows the same rotation. turnSpeed is degrees per counter unit.
-        float z = ((float) SyncCounter) * turnSpeed % 360f;
+        float z = SyncCounter * turnSpeed % 360f;
         turnTrans.localRotation = Quaternion.Euler(0f, 0f, z);
         // Extra transforms get the same angle so they spin in lockstep with turnTrans.
         for (int i = 0; i < turnTransAdditionals.Length; i++) {

@@ -77,7 +77,7 @@ public class ObstacleFlyDownAnimator : MonoBehaviour {
 			if (!prop.CanWrite || !prop.CanWrite || prop.Name == "name") continue;
 			prop.SetValue(dst, prop.GetValue(original, null), null);
 		}
-		return dst as T;
+		return dst;
 	}
 	
 	// Update is called once per frame

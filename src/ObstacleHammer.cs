@@ -85,7 +85,7 @@ public class ObstacleHammer : Obstacle {
         if (network == null || (network.State != GameState.GAME && network.State != GameState.PRE_GAME)) rnd = 0;
         // One cycle is hammerTime (fall), waitTimeDown (held down), upTime (rise), then waitTime
         // (held up). time is the position inside that cycle.
-        float time = ((float)this.SyncCounter + rnd / 100.0f) % (waitTime + waitTimeDown + hammerTime + upTime);
+        float time = (this.SyncCounter + rnd / 100.0f) % (waitTime + waitTimeDown + hammerTime + upTime);
         if (hammerMode == HammerMode.STANDARD) {
             
             // calc for which part we are in right now, calcualte state/phase
@@ -171,7 +171,7 @@ public class ObstacleHammer : Obstacle {
 
             // The cycle number, counted with the same offset as time, seeds the new yaw, so all
             // clients pick the same direction for a given cycle.
-            int rndFac = Mathf.FloorToInt(((float)this.SyncCounter + rnd / 100.0f) / (waitTime + waitTimeDown + hammerTime + upTime));
+            int rndFac = Mathf.FloorToInt((this.SyncCounter + rnd / 100.0f) / (waitTime + waitTimeDown + hammerTime + upTime));
 
             // calc for which part we are in right now, calcualte state/phase
             float fac = 1.0f - (hammerTime - time) / hammerTime;

@@ -295,7 +295,7 @@ public class ObstaclesNetworkReceiver : MonoBehaviour
                 continue;
             }
 
-            int basicObs = (int) ObstacleCategories.Inst.GetBaseEvolvableObstacle(instObstacles[i].ObstacleID).basicObstacle;
+            int basicObs = ObstacleCategories.Inst.GetBaseEvolvableObstacle(instObstacles[i].ObstacleID).basicObstacle;
 
             bool isNew = true;
             for (int j = 0; j < basicObstacles.Count; j++)

@@ -70,7 +70,7 @@ public class PlayerCollisionSound : MonoBehaviour
         }
 
         // Speed at or above downSpeedMax gives full wind, e.g. 2.5 of 5 gives 0.5.
-        float destinationWindVolume = (float)(downSpeed / downSpeedMax);
+        float destinationWindVolume = downSpeed / downSpeedMax;
         destinationWindVolume = Mathf.Clamp(destinationWindVolume, 0, 1);
 
         // Volume moves at most 2 per second. The value read back already includes windVolume, so

@@ -48,7 +48,7 @@ public class Trumpetling : MonoBehaviour
             audioSource.Play();
             // Lifetime is scaled by pitch because a higher pitch plays the clip faster. A 2 s clip
             // at pitch 1.25 lasts 1.6 s, plus 0.1 s of margin.
-            Destroy(audioObj, (float)clip.length / audioSource.pitch + 0.1f);
+            Destroy(audioObj, clip.length / audioSource.pitch + 0.1f);
         }
     }
 

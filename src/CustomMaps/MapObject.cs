@@ -121,7 +121,7 @@ namespace CustomMaps
         {
             type = forcedType;
 
-            if ((int) type == 0)
+            if (type == CustomMapObjectType.GROUND_0)
             {
                 oldType = CustomMapObjectType.GOAL;
             }
