@@ -345,8 +345,7 @@ public class ChatManager : MonoBehaviour
         // Filtering happens on receipt, so it applies to every line shown, including system lines.
         message = profanityFilter.CensorString(message, '*');
         Debug.Log("Chat: " + message);
-        string line = playerSending.playername;
-        addText((isGlobalMessage ? "" : "[Team] ") + line + ": " + message);
+        addText((isGlobalMessage ? "" : "[Team] ") + playerSending.playername + ": " + message);
 
         // An incoming line shows the panel briefly, but never interrupts a panel the player
         // already has open.

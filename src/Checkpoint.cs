@@ -98,7 +98,6 @@ public class Checkpoint : MonoBehaviour
         float width = 12f / (totalAmount + 1);
         // The ground distance is measured in world units, so the y offset is divided by the
         // parent's y scale to become local. This needs a parent transform.
-        Vector3 vLocalPos = transform.TransformPoint(new Vector3(((index+1) * width) - 6, (-distanceToGround + skillBoxYOffsetWorld)/transform.parent.localScale.y, 0));
-        return (vLocalPos);
+        return transform.TransformPoint(new Vector3(((index+1) * width) - 6, (-distanceToGround + skillBoxYOffsetWorld)/transform.parent.localScale.y, 0));
     }
 }

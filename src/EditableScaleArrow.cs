@@ -261,8 +261,8 @@ public class EditableScaleArrow : MonoBehaviour {
 	{
 		// The new scale is the current length plus the pointer offset, over the base length.
 		// Example: length 1, scale 2, dy 0.5 gives 2.5.
-		float scaleDelta = (initialLength * scale + dy) / initialLength;
+		float newScale = (initialLength * scale + dy) / initialLength;
 
-		ApplyScale(scaleDelta);
+		ApplyScale(newScale);
 	}
 }

@@ -336,8 +336,7 @@ public class OtherPlayer : MonoBehaviour
                     trailParticles.transform.localPosition = Vector3.zero;
                     trailParticles.transform.localRotation = Quaternion.identity;
 
-                    (_, Color _skinColor, _) = CustomSkins.LoadSkin(network.GetPlayer(PlayerID));
-                    Color skinColor = _skinColor;
+                    (_, Color skinColor, _) = CustomSkins.LoadSkin(network.GetPlayer(PlayerID));
                     trailParticles.GetComponent<TrailWrapper>().Color = skinColor;
                     // Stored on the network record too; PlayerDieDetector reads it from there for
                     // the burst colour.

@@ -118,8 +118,7 @@ public class SeasonPassPanel : MonoBehaviour
         }
 
         // The integer part of the points is the level, used as the scroll index.
-        float fakeSeasonPassPoints = Inventory.SeasonPassPointsOld;
-        scrollView.ScrollToIndex((int)fakeSeasonPassPoints);
+        scrollView.ScrollToIndex((int)Inventory.SeasonPassPointsOld);
 
         textMeshLevel.text = GenLanguage.Translate("Level") + " " + (oldSelectedLevel + 1).ToString() + "/" + amountOfLevels.ToString();
 

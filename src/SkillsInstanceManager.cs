@@ -126,7 +126,6 @@ public class SkillsInstanceManager : MonoBehaviour
         // list before being destroyed.
         for (int i = 0; i < instSkillsCopy.Count; i++)
         {
-            GameObject instSkillsCopyInst = instSkillsCopy[i].gameObject;
             removeSkillFromListByPlayerID(instSkills, instSkillsCopy[i].PlayerID);
             Destroy(instSkillsCopy[i].gameObject);
         }

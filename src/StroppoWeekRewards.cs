@@ -111,9 +111,8 @@ public class StroppoWeekRewards : MonoBehaviour
             anim = FindObjectOfType<SeasonPassUnlockAnim>().gameObject;
         }
 
-        Camera cam2 = cam;
         anim.GetComponentInChildren<SeasonPassUnlockAnim>().TitleText = titleText;
-        anim.GetComponentInChildren<SeasonPassUnlockAnim>().Camera = cam2;
+        anim.GetComponentInChildren<SeasonPassUnlockAnim>().Camera = cam;
         for (int i = 0; i < stroppoDropElements.Length; i++)
         {
             anim.GetComponentInChildren<SeasonPassUnlockAnim>().SeasonPassDropElement.Add(stroppoDropElements[i]);
