@@ -72,8 +72,8 @@ public class ObstacleMagnet : MonoBehaviour
     void LateUpdate ()
     {
         // Per-instance phase offset hashed from the local position, so identical magnets placed
-        // apart do not switch in lockstep. The result is taken modulo 1000, so it lies between
-        // -999 and 999.
+        // apart do not switch in lockstep. getRand is never negative, so the result modulo 1000
+        // lies between 0 and 999.
         float offsetTime = ObstacleHammer.getRand((int)(transform.localPosition.x * 15f +
             transform.localPosition.y * 21f +
             transform.localPosition.z * 31f)) % 1000; ;

@@ -30,8 +30,8 @@ public class ObstacleRailRotator : Obstacle
 
 	private void LateUpdate()
 	{
-		// The position hash modulo 1000 is scaled by 1/100 below, giving an offset of up to about
-		// ±10 seconds.
+		// The position hash modulo 1000 is scaled by 1/100 below, giving an offset of 0 to about 10
+		// seconds.
 		float offsetTime = ObstacleHammer.getRand((int)(transform.localPosition.x * 15f +
 	        transform.localPosition.y * 21f +
 	        transform.localPosition.z * 31f)) % 1000;
