@@ -501,12 +501,20 @@ namespace Host
 
         /// <summary>
         /// Arrays the scene fills with more entries than that: the menu camera's positions, read by
-        /// the index the menus move it to (up to 9, the paint shop).
+        /// the index the menus move it to (up to 9, the paint shop), and the weather manager's, one
+        /// for each weather the server picks from (Game's amountOfWeathers).
         /// </summary>
         static readonly Dictionary<string, int> arrayLengths = new Dictionary<string, int>
         {
             { "MenuCameraMovement.cameraPositions", 10 },
             { "MenuCameraMovement.cameraLookatPositions", 10 },
+            { "WeatherManager.weatherparticles", 6 },
+            { "WeatherManager.dayLights", 6 },
+            { "WeatherManager.skyBoxes", 6 },
+            { "WeatherManager.postProcessingProfiles", 6 },
+            { "WeatherManager.sandBlockMaterials", 6 },
+            { "WeatherManager.environmentObjects", 6 },
+            { "WeatherManager.environmentSoundNames", 6 },
         };
 
         /// <summary>
