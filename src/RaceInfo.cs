@@ -25,7 +25,6 @@ public class RaceInfo : MonoBehaviour
     int currentMaxCheckpointIndex;
     float secondsOnCheckpoint;
 
-    int playersInGoal;
     HashSet<PlayerCheckpointManager> racersInGoal = new HashSet<PlayerCheckpointManager>();
     void gameStateChange(GameState newState, GameState oldState)
     {
@@ -35,15 +34,13 @@ public class RaceInfo : MonoBehaviour
             // The map must have at least one checkpoint when the game enters PRE_GAME.
             currentMaxCheckpoint = mapsManager.Map.Checkpoints[0];
             currentMaxCheckpointIndex = 0;
-            playersInGoal = 0;
             racersInGoal.Clear();
         }
     }
 
     public void CheckpointReached(Checkpoint cp, PlayerCheckpointManager pcm)
     {
-        // A surrendered racer changes nothing; a repeat of the current furthest checkpoint only
-        // counts a racer that newly reaches the last checkpoint.
+        // A repeat of the current furthest checkpoint, or a surrendered racer, moves no maximum.
         // The search starts after the current index, so checkpoints behind it are ignored.
         if(cp != currentMaxCheckpoint && !pcm.Surrendered)
         {
@@ -54,20 +51,15 @@ public class RaceInfo : MonoBehaviour
                     currentMaxCheckpointIndex = i;
                     currentMaxCheckpoint = cp;
                     secondsOnCheckpoint = 0.0f;
-                    if(i == mapsManager.Map.Checkpoints.Length - 1 && racersInGoal.Add(pcm))
-                    {
-                        // This counts the racer that moves the maximum onto the last
-                        // checkpoint. Later racers hitting it are counted below, once each.
-                        playersInGoal++;
-                    }
                 }
             }
         }
-        else if(cp == currentMaxCheckpoint && !pcm.Surrendered
-            && currentMaxCheckpointIndex == mapsManager.Map.Checkpoints.Length - 1
-            && racersInGoal.Add(pcm))
+        // Each racer at the last checkpoint counts once, whether it moved the maximum there or
+        // reached it after another racer did.
+        if(cp == currentMaxCheckpoint && !pcm.Surrendered
+            && currentMaxCheckpointIndex == mapsManager.Map.Checkpoints.Length - 1)
         {
-            playersInGoal++;
+            racersInGoal.Add(pcm);
         }
     }
     void Update()
@@ -86,6 +78,6 @@ public class RaceInfo : MonoBehaviour
 
     public int GetPlayersReachedGoal()
     {
-        return playersInGoal;
+        return racersInGoal.Count;
     }
 }
