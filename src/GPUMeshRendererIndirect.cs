@@ -71,17 +71,16 @@ public class GPUMeshRendererIndirect : MonoBehaviour
         }
     }
 
-    private void Start()
+    /// <summary>
+    /// Runs again each time the component is re-enabled, after OnDisable released the buffers.
+    /// </summary>
+    private void OnEnable()
     {
         setup();
     }
 
     void Update()
     {
-        if (argsBuffers == null)
-        {
-            setup();
-        }
         for (int i = 0; i < mesh.subMeshCount; i++)
         {
             Graphics.DrawMeshInstancedIndirect(mesh, i, materials[i], bounds, argsBuffers[i], castShadows: UnityEngine.Rendering.ShadowCastingMode.On, receiveShadows: true);

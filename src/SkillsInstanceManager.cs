@@ -59,11 +59,7 @@ public class SkillsInstanceManager : MonoBehaviour
                 removeSkillFromListByPlayerID(instSkills, playerID);
 
                 Destroy(skillToDestroy.gameObject);
-                if (skillID == 255)
-                    return;
-
-                instanciateNewSkill(playerID, skillID);
-                return;
+                break;
             }
 
         if (skillID != 255)

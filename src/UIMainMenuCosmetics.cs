@@ -89,13 +89,13 @@ public class MainMenuSkinUIElement : MonoBehaviour
     {
         // Only slots that have both a renderer and a row element are drawn. Extra IDs or renderers
         // are ignored.
+        if (spawnedMeshes == null)
+        {
+            spawnedMeshes = new GameObject[rowMeshRenderers.Length];
+        }
         for (int i = 0; i < Math.Min(rowMeshRenderers.Length, ElementsPerRow); i++)
         {
             int skinID = DisplayedSkinIDs[i];
-            if (spawnedMeshes == null)
-            {
-                spawnedMeshes = new GameObject[rowMeshRenderers.Length];
-            }
             if (spawnedMeshes[i] != null)
             {
                 Destroy(spawnedMeshes[i]);
