@@ -174,7 +174,7 @@ namespace Tests
 
         /// <summary>
         /// Admin commands are ignored until "cheat adminmyself"; then setteams, setmap
-        /// and resetserver reach the server.
+        /// and resetserver reach the server, which takes no more teams than it splits into.
         /// </summary>
         [Fact]
         public void AdminCommandsNeedCheatThenReachServer()
@@ -192,6 +192,10 @@ namespace Tests
             Assert.Contains("Admin functions active", TestGame.Log);
             Assert.Contains("[SERVER]: Teams set to: 2 teams", TestGame.Log);
             Assert.True(TestGame.RunUntil(() => ServerInfo.CurrentMap == 3, 5));
+            // More teams than the clients have colours for are refused.
+            console("setteams 9");
+            TestGame.Frames(0.3f);
+            Assert.DoesNotContain("Teams set to: 9 teams", TestGame.Log);
 
             int resets = resetsInLog();
             console("resetserver");
@@ -201,7 +205,7 @@ namespace Tests
 
         /// <summary>
         /// A map row picked in the host settings and applied is sent; the ready button
-        /// readies the local player and the server goes to ALL_READY.
+        /// readies the local player for a second and the server goes to ALL_READY.
         /// </summary>
         [Fact]
         public void HostSettingsApplyAndReadyTakesServerToAllReady()
@@ -218,6 +222,8 @@ namespace Tests
             TestGame.Input("click GUIPlayerlist.ButtonReadyClick");
             Assert.True(Object.FindObjectOfType<GUIIngame>().IsSelfReady);
             Assert.True(TestGame.RunUntil(() => Network.Inst.State == GameState.ALL_READY, 5));
+            // The local ready flag clears itself a second after going ready.
+            Assert.True(TestGame.RunUntil(() => !Object.FindObjectOfType<GUIIngame>().IsSelfReady, 3));
             TestGame.AssertNoExceptions();
         }
 

@@ -84,6 +84,11 @@ namespace Tests
                 imit.ReceiveUdpData += data => { lock (received) received.Add(data); };
                 program.RegisterServerOutImit(imit);
 
+                // Admin settings (0,11) from an id that is not connected are ignored.
+                program.DataIn(new byte[] { 0, 11, 3, 255, 255, 255, 255, 0, 0, 0, 0, 0, 0, 0, 0, 1, 2, 0, 0, 0 });
+                Thread.Sleep(200);
+                Assert.DoesNotContain("Received admin settings", log.ToString());
+
                 // Connect: 0,0, then the additional bytes' length (4 bytes, big-endian) and the bytes.
                 program.DataIn(new byte[] { 0, 0, 0, 0, 0, 2, 7, 8 });
 

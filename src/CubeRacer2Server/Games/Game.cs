@@ -707,7 +707,7 @@ namespace CubeRacer2Server.Games
                         }
                     }
                 }
-                else if (data[0] == 0 && data[1] == 11) //admin settings
+                else if (data[0] == 0 && data[1] == 11 && connectedPlayers[playerID]) //admin settings
                 {
                     ServerProgram.Write("Received admin settings from player [" + playerID + "]");
 
@@ -728,7 +728,8 @@ namespace CubeRacer2Server.Games
                         SetMap(mapIndex);
                     }
 
-                    if (amountOfTeams != -1)
+                    // No more teams than a full server is split into, which the clients have colours for.
+                    if (amountOfTeams != -1 && amountOfTeams <= TeamDistributions.GetAmountOfTeams(maxPlayers))
                     {
                         SetTeams(amountOfTeams);
                     }
