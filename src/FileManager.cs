@@ -130,10 +130,10 @@ public class FileManager
 
 
             int experienceGames = -1;
+            string temp = "";
             if (File.Exists(myGamesFilePath)) {
                 List<StoredVal> storedValuesGames = new List<StoredVal>();
                 lock (fileLock) {
-                    string temp = "";
                     try {
                         temp = StringCipher.Decrypt(File.ReadAllText(myGamesFilePath), pp0 + StringCipher.pp1);
                     }
@@ -161,7 +161,8 @@ public class FileManager
             }
             if (experienceGames > experienceFile) {
                 Debug.Log("Catching inventory with backup");
-                File.WriteAllBytes(filePath, File.ReadAllBytes(myGamesFilePath));
+                // The backup's content, or the plain file's where the backup did not decrypt.
+                File.WriteAllText(filePath, StringCipher.Encrypt(temp, pp0 + StringCipher.pp1));
                 lock (fileLock) {
                     storedValues = new List<StoredVal>();
                     string[] split = StringCipher.Decrypt(File.ReadAllText(filePath), pp0 + StringCipher.pp1).Split('|');

@@ -8,7 +8,7 @@ public class StoredVal
     private string valueName = "";
 
     public StoredVal(string fileLine) {
-        string[] split = fileLine.Split('_');
+        string[] split = fileLine.Split(new char[] { '_' }, 3);
         if (split.Length == 3) {
             valueName = split[0];
             if (split[1] == "F") {

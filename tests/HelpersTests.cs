@@ -19,6 +19,9 @@ namespace Tests
         {
             string marker = "helpers-test-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             FileManager.SetValue("helpers-test-marker", marker);
+            // A string value keeps its underscores.
+            FileManager.SetValue("helpers-test-name", "with_underscore");
+            Assert.Equal("with_underscore", FileManager.GetValue("helpers-test-name"));
 
             new GameObject("WritebackScheduler").AddComponent<WritebackScheduler>();
             // One frame to start it, one past its 4 s period to write.
@@ -53,6 +56,27 @@ namespace Tests
             string copy = Path.Combine(Application.persistentDataPath, "inv.dat");
             Assert.True(File.Exists(copy), "no save copy at " + copy);
             Assert.Contains(expected, StringCipher.Decrypt(File.ReadAllText(copy), FileManager.pp0 + StringCipher.pp1));
+        }
+
+        /// <summary>
+        /// A save behind a backup that fails to decrypt is caught up from the plain file, which
+        /// holds more experience, and the program goes on with it.
+        /// </summary>
+        [Fact]
+        public void CorruptBackupCatchesUpFromPlainFile()
+        {
+            string folder = Path.Combine(TestGame.DataPath, "plain-catch-up");
+            Directory.CreateDirectory(Path.Combine(folder, "data"));
+            Directory.CreateDirectory(Path.Combine(folder, ".local", "share", "StandInGame"));
+            File.WriteAllText(Path.Combine(folder, "data", "inv.dat"), StringCipher.Encrypt("experience_I_10|", FileManager.pp0 + StringCipher.pp1));
+            File.WriteAllText(Path.Combine(folder, ".local", "share", "StandInGame", "inv.dat"), "not a save");
+            File.WriteAllText(Path.Combine(folder, "data", "invplain.dat"), "experience_I_500|");
+
+            string output = TestGame.RunProgram(folder, "", "wait 1\nquit\n");
+
+            Assert.Contains("Catching inventory with backup", output);
+            Assert.DoesNotContain("Exception:", output);
+            Assert.Contains("experience_I_500|", StringCipher.Decrypt(File.ReadAllText(Path.Combine(folder, "data", "inv.dat")), FileManager.pp0 + StringCipher.pp1));
         }
 
         [Fact]
