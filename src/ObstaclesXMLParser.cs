@@ -92,9 +92,7 @@ public class ObstaclesXMLParser : MonoBehaviour
             XmlElement categoryElem = xmlDoc.CreateElement("Category");
             categoryElem = (XmlElement)rootXMLElement.AppendChild(categoryElem); //root
             categoryElem.SetAttribute("name", category.categoryName);
-            // Every category is written with the same sprite path, so per-category icons loaded on
-            // import are not round-tripped.
-            categoryElem.SetAttribute("sprite", "Textures/Category_0");
+            categoryElem.SetAttribute("sprite", "Textures/" + category.icon.name);
 
 
             for (int j = 0; j < category.obstacles.Length; j++) //Evolvables

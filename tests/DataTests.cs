@@ -1,3 +1,8 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +42,33 @@ namespace Tests
                 Assert.NotNull(container);
                 Assert.NotNull(container.prefab.GetComponent<Obstacle>());
                 Assert.Equal(id, ObstacleCategories.Inst.GetBaseEvolvableObstacle(id).basicObstacle);
+            }
+        }
+
+        /// <summary>
+        /// The editor's export writes each category with the icon the catalogue gave it.
+        /// </summary>
+        [Fact]
+        public void ExportKeepsEachCategorysIcon()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N") + ".xml");
+            GameObject parserObject = new GameObject("ObstaclesXMLParser");
+            ObstaclesXMLParser parser = parserObject.AddComponent<ObstaclesXMLParser>();
+            // The path field and the export button of the editor's inspector.
+            typeof(ObstaclesXMLParser).GetField("xmlFilePath", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(parser, path);
+            typeof(ObstaclesXMLParser).GetField("exportXml", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(parser, true);
+            try
+            {
+                StandInHost.RunFrame(0.02f);
+
+                string[] shipped = XDocument.Parse(((TextAsset)Resources.Load("XMLObstacles")).text).Root.Elements("Category").Select(c => (string)c.Attribute("sprite")).ToArray();
+                string[] exported = XDocument.Load(path).Root.Elements("Category").Select(c => (string)c.Attribute("sprite")).ToArray();
+                Assert.Equal(shipped, exported);
+            }
+            finally
+            {
+                UnityEngine.Object.Destroy(parserObject);
+                File.Delete(path);
             }
         }
     }
