@@ -33,7 +33,7 @@ public class ObstaclePlacerPC : ObstaclePlacer
     public Transform debugCube;
 
     private Vector2 rectOffsetUICam = Vector2.zero;
-    private Vector2 rectSizeUICam = Vector2.zero;
+    private Vector2 rectSizeUICam = Vector2.one;
 
     private Obstacle currentEditedObstacle;
     private YetPlacedObstacle currentlyHoveredYPO;
@@ -68,8 +68,8 @@ public class ObstaclePlacerPC : ObstaclePlacer
         // With the default 16 steps, each step is 360 / 16 = 22.5 degrees.
         scrollWheelRotateDegree = 360f / (float)stepsPer360Degrees;
 
-        // Without a viewport-rect camera, offset and size stay zero, so the UI-panel test in
-        // isMouseOverUIPanel divides by zero.
+        // Without a viewport-rect camera, offset zero and size one leave the mouse position as it
+        // is for the UI-panel test in isMouseOverUIPanel.
         if (camWithViewPortRect != null)
         {
             rectOffsetUICam = new Vector2(camWithViewPortRect.rect.x, camWithViewPortRect.rect.y);
