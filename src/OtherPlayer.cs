@@ -300,7 +300,7 @@ public class OtherPlayer : MonoBehaviour
         set
         {
             // Read before any change so a custom skin is applied only when an earlier try left it
-            // pending.
+            // pending or the skin changed to it.
             bool wasPendingCustomSkin = pendingCustomSkin;
             int oldSkin = skin;
             skin = value;
@@ -316,7 +316,7 @@ public class OtherPlayer : MonoBehaviour
             }
             else if(network != null && network.GetPlayer(PlayerID) != null && network.GetPlayer(PlayerID).CustomSkinCompletelyReceived)
             {
-                if(wasPendingCustomSkin)
+                if(wasPendingCustomSkin || skin != oldSkin)
                 {
                     Debug.Log("Custom skin applied");
                     pendingCustomSkin = false;
