@@ -30,11 +30,15 @@ public class ElvizoMenuPanelRaycast : ElvizoMenuPanel
 
     public override void ClickUp(Vector3 worldClickPosition)
     {
-        // Converted into the parent's space because posMin and posMax are read in local positions.
-        Vector3 localPos = transform.parent.InverseTransformPoint(worldClickPosition);
-        // InverseLerp clamps, so clicks outside the markers give 0 or 1.
-        float xRel = Mathf.InverseLerp(posMin.localPosition.x, posMax.localPosition.x, localPos.x);
-        float yRel = Mathf.InverseLerp(posMin.localPosition.y, posMax.localPosition.y, localPos.y);
-        PanelPositionClick?.Invoke(new Vector2(xRel, yRel));
+        base.ClickUp(worldClickPosition);
+        if (!IsDisabled)
+        {
+            // Converted into the parent's space because posMin and posMax are read in local positions.
+            Vector3 localPos = transform.parent.InverseTransformPoint(worldClickPosition);
+            // InverseLerp clamps, so clicks outside the markers give 0 or 1.
+            float xRel = Mathf.InverseLerp(posMin.localPosition.x, posMax.localPosition.x, localPos.x);
+            float yRel = Mathf.InverseLerp(posMin.localPosition.y, posMax.localPosition.y, localPos.y);
+            PanelPositionClick?.Invoke(new Vector2(xRel, yRel));
+        }
     }
 }
