@@ -257,8 +257,8 @@ public class GUIIngame : MonoBehaviour
         {
             if (!IsSelfReady)
             {
-                resetNotReadyElements = 1f;
                 IsSelfReady = true;
+                resetNotReadyElements = 1f;
             }
             guiSkillSelection.Hide();
             network.SendSelfReady(playerID, guiSkillSelection.SelectedSkill);
